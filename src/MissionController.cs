@@ -123,14 +123,14 @@ public class MissionController : MonoBehaviour
         {
             case MyTPS.VehicleType.Taxi:
                 Analytics.CustomEvent("taxi_start");
-                PlayerManager.inst.TextMessage(4f, "Take the passenger");
+                PlayerManager.inst.TextMessage(4f, "Take the passenger", true);
 
                 missionTaxi.SetActive(true);
                 currentMission = missionTaxi;
                 break;
             case MyTPS.VehicleType.Cargo:
                 Analytics.CustomEvent("cargo_start");
-                PlayerManager.inst.TextMessage(4f, "Take the cargo");
+                PlayerManager.inst.TextMessage(4f, "Take the cargo", true);
 
                 missionCargo.SetActive(true);
                 currentMission = missionCargo;
@@ -179,7 +179,7 @@ public class MissionController : MonoBehaviour
         if (missionInProgress)
         {
             // Shows half the distance, truncated: 250.7 shows "125$".
-            MyTPS.PlayerManager.inst.TextMessage(4f, "Mission complete " + ((int)(distance / 2)).ToString() + "$");
+            MyTPS.PlayerManager.inst.TextMessage(4f, "Mission complete " + ((int)(distance / 2)).ToString() + "$", true);
             PlayerManager.inst.TakeMoney((int)distance);
             // A 20-second cooldown before the next offer.
             timer = 20;

@@ -16,7 +16,7 @@ namespace MyTPS
 
     private void Update()
     {
-      if (states.curWeapon.w_actual.weaponType == WeaponType.unarmed)
+      if (states.curWeapon.w_actual.weaponType == WeaponType.melee)
       {
         curAmmo.color = Color.clear;
         curCar.color = Color.clear;

@@ -173,6 +173,7 @@ namespace MyTPS
             {   //Наполнение интерфейса данными
                 TachometerTick();
             }
+            if (heliCont != null) { HeliHeightTick(); }
             // Queued rewards are shown one at a time, at least 0.1 s apart, so several pickups in
             // one frame still appear as separate popups.
             if (scores.Count != 0 && scoreTimer <= 0)

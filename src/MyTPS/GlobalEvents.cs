@@ -81,7 +81,7 @@ namespace MyTPS
 
     public enum CharState
     {
-        normal,onAir,car
+        normal,onAir,car,ragdoll
     }
     
     /// <summary>
@@ -101,6 +101,47 @@ namespace MyTPS
     public enum TireWeapon
     {
         pistol, ak47, sniper, vulkan
+    }
+
+    public enum AIAgressive
+    {
+        passive, puncher, shooter
+    }
+
+    public enum AICarStatus
+    {
+        /// <summary>
+        /// AIManager steps Sit to OutCar to CloseDoor and Pulled to StandUp with ++.
+        /// </summary>
+        Sit, OutCar, CloseDoor, Pulled, StandUp, Dead, Idle
+    }
+
+    public enum AIBikeStatus
+    {
+        /// <summary>
+        /// AIManager steps Sit to GettingOff and Pulled to StandUp with ++.
+        /// </summary>
+        Sit, GettingOff, Pulled, StandUp, Dead, Idle
+    }
+
+    public enum ZombieState
+    {
+        none, stay, walk, run, onFire
+    }
+
+    public enum Items
+    {
+        ammo, armor, health, money, weapon
+    }
+
+    public enum PoolObjs
+    {
+        zombies, meats
+    }
+
+    public enum RotateAxe
+    {
+        X, Y, Z
     }
 
 }

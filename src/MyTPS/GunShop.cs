@@ -142,7 +142,7 @@ namespace MyTPS
                 models[i].SetActive(false);
             }
 
-            if (AdsManager.Instance && AdsManager.Instance.market == AdsManager.Market.googleplay)
+            if (AdsManager.Instance && AdsManager.Instance.market == Market.GooglePlay)
             {
                 OnPanelItems(4);
                 OnItemShop(22);
@@ -407,73 +407,73 @@ namespace MyTPS
             switch (currentItem.id)
             {
                 case 0:
-                    PlayerManager.inst.TakeWeapon(1);
+                    PlayerManager.inst.TakeWeapon(1, 1);
                     ChangeWeaponSprite(1);
                     Analytics.CustomEvent("pistol");
-                    TakeMoney(-currentItem.cost);
+                    TakeMoney(-(int)currentItem.cost);
                     CheckWeapon(currentItem, 1);
                     break;
                 case 1:
-                    PlayerManager.inst.TakeWeapon(2);
+                    PlayerManager.inst.TakeWeapon(2, 1);
                     ChangeWeaponSprite(2);
                     Analytics.CustomEvent("revolver");
-                    TakeMoney(-currentItem.cost);
+                    TakeMoney(-(int)currentItem.cost);
                     CheckWeapon(currentItem, 2);
                     break;
                 case 2:
-                    PlayerManager.inst.TakeWeapon(3);
+                    PlayerManager.inst.TakeWeapon(3, 1);
                     ChangeWeaponSprite(3);
                     Analytics.CustomEvent("uzi");
-                    TakeMoney(-currentItem.cost);
+                    TakeMoney(-(int)currentItem.cost);
                     CheckWeapon(currentItem, 3);
                     break;
                 case 3:
-                    PlayerManager.inst.TakeWeapon(4);
+                    PlayerManager.inst.TakeWeapon(4, 1);
                     ChangeWeaponSprite(4);
                     Analytics.CustomEvent("scorp");
-                    TakeMoney(-currentItem.cost);
+                    TakeMoney(-(int)currentItem.cost);
                     CheckWeapon(currentItem, 4);
                     break;
                 case 4:
-                    PlayerManager.inst.TakeWeapon(6);
+                    PlayerManager.inst.TakeWeapon(6, 1);
                     ChangeWeaponSprite(6);
                     Analytics.CustomEvent("apc9");
-                    TakeMoney(-currentItem.cost);
+                    TakeMoney(-(int)currentItem.cost);
                     CheckWeapon(currentItem, 6);
                     break;
                 case 5:
-                    PlayerManager.inst.TakeWeapon(5);
+                    PlayerManager.inst.TakeWeapon(5, 1);
                     ChangeWeaponSprite(5);
                     Analytics.CustomEvent("shotgun");
-                    TakeMoney(-currentItem.cost);
+                    TakeMoney(-(int)currentItem.cost);
                     CheckWeapon(currentItem, 5);
                     break;
                 case 6:
-                    PlayerManager.inst.TakeWeapon(11);
+                    PlayerManager.inst.TakeWeapon(11, 1);
                     ChangeWeaponSprite(11);
                     Analytics.CustomEvent("ak47");
-                    TakeMoney(-currentItem.cost);
+                    TakeMoney(-(int)currentItem.cost);
                     CheckWeapon(currentItem, 11);
                     break;
                 case 7:
-                    PlayerManager.inst.TakeWeapon(10);
+                    PlayerManager.inst.TakeWeapon(10, 1);
                     ChangeWeaponSprite(10);
                     Analytics.CustomEvent("m16");
-                    TakeMoney(-currentItem.cost);
+                    TakeMoney(-(int)currentItem.cost);
                     CheckWeapon(currentItem, 10);
                     break;
                 case 8:
-                    PlayerManager.inst.TakeWeapon(15);
+                    PlayerManager.inst.TakeWeapon(15, 1);
                     ChangeWeaponSprite(15);
                     Analytics.CustomEvent("sniper");
-                    TakeMoney(-currentItem.cost);
+                    TakeMoney(-(int)currentItem.cost);
                     CheckWeapon(currentItem, 15);
                     break;
                 case 9:
-                    PlayerManager.inst.TakeWeapon(17);
+                    PlayerManager.inst.TakeWeapon(17, 1);
                     ChangeWeaponSprite(17);
                     Analytics.CustomEvent("granede");
-                    TakeMoney(-currentItem.cost);
+                    TakeMoney(-(int)currentItem.cost);
                     CheckWeapon(currentItem, 17);
 
                     break;
@@ -481,21 +481,21 @@ namespace MyTPS
                     PlayerManager.inst.TakeWeapon(19, 300, false);
                     ChangeWeaponSprite(19);
                     Analytics.CustomEvent("flame");
-                    TakeMoney(-currentItem.cost);
+                    TakeMoney(-(int)currentItem.cost);
                     CheckWeapon(currentItem, 19);
                     break;
                 case 11:
                     PlayerManager.inst.TakeWeapon(20, 300, false);
                     ChangeWeaponSprite(20);
                     Analytics.CustomEvent("minigun");
-                    TakeMoney(-currentItem.cost);
+                    TakeMoney(-(int)currentItem.cost);
                     CheckWeapon(currentItem, 20);
                     break;
                 case 12:
                     PlayerManager.inst.TakeWeapon(18, 3);
                     ChangeWeaponSprite(18);
                     Analytics.CustomEvent("rpg");
-                    TakeMoney(-currentItem.cost);
+                    TakeMoney(-(int)currentItem.cost);
                     CheckWeapon(currentItem, 18);
                     break;
                 case 13:
@@ -506,7 +506,7 @@ namespace MyTPS
                     }
                     Analytics.CustomEvent("heal");
                     PlayerManager.inst.player.TakeHeal(999);
-                    TakeMoney(-currentItem.cost);
+                    TakeMoney(-(int)currentItem.cost);
                     CheckMoney();
                     break;
                 case 14:
@@ -517,7 +517,7 @@ namespace MyTPS
                     }
                     Analytics.CustomEvent("armor");
                     PlayerManager.inst.player.TakeArmor(999);
-                    TakeMoney(-currentItem.cost);
+                    TakeMoney(-(int)currentItem.cost);
                     CheckMoney();
                     break;
                 case 15:
@@ -529,7 +529,7 @@ namespace MyTPS
                     }
                     Analytics.CustomEvent("health_up");
                     PlayerManager.inst.player.maxHealth += 10;
-                    TakeMoney(-currentItem.cost);
+                    TakeMoney(-(int)currentItem.cost);
                     CheckMoney();
                     break;
                 case 16:
@@ -541,7 +541,7 @@ namespace MyTPS
                     }
                     Analytics.CustomEvent("stamina_up");
                     PlayerManager.inst.sprintUI.sliderSp.maxValue += .1f;
-                    TakeMoney(-currentItem.cost);
+                    TakeMoney(-(int)currentItem.cost);
                     CheckMoney();
                     break;
 
@@ -623,7 +623,7 @@ namespace MyTPS
                         PlayerPrefs.SetInt("Cloth", 1);
                         return;
                     }
-                    TakeMoney(-currentItem.cost);
+                    TakeMoney(-(int)currentItem.cost);
 
                     Analytics.CustomEvent("clothes_1");
 
@@ -644,7 +644,7 @@ namespace MyTPS
                         PlayerPrefs.SetInt("Cloth", 2);
                         return;
                     }
-                    TakeMoney(-currentItem.cost);
+                    TakeMoney(-(int)currentItem.cost);
 
                     Analytics.CustomEvent("clothes_2");
 

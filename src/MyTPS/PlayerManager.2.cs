@@ -334,7 +334,7 @@ namespace MyTPS
                 armorBar.fillAmount = (float)player.curArmor / (float)player.maxArmor * 0.125f;
             }
 
-            if(player.curWeapon.w_actual.weaponType != Weapon.weaponMyType.Hend)
+            if(player.curWeapon.w_actual.weaponType != WeaponType.melee)
             {
                 ammoText.text = player.curWeapon.curAmmo + "/" + player.curWeapon.w_actual.magazineAmmo;
             }

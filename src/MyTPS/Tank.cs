@@ -33,8 +33,7 @@ namespace MyTPS
         public GameObject destrBody;
         public float health = 10000;
         /// <summary>
-        /// mHealth is never set from health here, so it starts at 0 and the first hit makes it
-        /// negative.
+        /// Starts at health in Awake.
         /// </summary>
         private float mHealth;
         public DriveVehicle DriveVehicle;
@@ -50,6 +49,7 @@ namespace MyTPS
         private void Awake()
         {
             audioSource = GetComponent<AudioSource>();
+            mHealth = health;
         }
 
         private void Start()

@@ -21,9 +21,8 @@ namespace MyTPS
             {
                 FireWeapon();
             }
-            // GetButton is true every frame the button is held, so holding it switches weapons
-            // repeatedly.
-            if (CnInputManager.GetButton("SwitchGunTank"))
+            // GetButtonDown is true only in the frame of the press, so one press switches once.
+            if (CnInputManager.GetButtonDown("SwitchGunTank"))
             {
                 SwitchGun();
             }

@@ -100,7 +100,7 @@ namespace MyTPS.MainMenu
                 }
             
             #region Проверка включения магазина доната
-            if (AdsManager.Instance && AdsManager.Instance.market == AdsManager.Market.Donat)
+            if (AdsManager.Instance && AdsManager.Instance.market == Market.Donat)
             {
                 OnPanelItems(4);
                 OnItemShop(22);

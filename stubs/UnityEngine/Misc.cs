@@ -1,0 +1,281 @@
+// Stand-in for Unity's small engine services: Time, PlayerPrefs (in memory), Debug, Application,
+// Screen, Input (set by the host), QualitySettings, Resources, Gizmos, WWW (no network), the
+// inspector attributes, and SceneManager, whose LoadScene raises sceneLoaded for the host to build the scene.
+using System;
+using System.Collections.Generic;
+using UnityEngine.SceneManagement;
+
+namespace UnityEngine
+{
+    public static class Time
+    {
+        static float scaledDelta, unscaledDelta;
+        public static float timeScale { get; set; } = 1f;
+        public static float deltaTime { get { return Engine.inFixed ? fixedDeltaTime : scaledDelta; } }
+        public static float unscaledDeltaTime { get { return unscaledDelta; } }
+        public static float smoothDeltaTime { get { return scaledDelta; } }
+        public static float fixedDeltaTime { get; set; } = 0.02f;
+        public static float fixedUnscaledDeltaTime { get { return fixedDeltaTime; } }
+        public static float time { get; private set; }
+        public static float fixedTime { get; internal set; }
+        public static float unscaledTime { get; private set; }
+        public static float realtimeSinceStartup { get; private set; }
+        public static float timeSinceLevelLoad { get { return time - levelLoadTime; } }
+        public static int frameCount { get { return Engine.frameCount; } }
+        internal static float levelLoadTime;
+
+        internal static void BeginFrame(float dt)
+        {
+            unscaledDelta = dt;
+            scaledDelta = dt * timeScale;
+            time += scaledDelta;
+            unscaledTime += dt;
+            realtimeSinceStartup += dt;
+        }
+        internal static void Reset()
+        {
+            scaledDelta = unscaledDelta = 0f;
+            time = unscaledTime = realtimeSinceStartup = fixedTime = levelLoadTime = 0f;
+            timeScale = 1f; fixedDeltaTime = 0.02f;
+        }
+    }
+
+    public static class PlayerPrefs
+    {
+        static readonly Dictionary<string, object> prefs = new Dictionary<string, object>();
+        public static int GetInt(string key, int defaultValue = 0) { return prefs.TryGetValue(key, out object v) && v is int i ? i : defaultValue; }
+        public static float GetFloat(string key, float defaultValue = 0f) { return prefs.TryGetValue(key, out object v) && v is float f ? f : defaultValue; }
+        public static string GetString(string key, string defaultValue = "") { return prefs.TryGetValue(key, out object v) && v is string s ? s : defaultValue; }
+        public static void SetInt(string key, int value) { prefs[key] = value; }
+        public static void SetFloat(string key, float value) { prefs[key] = value; }
+        public static void SetString(string key, string value) { prefs[key] = value; }
+        public static bool HasKey(string key) { return prefs.ContainsKey(key); }
+        public static void DeleteKey(string key) { prefs.Remove(key); }
+        public static void DeleteAll() { prefs.Clear(); }
+        public static void Save() { }
+    }
+
+    public enum LogType { Error, Assert, Warning, Log, Exception }
+
+    public static class Debug
+    {
+        public static readonly List<string> messages = new List<string>();
+        public static bool isDebugBuild { get { return true; } }
+        static void Write(string kind, object m) { messages.Add(kind + m); }
+        public static void Log(object message) { Write("", message); }
+        public static void Log(object message, Object context) { Write("", message); }
+        public static void LogWarning(object message) { Write("Warning: ", message); }
+        public static void LogWarning(object message, Object context) { Write("Warning: ", message); }
+        public static void LogError(object message) { Write("Error: ", message); }
+        public static void LogError(object message, Object context) { Write("Error: ", message); }
+        public static void LogException(Exception e) { Write("Exception: ", e); }
+        public static void LogFormat(string format, params object[] args) { Write("", string.Format(format, args)); }
+        public static void DrawRay(Vector3 start, Vector3 dir) { }
+        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration = 0f) { }
+        public static void DrawLine(Vector3 start, Vector3 end) { }
+        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0f) { }
+        public static void Break() { }
+    }
+
+    public enum RuntimePlatform { WindowsEditor, OSXPlayer, WindowsPlayer, IPhonePlayer, Android, LinuxPlayer }
+    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+
+    public static class Application
+    {
+        public static bool quitRequested { get; private set; }
+        public static bool isPlaying { get { return true; } }
+        public static bool isEditor { get { return false; } }
+        public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
+        public static NetworkReachability internetReachability { get { return NetworkReachability.NotReachable; } }
+        public static int targetFrameRate { get; set; } = -1;
+        public static string version { get { return "1.0"; } }
+        public static string persistentDataPath { get { return System.IO.Path.GetTempPath(); } }
+        public static void Quit() { quitRequested = true; }
+        public static void OpenURL(string url) { Debug.Log("OpenURL " + url); }
+        [Obsolete] public static void LoadLevel(int index) { SceneManager.LoadScene(index); }
+        [Obsolete] public static int loadedLevel { get { return SceneManager.GetActiveScene().buildIndex; } }
+    }
+
+    public static class Screen
+    {
+        public static int width { get; set; } = 1280;
+        public static int height { get; set; } = 720;
+        public static float dpi { get { return 160f; } }
+        public static int sleepTimeout { get; set; }
+        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
+    }
+    public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
+    public enum ScreenOrientation { Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5 }
+
+    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public struct Touch
+    {
+        public int fingerId { get; set; }
+        public Vector2 position { get; set; }
+        public Vector2 deltaPosition { get; set; }
+        public float deltaTime { get; set; }
+        public int tapCount { get; set; }
+        public TouchPhase phase { get; set; }
+    }
+    public enum KeyCode { None, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32, A = 97, C = 99, D = 100, E = 101, F = 102, Q = 113, R = 114, S = 115, W = 119, LeftShift = 304, LeftControl = 306, Mouse0 = 323, Mouse1 = 324 }
+
+    // Input as the host sets it: axes, buttons, keys, the mouse and touches.
+    public static class Input
+    {
+        public static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
+        public static readonly HashSet<string> buttons = new HashSet<string>();
+        public static readonly HashSet<string> buttonsDown = new HashSet<string>();
+        public static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>();
+        public static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
+        public static readonly List<Touch> touches = new List<Touch>();
+        public static readonly bool[] mouseButtons = new bool[3];
+        public static readonly bool[] mouseButtonsDown = new bool[3];
+        public static Vector3 mousePosition { get; set; }
+        public static Vector2 mouseScrollDelta { get; set; }
+        public static bool multiTouchEnabled { get; set; } = true;
+
+        public static float GetAxis(string axisName) { return axes.TryGetValue(axisName, out float v) ? v : 0f; }
+        public static float GetAxisRaw(string axisName) { return GetAxis(axisName); }
+        public static bool GetButton(string buttonName) { return buttons.Contains(buttonName); }
+        public static bool GetButtonDown(string buttonName) { return buttonsDown.Contains(buttonName); }
+        public static bool GetButtonUp(string buttonName) { return false; }
+        public static bool GetKey(KeyCode key) { return keys.Contains(key); }
+        public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
+        public static bool GetKeyUp(KeyCode key) { return false; }
+        public static bool GetMouseButton(int button) { return mouseButtons[button]; }
+        public static bool GetMouseButtonDown(int button) { return mouseButtonsDown[button]; }
+        public static bool GetMouseButtonUp(int button) { return false; }
+        public static int touchCount { get { return touches.Count; } }
+        public static Touch GetTouch(int index) { return touches[index]; }
+        public static bool anyKey { get { return keys.Count > 0 || touches.Count > 0; } }
+        public static bool anyKeyDown { get { return keysDown.Count > 0; } }
+        public static void Clear()
+        {
+            axes.Clear(); buttons.Clear(); buttonsDown.Clear(); keys.Clear(); keysDown.Clear(); touches.Clear();
+            for (int i = 0; i < 3; i++) mouseButtons[i] = mouseButtonsDown[i] = false;
+        }
+    }
+
+    public static class QualitySettings
+    {
+        public static string[] names { get; set; } = { "Low", "Medium", "High" };
+        static int level = 2;
+        public static int GetQualityLevel() { return level; }
+        public static void SetQualityLevel(int index) { SetQualityLevel(index, true); }
+        public static void SetQualityLevel(int index, bool applyExpensiveChanges) { level = Math.Max(0, Math.Min(index, names.Length - 1)); }
+        public static float shadowDistance { get; set; } = 50f;
+        public static int vSyncCount { get; set; }
+        public static int antiAliasing { get; set; }
+    }
+
+    // Resources: the host registers what the game would load from a Resources folder.
+    public static class Resources
+    {
+        public static readonly Dictionary<string, Object> assets = new Dictionary<string, Object>();
+        public static Object Load(string path) { return assets.TryGetValue(path, out Object o) ? o : null; }
+        public static T Load<T>(string path) where T : Object { return Load(path) as T; }
+        public static T[] FindObjectsOfTypeAll<T>() where T : Object { return Object.FindObjectsOfType<T>(); }
+        public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { isDone = true, progress = 1f }; }
+    }
+
+    public static class Gizmos
+    {
+        public static Color color { get; set; }
+        public static Matrix4x4 matrix { get; set; }
+        public static void DrawRay(Vector3 from, Vector3 direction) { }
+        public static void DrawRay(Ray r) { }
+        public static void DrawWireSphere(Vector3 center, float radius) { }
+        public static void DrawSphere(Vector3 center, float radius) { }
+        public static void DrawLine(Vector3 from, Vector3 to) { }
+        public static void DrawWireCube(Vector3 center, Vector3 size) { }
+        public static void DrawCube(Vector3 center, Vector3 size) { }
+    }
+
+    public class AsyncOperation : YieldInstruction
+    {
+        public bool isDone { get; internal set; }
+        public float progress { get; internal set; }
+        public bool allowSceneActivation { get; set; } = true;
+        public int priority { get; set; }
+    }
+
+    // No network here: every request ends at once with an error.
+    public class WWW : IDisposable
+    {
+        public WWW(string url) { this.url = url; }
+        public string url { get; private set; }
+        public bool isDone { get { return true; } }
+        public string error { get { return "Cannot resolve destination host"; } }
+        public string text { get { return ""; } }
+        public byte[] bytes { get { return new byte[0]; } }
+        public float progress { get { return 1f; } }
+        public void Dispose() { }
+    }
+
+    [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
+    [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
+    [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
+    [AttributeUsage(AttributeTargets.Class)] public sealed class DisallowMultipleComponent : Attribute { }
+    public class PropertyAttribute : Attribute { }
+    public sealed class HeaderAttribute : PropertyAttribute { public readonly string header; public HeaderAttribute(string header) { this.header = header; } }
+    public sealed class SpaceAttribute : PropertyAttribute { public readonly float height; public SpaceAttribute() { height = 8f; } public SpaceAttribute(float height) { this.height = height; } }
+    public sealed class TooltipAttribute : PropertyAttribute { public readonly string tooltip; public TooltipAttribute(string tooltip) { this.tooltip = tooltip; } }
+    public sealed class RangeAttribute : PropertyAttribute { public readonly float min, max; public RangeAttribute(float min, float max) { this.min = min; this.max = max; } }
+    public sealed class TextAreaAttribute : PropertyAttribute { public TextAreaAttribute() { } public TextAreaAttribute(int minLines, int maxLines) { } }
+    public sealed class MultilineAttribute : PropertyAttribute { public MultilineAttribute() { } public MultilineAttribute(int lines) { } }
+    [AttributeUsage(AttributeTargets.Class)]
+    public sealed class CreateAssetMenuAttribute : Attribute { public string menuName { get; set; } public string fileName { get; set; } public int order { get; set; } }
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+    public sealed class RequireComponent : Attribute
+    {
+        public Type m_Type0, m_Type1, m_Type2;
+        public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
+        public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
+        public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; m_Type2 = requiredComponent3; }
+    }
+}
+
+namespace UnityEngine.SceneManagement
+{
+    public struct Scene
+    {
+        public int buildIndex { get; internal set; }
+        public string name { get; internal set; }
+        public bool isLoaded { get { return true; } }
+        public bool IsValid() { return buildIndex >= 0; }
+    }
+    public enum LoadSceneMode { Single, Additive }
+
+    public static class SceneManager
+    {
+        static Scene active = new Scene { buildIndex = 0, name = "Scene0" };
+        public static event UnityEngine.Events.UnityAction<Scene, LoadSceneMode> sceneLoaded;
+        public static int sceneCountInBuildSettings { get; set; } = 3;
+        public static Scene GetActiveScene() { return active; }
+
+        // Called during a frame, the load happens at its end as in Unity; called from outside, at once.
+        public static void LoadScene(int sceneBuildIndex)
+        {
+            if (Engine.inFrame) Engine.pendingScene = sceneBuildIndex;
+            else DoLoad(sceneBuildIndex);
+        }
+        public static void LoadScene(string sceneName) { LoadScene(sceneName.StartsWith("Scene") ? int.Parse(sceneName.Substring(5)) : 0); }
+        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex)
+        {
+            var op = new AsyncOperation();
+            Engine.pendingScene = sceneBuildIndex;
+            Engine.Schedule(0f, () => { op.isDone = true; op.progress = 1f; });
+            return op;
+        }
+
+        internal static void DoLoad(int index)
+        {
+            foreach (GameObject g in Engine.objects.ToArray())
+                if (!g.destroyed && g.transform.parent == null && !g.keepOnLoad) Engine.DestroyNow(g);
+            active = new Scene { buildIndex = index, name = "Scene" + index };
+            Time.levelLoadTime = Time.time;
+            sceneLoaded?.Invoke(active, LoadSceneMode.Single);
+        }
+        internal static void ResetScene() { active = new Scene { buildIndex = 0, name = "Scene0" }; }
+    }
+}
