@@ -37,6 +37,9 @@ public class ThirdPersonUserControl : MonoBehaviour
 
     public void Update()
     {
+        h = Input.GetAxis("Horizontal");
+        v = Input.GetAxis("Vertical");
+        if (!m_Jump) m_Jump = Input.GetButtonDown("Jump");
     }
 
     // Fixed update is called in sync with physics

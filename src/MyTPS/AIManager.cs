@@ -42,7 +42,7 @@ namespace MyTPS
 		[HideInInspector]
 		public int hashPolice;
 
-		float policeShootDis;
+		public float policeShootDis;
 		float sqrReactDis;
 		float shootDis;
 		bool polFlash;
@@ -1129,6 +1129,8 @@ namespace MyTPS
 				sitNumber = sit;
 				// sit indexes carComponents.sitPoint and must be a valid seat for that car.
 				sitPoint = carComponents.sitPoint[sitNumber];
+				door = carComponents.doors[sitNumber].door;
+				handle = carComponents.doors[sitNumber].exit;
 				gettingOnCar = true;
 				gettingOnBike = false;
 
@@ -1158,6 +1160,8 @@ namespace MyTPS
 
 				m_VehicleControl = other.transform.root.GetComponent<VehicleControl>();
 				sitPoint = carComponents.sitPoint[1];
+				door = carComponents.doors[1].door;
+				handle = carComponents.doors[1].exit;
 				onTaxi = true;
 			}
 		}

@@ -85,7 +85,7 @@ namespace MyTPS
             }
 
             // 100 is a squared distance, so a dead zombie out of view despawns beyond 10 units.
-            if (sm && sm.states.isDead && myBody.isVisible == false && sqrM > 100)
+            if (sm && zai && sm.states.isDead && myBody.isVisible == false && sqrM > 100)
             { // i reduced the distance for better behaviour (100), the zombie die will despawn faster
 
                 zai.spawnPoint.createrCount -= 1;

@@ -31,10 +31,6 @@ namespace MyTPS
             Reset();
         }
 
-        /// <summary>
-        /// passenger must be assigned before each enable, because Deactivate clears it and
-        /// InitPassenger uses it.
-        /// </summary>
         void Reset()
         {
             passengerSeated = false;
@@ -107,8 +103,6 @@ namespace MyTPS
                 passenger.GetComponent<DestroyGameObject>().enabled = true;
                 // Removed so the character's later running or death no longer fails missions.
                 Destroy(passenger.GetComponent<Passenger>());
-                // MissionComplete runs Deactivate, which sets passenger to null, so every use of
-                // passenger must come before this line.
                 transform.parent.SendMessage("MissionComplete", distance);
                 playerCar.LongBrake();
             }
@@ -136,7 +130,6 @@ namespace MyTPS
             }
             // In every case, the character is handed over to DestroyGameObject.
             passenger.GetComponent<DestroyGameObject>().enabled = true;
-            passenger = null;
         }
     }
 }

@@ -44,7 +44,6 @@ namespace MyTPS
       // A transform already tracked is ignored, so adding it twice creates no second icon.
       if (this.objs.Contains(pol))
         return;
-      this.objs.Add(pol);
       GameObject gameObject = (GameObject) null;
       switch (id)
       {
@@ -66,6 +65,7 @@ namespace MyTPS
       }
       if (!((UnityEngine.Object) gameObject != (UnityEngine.Object) null))
         return;
+      this.objs.Add(pol);
       this.objsIcons.Add(gameObject.transform);
     }
 

@@ -169,10 +169,12 @@ namespace MyTPS
                 if(mission == false)
                 {
                     weapons[i].have = PlayerPrefs.GetInt("Weap" + weapons[i].ID.ToString(), 0) == 0 ? false : true;
+                    weapons[i].ammo = PlayerPrefs.GetInt("Ammo" + weapons[i].ID.ToString(), weapons[i].ammo);
                 }
                 else
                 {
                     weapons[i].have = PlayerPrefs.GetInt("M_Weap" + weapons[i].ID.ToString(), 0) == 0 ? false : true;
+                    weapons[i].ammo = PlayerPrefs.GetInt("M_Ammo" + weapons[i].ID.ToString(), weapons[i].ammo);
                 }
                 for (int j = 0; j < player.runtime.runtime_weapons.Count; j++)
                 {
@@ -576,7 +578,7 @@ namespace MyTPS
         IEnumerator TextMessageIE(float time, string text)
         {
             mes = true;
-            message.GetComponentInChildren<Text>().text = text;
+            message.GetComponentInChildren<Text>(true).text = text;
             message.SetActive(true);
             // One real-time frame passes after activation so the Animator is running before "Up"
             // is played.
@@ -884,6 +886,7 @@ namespace MyTPS
             FindObjectOfType<AnimationWeapon>().ReInit();
             Init(false, true);
             MinimapIcons();
+            CreateAI.inst.createZombie = true;
             if (AdsManager.Instance != null && noAD == false)
             {
                 ResetButtons.ResetBtns();

@@ -857,7 +857,7 @@ namespace MyTPS
         {
           if (isAI)
           {
-            if (hit.y >= transform.position.y + aiManager.headHeight)
+            if (aiManager && hit.y >= transform.position.y + aiManager.headHeight)
             {
               aiManager.head.SetActive(false);
               ObjectPooler.instance.SpawnFromPool("HeadShot", hit, transform.rotation);
@@ -983,7 +983,7 @@ namespace MyTPS
             GameManager.instance.ListScore(15);
           }
         }
-        if (isAI)
+        if (aiManager)
         {
           aiManager.ChangeAIState(ZombieState.onFire);
         }
@@ -994,7 +994,7 @@ namespace MyTPS
         yield return new WaitForSeconds(0.2f);
       }
       flameParticle.Stop();
-      if (isAI)
+      if (aiManager)
       {
         if (UnityEngine.Random.Range(0, 2) == 0)
         {
@@ -1026,7 +1026,7 @@ namespace MyTPS
 
       if (isAI)
       {
-        aiManager.AIDeath();
+        if (aiManager) aiManager.AIDeath(); else GetComponent<AIManager>().AIDeath(fromGG);
         if (deathEvent != null)
         {
           deathEvent(fromGG);
@@ -1076,7 +1076,7 @@ namespace MyTPS
         if (isAI)
         {
           PlayerManager.inst.ZombieUpdate();
-          aiManager.AIDeath();
+          if (aiManager) aiManager.AIDeath(); else GetComponent<AIManager>().AIDeath(fromGG);
           if (deathEvent != null)
           {
             deathEvent(fromGG);

@@ -60,7 +60,8 @@ namespace CnControls
         Vector2 value;
 
         void OnEnable() { CnInputManager.Register(this); }
-        void OnDisable() { CnInputManager.Unregister(this); PointerUpWithoutEvent(); }
+        // As the package does, hiding only unregisters: a stick held when hidden is still held when shown again.
+        void OnDisable() { CnInputManager.Unregister(this); }
 
         public void OnPointerDown(PointerEventData eventData)
         {
@@ -96,7 +97,8 @@ namespace CnControls
         int pressFrame = -1;
 
         void OnEnable() { CnInputManager.Register(this); }
-        void OnDisable() { CnInputManager.Unregister(this); Reset(); }
+        // Hiding only unregisters; the press stays until released (ResetButtons does it before an ad).
+        void OnDisable() { CnInputManager.Unregister(this); }
 
         public void OnPointerDown(PointerEventData eventData)
         {

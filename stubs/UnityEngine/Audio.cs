@@ -59,6 +59,8 @@ namespace UnityEngine
         {
             if (clip == null || !isActiveAndEnabled) return;
             Run r = R;
+            // As in Unity, Play on a paused source resumes it where it stopped.
+            if (r.playing && r.paused) { r.paused = false; return; }
             r.playing = true; r.paused = false; r.time = 0f; r.delay = Math.Max(0f, delay);
         }
         public void Stop() { Run r = R; r.playing = r.paused = false; r.time = 0f; }

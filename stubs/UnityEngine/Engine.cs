@@ -75,6 +75,7 @@ namespace UnityEngine
             objects.Clear(); destroyQueue.Clear(); scheduled.Clear();
             fixedAccumulator = 0f; pendingScene = -1; frameCount = 0;
             Time.Reset();
+            Application.quitRequested = false;
             SceneManager.ResetScene();
         }
 
@@ -156,8 +157,9 @@ namespace UnityEngine
                 if (g.activeInHierarchy) Deactivated(g);
                 foreach (Transform t in g.transform.children.ToArray()) DestroyNow(t.gameObject);
                 foreach (Component c in g.components.ToArray()) DestroyComponent(c);
-                g.transform.SetParent(null, false);
+                // Marked first, so leaving an inactive parent wakes nothing of a destroyed object.
                 g.destroyed = true;
+                g.transform.SetParent(null, false);
                 objects.Remove(g);
                 Cancel(g, null);
             }

@@ -82,7 +82,7 @@ namespace UnityEngine
 
     public static class Application
     {
-        public static bool quitRequested { get; private set; }
+        public static bool quitRequested { get; internal set; }
         public static bool isPlaying { get { return true; } }
         public static bool isEditor { get { return false; } }
         public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
@@ -158,7 +158,7 @@ namespace UnityEngine
 
     public static class QualitySettings
     {
-        public static string[] names { get; set; } = { "Low", "Medium", "High" };
+        public static string[] names { get; set; } = { "Very Low", "Low", "Medium", "High" };
         static int level = 2;
         public static int GetQualityLevel() { return level; }
         public static void SetQualityLevel(int index) { SetQualityLevel(index, true); }

@@ -147,7 +147,7 @@ namespace UnityEngine
         {
             Transform old = tr;
             n.go = this;
-            n.CopyFrom(old);
+            n.TakePlaceOf(old);
             components[components.IndexOf(old)] = n;
             tr = n;
             old.destroyed = true;

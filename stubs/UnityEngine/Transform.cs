@@ -18,6 +18,14 @@ namespace UnityEngine
         internal Transform() { }
 
         internal void CopyFrom(Transform o) { localPos = o.localPos; localRot = o.localRot; localScl = o.localScl; }
+        // Adding a RectTransform replaces the Transform in place: same pose, parent, sibling index and children.
+        internal void TakePlaceOf(Transform o)
+        {
+            CopyFrom(o);
+            if (o.parentT != null) { o.parentT.children[o.parentT.children.IndexOf(o)] = this; parentT = o.parentT; o.parentT = null; }
+            foreach (Transform c in o.children) { c.parentT = this; children.Add(c); }
+            o.children.Clear();
+        }
 
         public bool hasChanged { get; set; }
         public Vector3 localPosition { get { return localPos; } set { localPos = value; hasChanged = true; } }

@@ -1,0 +1,385 @@
+using System.Linq;
+using MyTPS.Example;
+using UnityEngine;
+using UnityEngine.Analytics;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+
+namespace MyTPS.Tests
+{
+    // Jobs 22 to 26: the city's gun shop and exit trigger, settings, pause and map menu, audio, minimap and arrow.
+    public class CityUiTests : GameTest
+    {
+        static void Near(Vector3 expected, Vector3 actual) { Assert.True((expected - actual).magnitude < 0.01f, expected + " != " + actual); }
+
+        static Transform Icon(Minimap map, string name) { return map.transform.Cast<Transform>().Single(t => t.name == name + "(Clone)"); }
+
+        [Fact]
+        public void MinimapIconsFollowTheirObjectsAndKeepToTheRim()
+        {
+            Minimap map = SceneBuilder.Wire(SceneBuilder.Add<Minimap>("minimap"));
+            map.player = SceneBuilder.Add<Transform>("player");
+            Transform enemy = SceneBuilder.Add<Transform>("zombie"), car = SceneBuilder.Add<Transform>("car"), stop = SceneBuilder.Add<Transform>("stop");
+            NavigationArrow nav = SceneBuilder.Wire(SceneBuilder.Add<NavigationArrow>("nav"));
+            nav.meter.AddComponent<Text>();
+            SceneBuilder.Activate();
+            map.player.position = new Vector3(5, 0, 5);
+            enemy.position = new Vector3(15, 1, 5);
+            car.position = new Vector3(105, 0, 5);
+            stop.position = new Vector3(5, 0, 205);
+
+            Minimap.inst.AddObject(enemy, 0);
+            Minimap.inst.AddObject(stop, 3);  // as StopPlace does: no icon for it
+            Minimap.inst.AddObject(car, 4);
+            Minimap.inst.AddObject(car, 4);
+            Engine.Frame();
+            Near(new Vector3(15, -90, 5), Icon(map, "enemyIcon").position);
+            Near(new Vector3(51, -80, 5), Icon(map, "carIcon").position);  // pinned 46 from the player's indicator
+            Assert.Equal(2, map.transform.Cast<Transform>().Count(t => t.name.EndsWith("(Clone)")));
+
+            Minimap.inst.ForBigMap(true);  // the big map draws every icon where it is, at scale 15
+            Near(new Vector3(105, -90, 5), Icon(map, "carIcon").position);
+            Assert.Equal(new Vector3(15, 15, 1.2f), Icon(map, "carIcon").localScale);
+            Minimap.inst.ForBigMap(false);
+            Assert.Equal(new Vector3(3.6f, 3.6f, 1.2f), map.playerIndicatorTransform.localScale);
+
+            Minimap.inst.RemoveObject(stop);
+            Minimap.inst.RemoveObject(enemy);
+            car.position = new Vector3(5, 0, 25);
+            Engine.Frame();
+            Assert.Equal(new[] { "carIcon(Clone)" }, map.transform.Cast<Transform>().Where(t => t.name.EndsWith("(Clone)")).Select(t => t.name));
+            Near(new Vector3(5, -90, 25), Icon(map, "carIcon").position);
+
+            // The arrow points the player to the base and tells the distance.
+            nav.arrow.position = new Vector3(5, 0, 5);
+            NavigationArrow.inst.RotateOnOff(car, true);
+            Engine.Frame();
+            Assert.Equal("20 m", nav.meter.GetComponent<Text>().text);
+            Near(Vector3.forward, nav.arrow.forward);
+            NavigationArrow.inst.RotateOnOff(null, false);
+            Engine.Frame();
+            Assert.False(nav.arrow.gameObject.activeSelf || nav.meter.activeSelf);
+
+            Minimap.inst.RemoveAll();
+            Engine.Frame();
+            Assert.Empty(map.transform.Cast<Transform>().Where(t => t.name.EndsWith("(Clone)")));
+        }
+
+        static void Click(GameObject button) { button.GetComponent<Button>().OnPointerClick(new PointerEventData(null)); }
+        static string Said(GunShop shop) { return shop.mesShop.GetComponent<Text>().text; }
+        static string BuyText(GunShop shop) { return shop.buttonBuy.GetComponentInChildren<Text>().text; }
+
+        static CityScene.Handles City(int money)
+        {
+            PlayerPrefs.SetInt("FirstPlay", 1);
+            PlayerPrefs.SetInt("money", money);
+            CityScene.Handles c = CityScene.Build();
+            Engine.Run(2);
+            return c;
+        }
+
+        [Fact]
+        public void GunShopSellsAWeaponAndArmour()
+        {
+            CityScene.Handles c = City(5000);
+            GunShop shop = c.gunShop;
+            shop.OnOffGunShop(true);
+            Assert.False(shop.minimap.activeSelf || shop.canvasUI.activeSelf);
+
+            shop.OnPanelItemsClick(0);
+            shop.OnItemShopClick(8);  // the sniper rifle costs more than the player has
+            Assert.Equal("6000", BuyText(shop));
+            Click(shop.buttonBuy);
+            Assert.Equal(5000, c.playerManager.money);
+
+            shop.OnItemShopClick(0);
+            Assert.Equal("Pistol", shop.itemName.text);
+            Assert.Equal(0.2f, shop.damageSlider.value);
+            Assert.Equal("500", BuyText(shop));
+            Click(shop.buttonBuy);
+            Assert.Equal(4500, c.playerManager.money);
+            Assert.Equal("4500", c.playerManager.moneyText.text);
+            Assert.Equal("Purchase Complete", Said(shop));
+            Assert.Equal("Has already", BuyText(shop));
+            RuntimeWeapon pistol = c.player.runtime.runtime_weapons.Single(w => w.w_actual.id == 1);
+            Assert.Equal(pistol.w_actual.magazineAmmo, pistol.curAmmo);
+            Engine.RunFor(1f);
+            Assert.Equal("4500", shop.money.text);
+
+            shop.OnPanelItemsClick(2);
+            shop.OnItemShopClick(14);
+            Assert.Equal("Armor", shop.panelInfo.GetComponentInChildren<Text>().text);
+            Click(shop.buttonBuy);
+            Assert.Equal(c.player.maxArmor, c.player.curArmor);
+            Assert.Equal(4000, c.playerManager.money);
+            Assert.Equal(4000, PlayerPrefs.GetInt("money"));  // saved
+
+            shop.OnOffGunShop(false);
+            Assert.True(shop.minimap.activeSelf && shop.canvasUI.activeSelf);
+        }
+
+        [Fact]
+        public void GunShopCapsUpgradesSwitchesClothesAndLeavesRealMoneyToTheStore()
+        {
+            CityScene.Handles c = City(20000);
+            GunShop shop = c.gunShop;
+            shop.OnOffGunShop(true);
+            shop.OnPanelItemsClick(2);
+            shop.OnItemShopClick(13);
+            Click(shop.buttonBuy);  // healing at full health is refused
+            Assert.Equal("Maximized", Said(shop));
+            Assert.Equal(20000, c.playerManager.money);
+            c.player.curHealth = 40;
+            Click(shop.buttonBuy);
+            Assert.Equal(100, c.player.curHealth);
+            Assert.Equal(19700, c.playerManager.money);
+
+            c.player.maxHealth = 190;
+            shop.OnItemShopClick(15);
+            Click(shop.buttonBuy);
+            Click(shop.buttonBuy);
+            Assert.Equal(200, c.player.maxHealth);
+            Assert.Equal("Maximized", Said(shop));
+            Assert.Equal(18700, c.playerManager.money);
+
+            shop.OnPanelItemsClick(3);
+            shop.OnItemShopClick(24);
+            Assert.Equal("3000", BuyText(shop));
+            Click(shop.buttonBuy);
+            Assert.Equal(15700, c.playerManager.money);
+            Assert.Equal("Get changed", BuyText(shop));
+            Assert.Equal(1, PlayerPrefs.GetInt("Cloth"));
+            Click(shop.buttonBuy);
+            Assert.Equal("Already wearing", Said(shop));
+            shop.OnItemShopClick(23);
+            Click(shop.buttonBuy);
+            Assert.Equal("Changed", Said(shop));
+            Assert.Equal(0, PlayerPrefs.GetInt("Cloth"));
+            shop.OnItemShopClick(24);
+            Assert.Equal("Get changed", BuyText(shop));  // bought once, worn again for free
+            Click(shop.buttonBuy);
+            Assert.Equal(1, PlayerPrefs.GetInt("Cloth"));
+            Assert.Equal(15700, c.playerManager.money);
+
+            // The real-money items show only their store buttons (GAPS 7).
+            shop.OnPanelItemsClick(4);
+            shop.OnItemShopClick(18);
+            Assert.False(shop.buttonBuy.activeSelf);
+            Assert.True(shop.btn5K.activeSelf);
+            SceneBuilder.Add<AdsManager>("Ads").market = Market.GooglePlay;
+            SceneBuilder.Activate();
+            shop.OnOffGunShop(true);  // on Google Play the shop opens on Unlock All
+            Assert.Equal("Unlock All", shop.itemName.text);
+            Assert.True(shop.btnAll.activeSelf);
+            Assert.False(shop.buttonBuy.activeSelf || shop.btn5K.activeSelf);
+            Assert.Equal(15700, c.playerManager.money);
+        }
+
+        [Fact]
+        public void SettingsApplySavedValuesAndSaveOrCancelChanges()
+        {
+            PlayerPrefs.SetFloat("Sens", 0.03f);
+            PlayerPrefs.SetInt("TrP", 12);
+            PlayerPrefs.SetInt("Graph", 2);
+            PlayerPrefs.SetFloat("SFX", -20);
+            CityScene.Handles c = City(0);
+            Settings set = c.settings;
+            MeshRenderer building = c.ground.transform.parent.GetComponentsInChildren<MeshRenderer>()[1];
+            Assert.Equal(0.03f, c.cameraHandler.rotateSpeed);
+            Assert.Equal(12, c.gameManager.maxZombie);
+            Assert.Equal(2, QualitySettings.GetQualityLevel());
+            Assert.Equal(UnityEngine.Rendering.ShadowCastingMode.On, building.shadowCastingMode);
+            Assert.True(set.mixer.GetFloat("SFX", out float sfx) && sfx == -20 && set.mixer.GetFloat("UI", out float ui) && ui == -20);
+            Assert.True(set.mixer.GetFloat("Music", out float music) && music == -5);
+
+            set.OpenSettings();
+            set.sens.value = 0.01f;
+            set.music.value = -30;
+            set.SFX.value = -40;
+            Assert.Equal(0.01f, c.cameraHandler.rotateSpeed);
+            Assert.Equal(0.01f, PlayerPrefs.GetFloat("Sens"));
+            Assert.True(set.mixer.GetFloat("Music", out music) && music == -30);
+            Assert.True(set.mixer.GetFloat("UI", out ui) && ui == -40 && set.mixer.GetFloat("SFX", out sfx) && sfx == -20);
+            set.SFXVolumeInGame();  // the game's own sounds take it when play resumes
+            Assert.True(set.mixer.GetFloat("SFX", out sfx) && sfx == -40);
+            set.humTraf.value = 4;
+            set.graph.value = 0;
+            Assert.Equal(12, c.gameManager.maxZombie);  // nothing applies before Save
+            set.Cancel();
+            Assert.False(set.settings.activeSelf);
+            Assert.Equal(12f, set.humTraf.value);
+            Assert.Equal(2, set.graph.value);
+
+            set.OpenSettings();
+            set.humTraf.value = 8;
+            set.graph.value = 1;
+            c.gameManager.currentZombie = 10;
+            set.SaveChange();
+            Assert.Equal(8, c.gameManager.maxZombie);
+            Assert.Equal(8, PlayerPrefs.GetInt("TrP"));
+            Assert.True(c.gameManager.needDestroyBody);  // 10 zombies are more than 8
+            Assert.Equal(1, QualitySettings.GetQualityLevel());
+            Assert.Equal(UnityEngine.Rendering.ShadowCastingMode.Off, building.shadowCastingMode);
+        }
+
+        [Fact]
+        public void PauseMenuShowsTheMapAndLeavesForTheMainMenu()
+        {
+            CityScene.Handles c = City(700);
+            GameMenu menu = c.gameMenu;
+            SceneBuilder.Add<SocialInstance>("Social");
+            SceneBuilder.Activate();
+            menu.MenuUp();
+            Assert.Equal(0f, Time.timeScale);
+            Assert.True(menu.menu_UI.activeSelf);
+            Assert.False(menu.bigCam.activeSelf);
+            Assert.True(c.settings.mixer.GetFloat("SFX", out float sfx) && sfx == -80);
+            Assert.Equal(new Vector3(3.6f, 3.6f, 1.2f), c.minimap.playerIndicatorTransform.localScale);
+            Assert.Single(Analytics.events, e => e.name == "map_button");
+
+            menu.CheckVideo();  // the free-money panel asks the network first; no video here
+            Engine.Frame();
+            Assert.True(menu.panelADFree.activeSelf);
+            Assert.Equal("No video. Try again later.", menu.textAD.text);
+            Assert.False(menu.watchBtn.activeSelf);
+            menu.CloseFreePanel();
+            Assert.Equal(0f, Time.timeScale);  // the map menu still holds the pause
+            menu.OpenAchiv();
+            menu.OpenLeadBoard();
+            Assert.Equal(new[] { "ShowAchievements", "ShowLeaderboards" }, SocialInstance.Instance.requests);
+            menu.MenuDown();
+            Assert.Equal(1f, Time.timeScale);
+            Assert.False(menu.menu_UI.activeSelf);
+            Assert.True(c.settings.mixer.GetFloat("SFX", out sfx) && sfx == -5);
+
+            menu.CheckVideo();
+            Engine.Frame();
+            Assert.Equal(0f, Time.timeScale);
+            menu.CloseFreePanel();
+            Assert.Equal(1f, Time.timeScale);
+            Assert.False(menu.panelADFree.activeSelf);
+
+            menu.MenuUp();
+            menu.OpenExitMenu(true);
+            Assert.True(menu.exitPanel.activeSelf && menu.exitBtn.activeSelf);
+            Assert.False(menu.menuBtn.activeSelf);
+            Assert.Equal("Exit", menu.textExit.text);
+            c.playerManager.money = 800;
+            Click(menu.exitBtn);
+            Assert.Equal(800, PlayerPrefs.GetInt("money"));
+            Assert.True(Application.quitRequested);
+            c.playerManager.money = 900;
+            menu.OpenExitMenu(false);  // to the main menu: saved, unpaused
+            Assert.Equal(900, PlayerPrefs.GetInt("money"));
+            Assert.Equal(1f, Time.timeScale);
+            Assert.Equal(1, UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex);
+        }
+
+        [Fact]
+        public void HiddenCarBroughtToTheBaseIsUnlockedAndTheMenuLoads()
+        {
+            CityScene.Handles c = City(300);
+            AdsManager ads = SceneBuilder.Add<AdsManager>("Ads");
+            SceneBuilder.Activate();
+            HideVehicle hidden = Object.FindObjectsOfType<HideVehicle>().Single(h => h.id == 2);
+            Engine.Run(5);
+
+            c.playerManager.money = 450;
+            hidden.transform.position = c.baseGate.transform.position;
+            Engine.Run(3);
+            Assert.Equal(1, PlayerPrefs.GetInt("CarHave2"));
+            Assert.Equal(450, PlayerPrefs.GetInt("money"));
+            Assert.True(c.playerManager.blackPanel.gameObject.activeSelf);
+            Engine.RunFor(1.5f);
+            Assert.Equal(0, UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex);
+            Engine.RunFor(0.6f);
+            Assert.Equal(1, UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex);
+            Assert.Empty(ads.shownAds);  // offline: no ad before the menu
+        }
+
+        [Fact]
+        public void AnAdAfterDeathReleasesTheHeldControls()
+        {
+            CityScene.Handles c = City(300);
+            AdsManager ads = SceneBuilder.Add<AdsManager>("Ads");
+            SceneBuilder.Activate();
+            c.fire.OnPointerDown(new PointerEventData(null));
+            Assert.True(CnControls.CnInputManager.GetButton("Fire"));
+            c.player.ExplosionHit(500, false);
+            Engine.RunFor(3.5f);
+            Assert.Equal(new[] { Location.Death }, ads.shownAds);
+            Assert.False(CnControls.CnInputManager.GetButton("Fire"));  // the fire button let go before the ad
+        }
+
+        static AudioManager Audio(int tracks)
+        {
+            AudioManager audio = SceneBuilder.Wire(SceneBuilder.Add<AudioManager>("audio"));
+            audio.musicClips = Enumerable.Range(0, tracks).Select(i => AudioClip.Create("track" + i, 44100, 1, 44100, false)).ToArray();
+            audio.clicks = SceneBuilder.Many<AudioClip>(2, "click", null);
+            audio.policeRadio = SceneBuilder.Many<AudioClip>(2, "radio", null);
+            audio.menuMus.clip = audio.menu;
+            audio.text.clip = audio.policeSiren.clip = audio.menu;
+            audio.menuMus.playOnAwake = audio.text.playOnAwake = audio.policeSiren.playOnAwake = false;
+            return audio;
+        }
+
+        [Fact]
+        public void PlaylistMovesOnAndMenuMusicFadesIn()
+        {
+            PlayerPrefs.SetInt("Mus", 1);
+            AudioManager audio = Audio(3);
+            SceneBuilder.Activate();
+
+            Engine.Frame();
+            Assert.Same(audio.musicClips[2], audio.music.clip);  // the track after the one remembered
+            Assert.True(audio.music.isPlaying);
+            Assert.Equal(2, PlayerPrefs.GetInt("Mus"));
+            Engine.RunFor(1.05f, 0.05f);
+            Assert.Same(audio.musicClips[0], audio.music.clip);  // wrapped round
+            Assert.Equal(0, PlayerPrefs.GetInt("Mus"));
+
+            Engine.RunFor(0.5f, 0.05f);
+            AudioManager.inst.PlayMenuMusic();
+            Assert.False(audio.music.isPlaying);
+            Assert.True(audio.menuMus.isPlaying && audio.menuMus.volume < 0.1f);
+            Engine.Run(50, 0.01f);
+            Assert.Equal(1f, audio.menuMus.volume);
+            Assert.Same(audio.musicClips[0], audio.music.clip);  // the playlist holds while the menu plays
+
+            AudioManager.inst.ExitMenu();
+            Assert.False(audio.menuMus.isPlaying);
+            Assert.True(audio.music.isPlaying && audio.music.time >= 0.45f);  // the track goes on where it stopped
+            Engine.Run(50, 0.001f);
+            Assert.Equal(1f, audio.music.volume);
+        }
+
+        [Fact]
+        public void SoundsGoToTheirSourcesAndAPlacedSoundEnds()
+        {
+            AudioManager audio = Audio(1);
+            SceneBuilder.Activate();
+            AudioManager.inst.Click();
+            Assert.Same(audio.clicks[0], audio.action.lastOneShot);
+            AudioManager.inst.PoliceTalk(1);
+            Assert.Same(audio.policeRadio[1], audio.action.lastOneShot);
+            AudioManager.inst.TextAudio(true);
+            Assert.True(audio.text.isPlaying);
+            AudioManager.inst.TextAudio(false);
+            Assert.False(audio.text.isPlaying);
+            AudioManager.inst.SirenSound(true);
+            Engine.RunFor(0.5f, 0.05f);
+            AudioManager.inst.SirenSound(true);  // a siren already on is not restarted
+            Assert.True(audio.policeSiren.isPlaying && audio.policeSiren.time >= 0.45f);
+            AudioManager.inst.SirenSound(false);
+            Assert.False(audio.policeSiren.isPlaying);
+
+            AudioClip crash = AudioClip.Create("crash", 22050, 1, 44100, false);
+            AudioManager.inst.InstSource(crash, new Vector3(3, 0, 4));
+            AudioSource placed = Object.FindObjectsOfType<AudioSource>().Single(s => s.transform.position == new Vector3(3, 0, 4));
+            Assert.True(placed.isPlaying);
+            Engine.RunFor(0.55f, 0.05f);
+            Assert.True(placed == null);
+        }
+    }
+}

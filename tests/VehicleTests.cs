@@ -1,0 +1,386 @@
+using System.Linq;
+using CnControls;
+using MyTPS.Example;
+using UnityEngine;
+using UnityEngine.Analytics;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+
+namespace MyTPS.Tests
+{
+    // Jobs 14 to 16: cars, the tank and the helicopter's height, in the city scene.
+    public class VehicleTests : GameTest
+    {
+        // The city without the intro: the player on foot beside the cars, all owned but car 1 when
+        // hidden is set.
+        static CityScene.Handles City(bool hidden = false)
+        {
+            PlayerPrefs.SetInt("FirstPlay", 1);
+            for (int i = hidden ? 2 : 1; i < CityScene.CarCount; i++) PlayerPrefs.SetInt("CarHave" + i, 1);
+            Analytics.events.Clear();
+            CityScene.Handles c = CityScene.Build();
+            Engine.Run(5);
+            return c;
+        }
+
+        static AIVehicle Car(int id) { return Object.FindObjectsOfType<AIVehicle>().Single(a => a.name == "Car " + id + "(Clone)"); }
+
+        static T Find<T>(string name) where T : Component { return GameObject.Find(name).GetComponent<T>(); }
+
+        static void Click(Button b)
+        {
+            Assert.True(b.gameObject.activeInHierarchy, b.name + " is not on screen");
+            b.OnPointerClick(new PointerEventData(EventSystem.current));
+        }
+
+        static void Push(SimpleJoystick j, float x, float y)
+        {
+            j.OnPointerDown(new PointerEventData(null) { position = Vector2.zero });
+            j.OnDrag(new PointerEventData(null) { position = new Vector2(x, y) * j.MovementRange });
+        }
+
+        static void Until(System.Func<bool> done) { for (int i = 0; i < 600 && !done(); i++) Engine.Frame(); }
+
+        static T Trigger<T>(string name, Vector3 position, Vector3 size) where T : Component
+        {
+            T t = SceneBuilder.Add<T>(name);
+            Box(t.gameObject, Vector3.zero, size, true);
+            t.transform.position = position;
+            return t;
+        }
+
+        // Job 14: beside a car the get-in button seats the player behind the opening door, the
+        // pedals drive, the HUD shows speed, gear and RPM, the handbrake stops the car and the out
+        // button lets the player out at the door.
+        [Fact]
+        public void ACarIsEnteredDrivenAndLeft()
+        {
+            CityScene.Handles c = City();
+            GameManager gm = c.gameManager;
+            AIVehicle car = Car(0);
+            VehicleControl vc = car.GetComponent<VehicleControl>();
+            CarComponents cc = car.GetComponent<CarComponents>();
+            bool? inCar = null;
+            c.drive.inOutEvent += b => inCar = b;
+            Assert.False(gm.getInVehicle.activeSelf);
+            c.player.transform.position = car.transform.position + Vector3.left * 2.5f;
+            Engine.Run(3);
+
+            Click(c.getInCar);
+            Engine.Run(2);
+            Assert.True(c.drive.gettingIntoOut && vc.carSounds.openDoor.isPlaying);
+            Assert.Same(cc.sitPoint[0], c.player.transform.parent);
+            Assert.True(c.player.curState == CharState.car && car.vehicleStatus == VehicleStatus.Player && inCar == true);
+            Assert.True(gm.Car_UI.activeSelf && !gm.TPS_UI.activeSelf && c.vehicleCamera.target == car.transform);
+            Engine.RunFor(1f);
+            Assert.True(!c.drive.gettingIntoOut && vc.carSounds.closeDoor.isPlaying);
+
+            gm.VehicleAccelForward(1);  // 8 m/s more each second: 16 m/s (58 km/h) in 2 s, second gear
+            Engine.RunFor(2f);
+            Assert.InRange(int.Parse(gm.speedText.text), 56, 59);
+            Assert.True(gm.gearText.text == "2" && gm.gearText.color == Color.green);
+            Assert.InRange(gm.tachometerNeedle.rectTransform.eulerAngles.z, 350f, 360f);  // ~3600 RPM
+            gm.VehicleAccelForward(0);
+            gm.VehicleHandBrake(true);
+            Engine.RunFor(1.5f);
+            Assert.True(gm.speedText.text == "0" && gm.gearText.text == "N");
+            Assert.Equal(135f, gm.tachometerNeedle.rectTransform.eulerAngles.z, 2);  // idle 800 RPM
+            gm.VehicleHandBrake(false);
+
+            Click(c.getOutCar);
+            Engine.RunFor(1.1f);
+            Assert.True(c.player.curState == CharState.normal && c.player.transform.parent == null && car.vehicleStatus == VehicleStatus.EmptyOn);
+            Assert.True(Vector3.Distance(cc.doors[0].exit.position, c.player.transform.position) < 0.01f);
+            Assert.True(!gm.Car_UI.activeSelf && gm.TPS_UI.activeSelf && inCar == false);
+        }
+
+        // Job 14: driving a hidden car finds it; the gate on the way opens for it and shuts behind
+        // it, a lamp post breaks, and the base's exit unlocks the car.
+        [Fact]
+        public void AHiddenCarIsFoundAndUnlockedAtTheBase()
+        {
+            CityScene.Handles c = City(true);
+            AIVehicle car = Car(1);
+            Vector3 at = car.transform.position;
+            Animator gate = SceneBuilder.Add<Animator>("Gate Door");
+            Trigger<TriggerGate>("Gate", at + Vector3.forward * 12, new Vector3(8, 4, 1)).door = gate;
+            DestrObj lamp = SceneBuilder.Add<DestrObj>("Lamp");
+            lamp.transform.position = at + Vector3.forward * 20;
+            lamp.gameObject.AddComponent<SphereCollider>().isTrigger = true;
+            lamp.gameObject.AddComponent<Rigidbody>().isKinematic = true;
+            lamp.gameObject.AddComponent<DestroyGameObject>().enabled = false;
+            lamp.obj = "Hit";
+            lamp.up = true;
+            Trigger<TriggerMenu>("Base Exit", at + Vector3.forward * 40, new Vector3(8, 4, 1));
+            SceneBuilder.Activate();
+            c.playerManager.message.SetActive(true);  // TextMessage reads its text from an active message
+
+            c.drive.FastIn(DriveVehicle.Vehicle.Car, car.gameObject);
+            Engine.Run(2);
+            Assert.Equal("Return the car to the Base", c.playerManager.message.GetComponentInChildren<Text>().text);
+            Assert.Contains(Analytics.events, e => e.name == "Found_F150");
+            Assert.True(c.arrow.arrow.gameObject.activeSelf);
+
+            c.gameManager.VehicleAccelForward(1);
+            Until(() => car.transform.position.z > at.z + 14);
+            Assert.True(gate.GetBool("up"));
+            Until(() => car.transform.position.z > at.z + 24);
+            Assert.False(gate.GetBool("up"));
+            Assert.True(!lamp.GetComponent<Rigidbody>().isKinematic && !lamp.GetComponent<SphereCollider>().enabled && lamp.GetComponent<DestroyGameObject>().enabled);
+            Assert.Contains(c.pooler.GetComponentsInChildren<ParticleSystem>(), p => p.name == "Hit(Clone)" && p.transform.position == at + new Vector3(0, 1, 20));
+            Assert.Equal(0, PlayerPrefs.GetInt("CarHave1", 0));
+            Until(() => car.transform.position.z > at.z + 38);
+            Assert.Equal(1, PlayerPrefs.GetInt("CarHave1", 0));
+        }
+
+        // Job 14: a car driven into water is wrecked and the driver dies in it; one rolling in while
+        // the player is getting in is wrecked with the player pulled out alive.
+        [Fact]
+        public void WaterWrecksACar()
+        {
+            CityScene.Handles c = City();
+            AIVehicle first = Car(0), second = Car(2);
+            Trigger<Water>("Lake", new Vector3(12, 0, 30), new Vector3(30, 4, 10));
+            SceneBuilder.Activate();
+
+            c.player.transform.position = first.transform.position + Vector3.left * 2.5f;
+            Engine.Run(3);
+            Click(c.getInCar);
+            Engine.Run(2);
+            first.transform.position = new Vector3(6, 0, 30);
+            Engine.Run(2);
+            Assert.True(first.dead && first.vehicleStatus == VehicleStatus.EmptyOff);
+            Assert.True(!c.player.states.isDead && c.player.curState == CharState.normal && c.player.transform.parent == null);
+
+            c.drive.FastIn(DriveVehicle.Vehicle.Car, second.gameObject);
+            c.gameManager.VehicleAccelForward(1);
+            Engine.RunFor(3f);
+            Assert.True(second.dead && c.player.states.isDead);
+            Assert.True(c.player.curState == CharState.normal && c.player.transform.parent == null);
+            Assert.False(c.gameManager.Car_UI.activeSelf || c.gameManager.TPS_UI.activeSelf);
+            Assert.Contains(Analytics.events, e => e.name == "death_in_car");
+        }
+
+        // Rules of the car: a request with no free car near is dropped, an AI-driven car is not
+        // offered; the back pedal reverses (R), ShortBrake holds the car a second and LongBrake
+        // until the player leaves.
+        [Fact]
+        public void OnlyAFreeCarIsTakenAndTheBrakesHold()
+        {
+            CityScene.Handles c = City();
+            GameManager gm = c.gameManager;
+            AIVehicle car = Car(0);
+            VehicleControl vc = car.GetComponent<VehicleControl>();
+            gm.GetInOut(0);
+            Engine.Run(2);
+            Assert.False(GameManager.driving);
+            car.vehicleStatus = VehicleStatus.AI;
+            c.player.transform.position = car.transform.position + Vector3.left * 2.5f;
+            Engine.Run(3);
+            Assert.False(gm.getInVehicle.activeSelf || c.player.curState == CharState.car);
+
+            car.vehicleStatus = VehicleStatus.EmptyOn;
+            c.drive.FastIn(DriveVehicle.Vehicle.Car, car.gameObject);
+            gm.VehicleAccelBack(1);
+            Engine.RunFor(1f);
+            Assert.True(gm.gearText.text == "R" && gm.gearText.color == Color.red);
+            gm.VehicleAccelBack(0);
+            gm.VehicleAccelForward(1);
+            Engine.RunFor(2f);
+            vc.ShortBrake();
+            Engine.RunFor(0.9f);
+            Assert.Equal(0f, car.vehicleSpeed, 1);
+            Engine.RunFor(0.5f);
+            Assert.True(car.vehicleSpeed > 5);
+            vc.LongBrake();
+            Engine.RunFor(2f);
+            Assert.Equal(0f, car.vehicleSpeed, 1);
+            c.drive.FastOut();
+            Engine.Run(2);
+            Assert.False(vc.stopCar);
+        }
+
+        // Job 14: the map border holds a car inside the map, and the police light flashes blue
+        // against red with its siren while switched on.
+        [Fact]
+        public void TheMapBorderHoldsACarAndThePoliceLightFlashes()
+        {
+            Rigidbody car = SceneBuilder.Add<Rigidbody>("Car");
+            car.useGravity = false;
+            SceneBuilder.Add<BoxCollider>("Body", car.transform);
+            car.transform.position = new Vector3(1510, 0, 0);
+            Trigger<MapBlock>("Border", new Vector3(1520, 0, 0), new Vector3(40, 10, 40)).X = true;
+            PoliceLight light = SceneBuilder.Wire(SceneBuilder.Add<PoliceLight>("Police Light"));
+            AudioSource siren = light.gameObject.AddComponent<AudioSource>();
+            siren.clip = AudioClip.Create("Siren", 441000, 1, 44100, false);
+            SceneBuilder.Activate();
+            Engine.Run(3);
+            Assert.Equal(new Vector3(1500, 0, 0), car.transform.position);
+
+            Assert.Equal(0f, light.blue.brightness);
+            light.LightOnOff();
+            Assert.True(siren.isPlaying);
+            bool fell = false, rose = false;  // blue fades from 0.9 below 0.1 and back above 0.6
+            for (int i = 0; i < 30; i++)
+            {
+                Engine.Frame();
+                fell |= light.blue.brightness < 0.1f;
+                rose |= fell && light.blue.brightness > 0.6f;
+                Assert.Equal(0.7f, light.blue.brightness + light.red.brightness, 3);
+            }
+            Assert.True(fell && rose);
+            light.LightOnOff();
+            Assert.False(siren.isPlaying);
+            Assert.True(light.blue.brightness == 0 && light.red.brightness == 0);
+        }
+
+        // Job 15: the tank is boarded with its own button; the sticks drive it and turn the turret,
+        // a press switches the launcher once, its rocket wrecks a car, and hits smoke and then wreck
+        // the tank with the driver inside.
+        [Fact]
+        public void TheTankDrivesFiresAndIsWrecked()
+        {
+            CityScene.Handles c = City();
+            GameManager gm = c.gameManager;
+            AIVehicle target = Car(2);
+            target.gameObject.layer = 14;  // the vehicles' layer explosions search
+            Tank tank = TankAt(target.transform.position + new Vector3(-1, 0, -40));  // aims 1 m left: the turret will turn 2 degrees
+            SceneBuilder.Activate();
+            c.player.transform.position = tank.transform.position + Vector3.left * 2.5f;
+            Engine.Run(3);
+            Assert.False(gm.getInVehicle.activeSelf);
+            Click(gm.getInTank.GetComponent<Button>());
+            Engine.RunFor(1.1f);
+            Assert.Same(tank.sitPoint, c.player.transform.parent);
+            Assert.True(gm.Tank_UI.activeSelf && !gm.TPS_UI.activeSelf && tank.DriveVehicle == c.drive);
+
+            Vector3 from = tank.transform.position;
+            Push(Find<SimpleJoystick>("Tank Move Joystick"), 0, 1);
+            Push(gm.jskFire, 1, 0);
+            Engine.RunFor(1f);
+            Find<SimpleJoystick>("Tank Move Joystick").OnPointerUp(null);
+            gm.jskFire.OnPointerUp(null);
+            Assert.InRange((tank.transform.position - from).z, 4.9f, 5.1f);  // 5 m/s
+            Assert.InRange(tank.Turret.transform.localEulerAngles.y, 1.9f, 2.1f);  // a tenth of the stick at 20 degrees/s
+
+            SimpleButton switchGun = Find<SimpleButton>("SwitchGunTank Button"), fire = Find<SimpleButton>("FireTank Button");
+            switchGun.OnPointerDown(null);  // held four frames: one switch
+            Engine.Run(4);
+            switchGun.OnPointerUp(null);
+            Assert.True(tank.CurrentWeapon == 1 && !tank.WeaponLists[0].OnActive && tank.WeaponLists[1].OnActive);
+            fire.OnPointerDown(null);
+            Engine.Run(2);
+            fire.OnPointerUp(null);
+            Engine.RunFor(1f);
+            Assert.True(target.dead);
+
+            VehicleHit hit = tank.GetComponent<VehicleHit>();
+            GameObject wreck = tank.destrBody;
+            hit.HitVehicle(4000);
+            hit.HitVehicle(4000);
+            Assert.True(!wreck.activeSelf && tank.smokeParticle.activeSelf);  // 2000 of 10000 left
+            hit.HitVehicle(4000);
+            Engine.Run(1);
+            Assert.True(tank == null && wreck.activeSelf && wreck.transform.parent == null);
+            Assert.Same(wreck.transform, c.player.transform.parent);
+            Assert.True(c.player.states.isDead && !gm.Tank_UI.activeSelf && !c.vehicleCamera.enabled && c.cameraHandler.enabled);
+        }
+
+        // Job 16: in the helicopter the HUD shows the out-of-helicopter button and, as the gas
+        // pedal climbs, its height above 30 on the slider and the text.
+        [Fact]
+        public void TheHudShowsTheHelicoptersHeight()
+        {
+            CityScene.Handles c = City();
+            GameManager gm = c.gameManager;
+            AIVehicle heli = HelicopterAt(new Vector3(-20, 30, 0));
+            SceneBuilder.Activate();
+            c.player.transform.position = heli.transform.position + Vector3.left * 2.5f;
+            Engine.Run(3);
+            Click(c.getInCar);
+            Engine.RunFor(1.1f);
+            Assert.True(GameManager.helicFlying && gm.outHeli.activeSelf && !gm.outVeh.activeSelf && !gm.nitro.activeSelf);
+            gm.VehicleAccelForward(1);  // climbs 6 m/s
+            Engine.RunFor(1f);
+            float height = heli.transform.position.y - 30;
+            Assert.InRange(height, 5.5f, 6.5f);
+            Assert.Equal(height, gm.heightSlider.value, 3);
+            Assert.Equal(((int)height).ToString(), gm.heightText.text);
+        }
+
+        // A vehicle's root as a scene holds it: tagged Vehicle, its body and the get-in zone.
+        static GameObject Vehicle(string name, Vector3 at, Vector3 size)
+        {
+            GameObject go = SceneBuilder.Obj(name);
+            go.tag = "Vehicle";
+            go.transform.position = at;
+            go.AddComponent<Rigidbody>().mass = 3000;
+            Box(go, new Vector3(0, size.y / 2, 0), size, false);
+            Box(SceneBuilder.Obj("Get In Zone", go.transform), Vector3.zero, size + new Vector3(3, 1, 2), true);
+            return go;
+        }
+
+        static BoxCollider Box(GameObject g, Vector3 center, Vector3 size, bool trigger)
+        {
+            BoxCollider b = g.AddComponent<BoxCollider>();
+            b.center = center; b.size = size; b.isTrigger = trigger;
+            return b;
+        }
+
+        // The tank on the vehicles' layer: turret, gun with two launchers at the muzzle, seat, exit,
+        // wreck and smoke; beside it the tank controller and a pooler with rockets and effects.
+        static Tank TankAt(Vector3 at)
+        {
+            GameObject go = Vehicle("Tank", at, new Vector3(3, 1.2f, 6));
+            go.layer = 14;
+            go.AddComponent<AudioSource>();
+            Tank tank = go.AddComponent<Tank>();
+            go.AddComponent<VehicleHit>();
+            tank.Turret = SceneBuilder.Obj("Turret", go.transform);
+            tank.Turret.transform.localPosition = Vector3.up;
+            tank.MainGun = SceneBuilder.Obj("Gun", tank.Turret.transform);
+            tank.MainGun.transform.localPosition = Vector3.forward;
+            tank.WeaponLists = new WeaponLauncher[2];
+            for (int i = 0; i < 2; i++)
+            {
+                WeaponLauncher wl = tank.WeaponLists[i] = SceneBuilder.Add<WeaponLauncher>("Launcher " + i, tank.MainGun.transform);
+                wl.transform.localPosition = new Vector3(0, 0, 3.5f);
+                wl.gameObject.AddComponent<AudioSource>();
+                wl.SoundGun = SceneBuilder.Many<AudioClip>(1, "Gun ", null);
+            }
+            tank.sitPoint = SceneBuilder.Obj("Seat", go.transform).transform;
+            tank.exitPoint = SceneBuilder.Obj("Exit", go.transform).transform;
+            tank.destrBody = SceneBuilder.Inactive(SceneBuilder.Obj("Wreck", go.transform));
+            tank.destrBody.AddComponent<Rigidbody>();
+            tank.smokeParticle = SceneBuilder.Inactive(SceneBuilder.Obj("Smoke", go.transform));
+
+            SceneBuilder.Add<TankController>("Tank Controller");
+            ObjectPooler pooler = SceneBuilder.Add<ObjectPooler>("Tank Pooler");
+            pooler.poolTransform = pooler.transform;
+            foreach (string tag in new[] { "TankRocket", "Muzzle", "Expl" })
+            {
+                GameObject fx = SceneBuilder.Prefab(tag);
+                fx.AddComponent<ParticleSystem>();
+                pooler.pools.Add(new Pool { prefab = fx, tag = tag, exampleSize = 3 });
+            }
+            GameObject rocket = pooler.pools[0].prefab;
+            rocket.AddComponent<Rigidbody>();
+            rocket.AddComponent<SphereCollider>().radius = 0.2f;
+            rocket.AddComponent<MoverBullet>();
+            return tank;
+        }
+
+        // A helicopter (AIVehicle, CarComponents with one seat, HelicopterController) on a pad.
+        static AIVehicle HelicopterAt(Vector3 at)
+        {
+            Box(SceneBuilder.Obj("Helipad"), at + Vector3.down * 0.5f, new Vector3(12, 1, 12), false);
+            GameObject go = Vehicle("Helicopter", at, new Vector3(2.5f, 2.5f, 8));
+            CarComponents cc = go.AddComponent<CarComponents>();
+            cc.sitPoint = new[] { SceneBuilder.Obj("Seat", go.transform).transform };
+            cc.doors = new Door[0];
+            go.AddComponent<HelicopterController>();
+            return go.AddComponent<AIVehicle>();
+        }
+    }
+}

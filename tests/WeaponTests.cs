@@ -1,0 +1,186 @@
+using System.Linq;
+using MyTPS.Example;
+using UnityEngine;
+using UnityEngine.AI;
+using UnityEngine.UI;
+using Xunit;
+using static MyTPS.Tests.PlayerTests;
+
+namespace MyTPS.Tests
+{
+    // Job 11: the weapon wheel and the weapons, fired with the HUD's Fire button.
+    public class WeaponTests : GameTest
+    {
+        // A car on the vehicles' layer 14.
+        static AIVehicle Car(CityScene.Handles c, Vector3 at)
+        {
+            GameObject car = Object.Instantiate(c.carPrefabs[1], at, Quaternion.identity);
+            foreach (Transform t in car.GetComponentsInChildren<Transform>(true)) t.gameObject.layer = 14;
+            return car.GetComponent<AIVehicle>();
+        }
+
+        static void Equip(CityScene.Handles c, int id)
+        {
+            c.weaponButtons.Single(b => b.weaponID == id).GetComponent<Button>().onClick.Invoke();
+            Engine.RunFor(0.4f, F);
+        }
+
+        [Fact]
+        public void WheelEquipsAndFireShootsPunchesBurnsAndThrows()
+        {
+            var c = City(1, 1, 19, 17);
+            var p = c.player;
+            AmmoMelee hud = c.weaponWheel.transform.parent.GetComponentInChildren<AmmoMelee>();
+            Text ammo = c.playerManager.ammoText;
+            AIVehicle car = Car(c, new Vector3(0.5f, 0, 4));
+            Drag(c.lookTouchpad, 0, -30);  // looks down onto the car
+
+            // The fist: no ammo on the HUD, Fire punches.
+            c.fire.OnPointerDown(O);
+            Engine.Frame(F);
+            c.fire.OnPointerUp(O);
+            Assert.True(p.anim.GetBool("punch"));
+            Assert.Equal(("", Color.clear), (ammo.text, hud.curAmmo.color));
+
+            AnimationWeapon wheel = c.weaponWheel;
+            wheel.WeaponType(true);
+            wheel.Pistols();
+            Assert.True(wheel.animator.GetBool("WT") && wheel.animator.GetBool("PP"));
+            Equip(c, 1);
+            Assert.False(wheel.animator.GetBool("WT"));
+            Assert.Same(c.weaponButtons.Single(b => b.weaponID == 1).sprite, wheel.GetComponent<Image>().sprite);
+            Assert.True(p.curWeapon.m_instance.activeInHierarchy && p.curWeapon.m_instance.transform.parent.name == "RightHand");
+            Assert.Equal(("12/12", Color.white), (ammo.text, hud.curAmmo.color));
+
+            // The pistol: a round, the muzzle, a hit on the car, the crosshair opens.
+            c.fire.OnPointerDown(O);
+            Engine.Frame(F);
+            Assert.Equal("11/12", ammo.text);
+            Assert.InRange(car.health, 975, 985);
+            Assert.True(p.curWeapon.w_hook.particles[0].isPlaying);
+            Assert.Contains(c.pooler.poolDictionaty["Hit"], h => h.activeSelf);
+            Assert.Equal(45f, c.input.crosshair.targetSpread.value.x, 0);
+            c.fire.OnPointerUp(O);
+            Engine.RunFor(1, F);
+            Assert.InRange(c.input.crosshair.targetSpread.value.x, 40, 43);  // falls back toward rest
+
+            // The flamethrower burns what it touches.
+            Equip(c, 19);
+            ParticleSystem flame = p.curWeapon.m_instance.GetComponentInChildren<ParticleSystem>();
+            c.fire.OnPointerDown(O);
+            Engine.Run(4, 0.06f);  // a shot of fuel each 0.05 s
+            Assert.True(flame.isPlaying);
+            Assert.Equal("96/100", ammo.text);
+            float hp = car.health;
+            flame.SendMessage("OnParticleCollision", car.gameObject);
+            Assert.Equal(hp - 8, car.health);
+            c.fire.OnPointerUp(O);
+            Engine.Frame(F);
+            Assert.False(flame.isPlaying);
+
+            // The grenade, aimed along its path, blows the car up.
+            Drag(c.lookTouchpad, 0, 30);
+            Equip(c, 17);
+            Vector3 cam = c.mainCamera.transform.localPosition;
+            c.fire.OnPointerDown(O);
+            Engine.Frame(F);
+            Assert.True(Object.FindObjectOfType<PathPreview>().pointCount > 2);
+            Engine.RunFor(0.6f, F);
+            c.fire.OnPointerUp(O);
+            Assert.True(car.dead);
+            Assert.NotEqual(cam, c.mainCamera.transform.localPosition);  // the blast shakes the camera
+        }
+
+        [Fact]
+        public void GunKeepsItsRateAndReloadsAnEmptyMagazine()
+        {
+            var c = City(1, 1);
+            var p = c.player;
+            Equip(c, 1);
+            p.curWeapon.curAmmo = 2;
+            c.fire.OnPointerDown(O);
+            Engine.Frame(0.08f);
+            Assert.Equal(1, p.curWeapon.curAmmo);
+            Engine.Run(3, 0.08f);
+            Assert.Equal(1, p.curWeapon.curAmmo);  // 0.3 s between pistol shots
+            Engine.Frame(0.08f);
+            Assert.Equal(0, p.curWeapon.curAmmo);
+            Engine.Frame(0.08f);
+            Assert.Equal(12, p.curWeapon.curAmmo);  // the empty magazine reloads instead of firing
+            Assert.True(p.states.isInteracting);
+            Engine.Run(18, 0.08f);
+            Assert.Equal(12, p.curWeapon.curAmmo);  // no shot while the reload plays
+            Engine.Run(2, 0.08f);
+            Assert.Equal(11, p.curWeapon.curAmmo);
+        }
+
+        // Zombies from the city's pool, started as CreateAI does.
+        static StatesManager[] Zombies(CityScene.Handles c, params Vector3[] at)
+        {
+            GameObject z = SceneBuilder.Prefab("Zombie");
+            z.layer = 9;
+            CapsuleCollider cc = z.AddComponent<CapsuleCollider>();
+            cc.center = Vector3.up * 0.9f; cc.height = 1.8f; cc.radius = 0.3f;
+            z.AddComponent<Rigidbody>(); z.AddComponent<AudioSource>(); z.AddComponent<NavMeshAgent>();
+            StatesManager sm = z.AddComponent<StatesManager>();
+            sm.isAI = true; sm.r_manager = c.resources;
+            SceneBuilder.Add<ParticleSystem>("Fire", z.transform);
+            GameObject model = SceneBuilder.Obj("Model", z.transform);
+            sm.anim = model.AddComponent<Animator>(); sm.activeModel = model;
+            sm.pelColPos = SceneBuilder.Obj("Hips", model.transform).transform;
+            SceneBuilder.Add<SpriteRenderer>("Sprites", z.transform);
+            sm.root = SceneBuilder.Obj("Root", z.transform);
+            sm.hitAudio = sm.deathAudio = SceneBuilder.Many<AudioClip>(1, "Clip", null);
+            DestroyGameObject dgo = z.AddComponent<DestroyGameObject>();
+            dgo.myRoot = z; dgo.human = true;
+            dgo.myBody = SceneBuilder.Add<SkinnedMeshRenderer>("Body", model.transform);
+            ZombieAI ai = z.AddComponent<ZombieAI>();
+            ai.head = SceneBuilder.Obj("Head", model.transform);
+            ai.headHeight = 1.5f;
+            GameObject meat = SceneBuilder.Prefab("Meat");
+            meat.AddComponent<DestroyGameObject>().meats = true;
+            meat.AddComponent<MeatPosition>(); meat.AddComponent<AudioSource>();
+
+            PoolerForAI pool = SceneBuilder.Add<PoolerForAI>("PoolerForAI");
+            pool.navmeshPoint = pool.transform;
+            pool.zombies = new[] { z }; pool.amountH = at.Length;
+            pool.meats = new[] { meat }; pool.amountM = 1;
+            var zone = new Sector { go = SceneBuilder.Add<GizmoObject>("Zone"), radius = 5, height = 2 };
+            SceneBuilder.Activate();
+            return at.Select(pos =>
+            {
+                GameObject g = pool.TakeFromPool(PoolObjs.zombies, pos, Quaternion.identity);
+                g.GetComponent<ZombieAI>().Init(zone);
+                c.createAI.zombieList.Add(g.transform);
+                return g.GetComponent<StatesManager>();
+            }).ToArray();
+        }
+
+        [Fact]
+        public void GrenadeHurtsWhatLiesWithinItsRadiusAndHeadshotsPayMore()
+        {
+            var c = City(1);
+            AIVehicle near = Car(c, new Vector3(20, 0, 20)), far = Car(c, new Vector3(20, 0, 30));
+            StatesManager[] z = Zombies(c, new Vector3(24, 0, 20), new Vector3(28, 0, 20), new Vector3(28, 0, 16));
+            Engine.Frame(F);
+
+            GameObject g = ObjectPooler.instance.SpawnFromPool("Grenade", new Vector3(20, 2.5f, 20), Quaternion.identity);
+            g.GetComponent<Bullet>().Fly(g.transform.position, Vector3.zero);  // dropped onto the near car's roof
+            Engine.RunFor(0.6f, F);
+            Assert.True(near.dead);
+            Assert.Equal(1000f, far.health);  // 10 away, past the radius of 6
+            Assert.Equal(new[] { true, false, false }, z.Select(s => s.states.isDead));  // 4, 8 away
+            Assert.Equal(new[] { z[1].transform, z[2].transform }, c.createAI.zombieList);  // turned to meat
+            Assert.Equal(15, c.playerManager.money);
+
+            var shot = new RuntimeWeapon { w_actual = ScriptableObject.CreateInstance<Weapon>() };
+            shot.w_actual.damage = 150;
+            z[1].GetHit(shot, true, z[1].transform.position + Vector3.up * 1.6f);
+            z[2].GetHit(shot, true, z[2].transform.position + Vector3.up * 1.4f);
+            Engine.Run(3, F);
+            Assert.Equal(new[] { false, true }, z.Skip(1).Select(s => s.GetComponent<ZombieAI>().head.activeSelf));
+            Assert.Equal(15 + 25 + 15, c.playerManager.money);
+            Assert.Equal("3", c.playerManager.zombieText.text);
+        }
+    }
+}
