@@ -96,13 +96,13 @@ namespace MyTPS.Tests
         }
 
         // Job 14: driving a hidden car finds it; the gate on the way opens for it and shuts behind
-        // it, a lamp post breaks, and the base's exit unlocks the car.
+        // it, a lamp post breaks, and the base's gate unlocks the car.
         [Fact]
         public void AHiddenCarIsFoundAndUnlockedAtTheBase()
         {
             CityScene.Handles c = City(true);
             AIVehicle car = Car(1);
-            Vector3 at = car.transform.position;
+            Vector3 at = car.transform.position = c.baseTr.position + Vector3.back * 40;  // parked south of the base
             Animator gate = SceneBuilder.Add<Animator>("Gate Door");
             Trigger<TriggerGate>("Gate", at + Vector3.forward * 12, new Vector3(8, 4, 1)).door = gate;
             DestrObj lamp = SceneBuilder.Add<DestrObj>("Lamp");
@@ -112,9 +112,7 @@ namespace MyTPS.Tests
             lamp.gameObject.AddComponent<DestroyGameObject>().enabled = false;
             lamp.obj = "Hit";
             lamp.up = true;
-            Trigger<TriggerMenu>("Base Exit", at + Vector3.forward * 40, new Vector3(8, 4, 1));
             SceneBuilder.Activate();
-            c.playerManager.message.SetActive(true);  // TextMessage reads its text from an active message
 
             c.drive.FastIn(DriveVehicle.Vehicle.Car, car.gameObject);
             Engine.Run(2);
@@ -130,7 +128,7 @@ namespace MyTPS.Tests
             Assert.True(!lamp.GetComponent<Rigidbody>().isKinematic && !lamp.GetComponent<SphereCollider>().enabled && lamp.GetComponent<DestroyGameObject>().enabled);
             Assert.Contains(c.pooler.GetComponentsInChildren<ParticleSystem>(), p => p.name == "Hit(Clone)" && p.transform.position == at + new Vector3(0, 1, 20));
             Assert.Equal(0, PlayerPrefs.GetInt("CarHave1", 0));
-            Until(() => car.transform.position.z > at.z + 38);
+            Until(() => car.transform.position.z > at.z + 36);
             Assert.Equal(1, PlayerPrefs.GetInt("CarHave1", 0));
         }
 
@@ -244,7 +242,6 @@ namespace MyTPS.Tests
             CityScene.Handles c = City();
             GameManager gm = c.gameManager;
             AIVehicle target = Car(2);
-            target.gameObject.layer = 14;  // the vehicles' layer explosions search
             Tank tank = TankAt(target.transform.position + new Vector3(-1, 0, -40));  // aims 1 m left: the turret will turn 2 degrees
             SceneBuilder.Activate();
             c.player.transform.position = tank.transform.position + Vector3.left * 2.5f;

@@ -11,12 +11,10 @@ namespace MyTPS.Tests
     // Job 11: the weapon wheel and the weapons, fired with the HUD's Fire button.
     public class WeaponTests : GameTest
     {
-        // A car on the vehicles' layer 14.
+        // A car of the scene's prefabs, on the vehicles' layer 14.
         static AIVehicle Car(CityScene.Handles c, Vector3 at)
         {
-            GameObject car = Object.Instantiate(c.carPrefabs[1], at, Quaternion.identity);
-            foreach (Transform t in car.GetComponentsInChildren<Transform>(true)) t.gameObject.layer = 14;
-            return car.GetComponent<AIVehicle>();
+            return Object.Instantiate(c.carPrefabs[1], at, Quaternion.identity).GetComponent<AIVehicle>();
         }
 
         static void Equip(CityScene.Handles c, int id)
