@@ -3,6 +3,7 @@ using CnControls;
 using EZCameraShake;
 using UmbraEvolution;
 using UnityEngine;
+using UnityEngine.AI;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
@@ -451,6 +452,33 @@ namespace MyTPS.Example
             }
             h.weaponButtons = buttons.ToArray();
             return aw;
+        }
+
+        // A character as the city's zombie and people prefabs hold it: body, model with its bones,
+        // the fire effect, the shadow sprites, the ragdoll root and its AI script.
+        public static T Character<T>(string name, ResourcesManager rm, bool prefab = true) where T : MonoBehaviour
+        {
+            GameObject g = prefab ? SceneBuilder.Prefab(name) : SceneBuilder.Obj(name);
+            g.layer = 9;
+            g.AddComponent<Rigidbody>();
+            var cc = g.AddComponent<CapsuleCollider>();
+            cc.center = Vector3.up * 0.9f; cc.height = 1.8f; cc.radius = 0.3f;
+            g.AddComponent<AudioSource>();
+            g.AddComponent<NavMeshAgent>();
+            var sm = g.AddComponent<StatesManager>();
+            sm.isAI = true; sm.r_manager = rm;
+            SceneBuilder.Add<ParticleSystem>("Fire", g.transform);
+            GameObject model = SceneBuilder.Obj("Model", g.transform);
+            sm.anim = model.AddComponent<Animator>(); sm.activeModel = model;
+            sm.pelColPos = SceneBuilder.Obj("Hips", model.transform).transform;
+            sm.pelColPos.localPosition = Vector3.up;
+            SceneBuilder.Obj("RightHand", sm.pelColPos);
+            SceneBuilder.Add<SpriteRenderer>("Sprites", g.transform);
+            sm.root = SceneBuilder.Obj("Root", g.transform);
+            sm.hitAudio = sm.screamAudio = sm.deathAudio = sm.flameAudio = SceneBuilder.Many<AudioClip>(2, "Clip", null);
+            var dgo = g.AddComponent<DestroyGameObject>();
+            dgo.myRoot = g; dgo.myBody = SceneBuilder.Add<SkinnedMeshRenderer>("Body", model.transform);
+            return g.AddComponent<T>();
         }
 
         // A car prefab: body and colliders, the seats with their doors and exits, the get-in trigger.

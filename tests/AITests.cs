@@ -37,37 +37,10 @@ namespace MyTPS.Tests
             return i;
         }
 
-        // A character prefab as the scene's zombie and people prefabs hold it: body, model with its
-        // bones, the fire effect, the shadow sprites, the ragdoll root and its AI script.
-        static T Character<T>(string name, ResourcesManager rm) where T : MonoBehaviour
-        {
-            GameObject g = SceneBuilder.Prefab(name);
-            g.layer = 9;
-            g.AddComponent<Rigidbody>();
-            var cc = g.AddComponent<CapsuleCollider>();
-            cc.center = Vector3.up * 0.9f; cc.height = 1.8f; cc.radius = 0.3f;
-            g.AddComponent<AudioSource>();
-            g.AddComponent<NavMeshAgent>();
-            var sm = g.AddComponent<StatesManager>();
-            sm.isAI = true; sm.r_manager = rm;
-            SceneBuilder.Add<ParticleSystem>("Fire", g.transform);
-            GameObject model = SceneBuilder.Obj("Model", g.transform);
-            sm.anim = model.AddComponent<Animator>(); sm.activeModel = model;
-            sm.pelColPos = SceneBuilder.Obj("Hips", model.transform).transform;
-            sm.pelColPos.localPosition = Vector3.up;
-            SceneBuilder.Obj("RightHand", sm.pelColPos);
-            SceneBuilder.Add<SpriteRenderer>("Sprites", g.transform);
-            sm.root = SceneBuilder.Obj("Root", g.transform);
-            sm.hitAudio = sm.screamAudio = sm.deathAudio = sm.flameAudio = SceneBuilder.Many<AudioClip>(2, "Clip", null);
-            var dgo = g.AddComponent<DestroyGameObject>();
-            dgo.myRoot = g; dgo.myBody = SceneBuilder.Add<SkinnedMeshRenderer>("Body", model.transform);
-            return g.AddComponent<T>();
-        }
-
         // The zombie pool and the spawn zones, as the city scene holds them.
         static PoolerForAI Zombies(CityScene.Handles h, params Vector3[] zones)
         {
-            ZombieAI z = Character<ZombieAI>("Zombie", Kit(h));
+            ZombieAI z = CityScene.Character<ZombieAI>("Zombie", Kit(h));
             z.head = SceneBuilder.Obj("Head", z.transform);
             z.headHeight = 1.5f; z.viewRadius = 30; z.viewAngle = 120;
             z.GetComponent<DestroyGameObject>().human = true;
@@ -95,7 +68,7 @@ namespace MyTPS.Tests
         // Nothing in the game spawns people: a person is placed as a spawner would and started by its Init.
         static AIManager Person(ResourcesManager rm, AIAgressive kind, Vector3 at, Transform seat = null)
         {
-            AIManager ai = Character<AIManager>("Person", rm);
+            AIManager ai = CityScene.Character<AIManager>("Person", rm);
             ai.aiAgressive = kind; ai.hashWeapon = 1; ai.shootDistanceNormal = 15;
             return Object.Instantiate(ai.gameObject, at, Quaternion.identity, seat).GetComponent<AIManager>();
         }

@@ -16,31 +16,6 @@ namespace MyTPS.Tests
         static void Run(float seconds) { Engine.RunFor(seconds, F); }
         static readonly Vector3 Pick = new Vector3(-20, 0, -30), Drop = new Vector3(-20, 0, -100);
 
-        // A person as the city's people are built.
-        static GameObject Person(string name, ResourcesManager rm, bool prefab = false)
-        {
-            GameObject g = prefab ? SceneBuilder.Prefab(name) : SceneBuilder.Obj(name);
-            g.layer = 9;
-            g.AddComponent<Rigidbody>();
-            var cc = g.AddComponent<CapsuleCollider>();
-            cc.center = Vector3.up * 0.9f; cc.height = 1.8f; cc.radius = 0.3f;
-            g.AddComponent<AudioSource>();
-            g.AddComponent<NavMeshAgent>();
-            var sm = g.AddComponent<StatesManager>();
-            sm.isAI = true; sm.r_manager = rm;
-            SceneBuilder.Add<ParticleSystem>("Fire", g.transform);
-            GameObject model = SceneBuilder.Obj("Model", g.transform);
-            sm.anim = model.AddComponent<Animator>(); sm.activeModel = model;
-            sm.pelColPos = SceneBuilder.Obj("Hips", model.transform).transform;
-            SceneBuilder.Obj("RightHand", sm.pelColPos);
-            SceneBuilder.Add<SpriteRenderer>("Sprites", g.transform);
-            sm.root = SceneBuilder.Obj("Root", g.transform);
-            sm.hitAudio = sm.screamAudio = sm.deathAudio = sm.flameAudio = SceneBuilder.Many<AudioClip>(2, "Clip", null);
-            g.AddComponent<DestroyGameObject>().myBody = SceneBuilder.Add<SkinnedMeshRenderer>("Body", model.transform);
-            g.AddComponent<AIManager>();
-            return g;
-        }
-
         static Transform Zones(Transform parent, params Vector3[] at)
         {
             Transform c = SceneBuilder.Obj("Zones", parent).transform;
@@ -73,7 +48,7 @@ namespace MyTPS.Tests
             var taxi = mc.missionTaxi.AddComponent<MissionTaxi>();
             taxi.stopPlace = stop;
             taxi.containerCarGetPoints = Zones(taxi.transform, Pick, Drop);
-            taxi.passenger = Person("Passenger", c.resources);
+            taxi.passenger = CityScene.Character<AIManager>("Passenger", c.resources, false).gameObject;
             taxi.passenger.transform.position = Pick + new Vector3(-4, 0, 0);
             var cargo = mc.missionCargo.AddComponent<MissionCargo>();
             cargo.stopPlace = stop;
@@ -371,7 +346,7 @@ namespace MyTPS.Tests
         public void AMissionEnemySeesThePlayerAndShoots()
         {
             var c = City();
-            GameObject pref = Person("Enemy", c.resources, true);
+            GameObject pref = CityScene.Character<AIManager>("Enemy", c.resources).gameObject;
             var ai = pref.GetComponent<AIManager>();
             ai.shootDistanceNormal = 20; ai.hashWeapon = 1;
             var me = pref.AddComponent<MissionEnemy>();
