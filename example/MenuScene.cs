@@ -9,7 +9,7 @@ using UnityEngine.UI;
 namespace MyTPS.Example
 {
     // The main menu scene (build index 1) as its scene file holds it: the menu canvas with the car
-    // garage, outfits, gun shop, settings and daily gifts, the preview player and cars, the audio and
+    // garage, outfits, gun shop and settings, the preview player and cars, the audio and
     // the ad and social services that outlive the scene.
     public static class MenuScene
     {
@@ -18,7 +18,6 @@ namespace MyTPS.Example
             public MenuManager menu;
             public GunShopMenu gunShop;
             public SettingsMenu settings;
-            public DailyGifts gifts;
             public AudioManager audio;
             public ResourcesManager resources;
             public RotatePlayer rotatePlayer;
@@ -133,7 +132,6 @@ namespace MyTPS.Example
             sm.music.onValueChanged.AddListener(sm.MusicVolume);
             sm.SFX.onValueChanged.AddListener(sm.SFXVolume);
 
-            h.gifts = Gifts(menu);
 
             SceneBuilder.Activate();
             shop.SetActive(false);
@@ -262,7 +260,7 @@ namespace MyTPS.Example
             return item;
         }
 
-        // Five gift days, shared by both scenes.
+        // Five gift days, in the city's HUD (PlayerManager starts them).
         public static DailyGifts Gifts(Transform parent)
         {
             DailyGifts g = SceneBuilder.Add<DailyGifts>("Daily Gifts", parent);
