@@ -87,12 +87,8 @@ namespace UnityEngine
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, new Type[0]) { }
-        public GameObject(string name, params Type[] types)
+        public GameObject(string name, params Type[] types) : this(name, false)
         {
-            this.name = name;
-            tr = new Transform();
-            Attach(tr);
-            Engine.objects.Add(this);
             foreach (Type t in types) AddComponent(t);
         }
         internal GameObject(string name, bool rect)
@@ -133,7 +129,7 @@ namespace UnityEngine
                 if (type == typeof(RectTransform) && !(tr is RectTransform)) ReplaceTransform(new RectTransform());
                 return tr;
             }
-            Component c = type == typeof(ScriptableObject) ? null : (Component)Activator.CreateInstance(type, true);
+            var c = (Component)Activator.CreateInstance(type, true);
             Serializer.FillDefaults(c);
             Attach(c);
             foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
