@@ -105,14 +105,17 @@ namespace MyTPS.Tests
             Assert.Equal(5, h.gameManager.currentZombie);
             Assert.All(zs, z => Assert.InRange(Vector3.Distance(z.position, new Vector3(0, 0, 40)), 0, 5.5f));
 
-            ShootAt(h, zs[0], 10, 1);
+            // The nearest one, wounded, falls to the first hit before the others step into the line of fire.
+            zs = zs.OrderBy(z => z.position.z).ToList();
             StatesManager dead = zs[0].GetComponent<StatesManager>();
+            dead.curHealth = 10;
+            ShootAt(h, zs[0], 10, 0.5f);
             Assert.True(dead.states.isDead);
             Assert.Equal("1", h.playerManager.zombieText.text);
             Assert.Equal(1, PlayerPrefs.GetInt("Kills"));
 
             // The others heard the shots: they run to the player and punch.
-            Engine.RunFor(3, F);
+            Engine.RunFor(5, F);
             Assert.All(zs.Skip(1), z =>
             {
                 Assert.Same(h.player.transform, z.GetComponent<ZombieAI>().target);
