@@ -63,7 +63,7 @@ namespace MyTPS.Tests
 
             Minimap.inst.RemoveAll();
             Engine.Frame();
-            Assert.Empty(map.transform.Cast<Transform>().Where(t => t.name.EndsWith("(Clone)")));
+            Assert.DoesNotContain(map.transform.Cast<Transform>(), t => t.name.EndsWith("(Clone)"));
         }
 
         static void Click(GameObject button) { button.GetComponent<Button>().OnPointerClick(new PointerEventData(null)); }
