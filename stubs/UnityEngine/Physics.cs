@@ -141,32 +141,22 @@ namespace UnityEngine
         public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
 
         // Forces are gathered and applied at the next physics step, as in Unity.
-        public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
-        {
-            if (isKinematic) return;
-            sleeping = false;
-            float m = mass > 0f ? mass : 1f;
-            switch (mode)
-            {
-                case ForceMode.Force: accel += force / m; break;
-                case ForceMode.Acceleration: accel += force; break;
-                case ForceMode.Impulse: deltaV += force / m; break;
-                default: deltaV += force; break;
-            }
-        }
+        public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force) { Gather(force, mode, ref accel, ref deltaV); }
         public void AddForce(float x, float y, float z, ForceMode mode = ForceMode.Force) { AddForce(new Vector3(x, y, z), mode); }
         public void AddRelativeForce(Vector3 force, ForceMode mode = ForceMode.Force) { AddForce(transform.TransformDirection(force), mode); }
-        public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force)
+        public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force) { Gather(torque, mode, ref angAccel, ref deltaW); }
+        // A force or torque: Force and Acceleration act over the step, Impulse and VelocityChange at once.
+        void Gather(Vector3 f, ForceMode mode, ref Vector3 acceleration, ref Vector3 change)
         {
             if (isKinematic) return;
             sleeping = false;
             float m = mass > 0f ? mass : 1f;
             switch (mode)
             {
-                case ForceMode.Force: angAccel += torque / m; break;
-                case ForceMode.Acceleration: angAccel += torque; break;
-                case ForceMode.Impulse: deltaW += torque / m; break;
-                default: deltaW += torque; break;
+                case ForceMode.Force: acceleration += f / m; break;
+                case ForceMode.Acceleration: acceleration += f; break;
+                case ForceMode.Impulse: change += f / m; break;
+                default: change += f; break;
             }
         }
         public void AddRelativeTorque(Vector3 torque, ForceMode mode = ForceMode.Force) { AddTorque(transform.TransformDirection(torque), mode); }
