@@ -13,7 +13,7 @@ namespace UnityEngine
     {
         internal static readonly List<GameObject> objects = new List<GameObject>();
         static readonly List<Object> destroyQueue = new List<Object>();
-        static readonly List<(float at, Action call, Object owner, string name)> scheduled = new List<(float, Action, Object, string)>();
+        static readonly List<(float at, Action call, Object owner)> scheduled = new List<(float, Action, Object)>();
         static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
         static float fixedAccumulator;
         internal static bool inFixed, inFrame;
@@ -26,7 +26,7 @@ namespace UnityEngine
         {
             Time.BeginFrame(dt);
             inFrame = true;
-            foreach (Behaviour b in Live<Behaviour>()) if (b.awoken && !b.started && b.enabled) StartBehaviour(b);
+            foreach (Behaviour b in Live<Behaviour>()) if (b.awoken && !b.started && b.enabled) { b.started = true; Call(b, "Start", null); }
             fixedAccumulator += Time.deltaTime;
             while (fixedAccumulator >= Time.fixedDeltaTime && Time.fixedDeltaTime > 0f)
             {
@@ -79,7 +79,7 @@ namespace UnityEngine
             SceneManager.ResetScene();
         }
 
-        static IEnumerable<T> Live<T>() where T : Component
+        internal static IEnumerable<T> Live<T>() where T : Component
         {
             foreach (GameObject g in objects.ToArray())
             {
@@ -87,15 +87,6 @@ namespace UnityEngine
                 foreach (Component c in g.components.ToArray())
                     if (c is T t && !c.destroyed && c.go == g && g.activeInHierarchy) yield return t;
             }
-        }
-
-        static void StartBehaviour(Behaviour b)
-        {
-            b.started = true;
-            MethodInfo m = Find(b.GetType(), "Start");
-            if (m == null) return;
-            object r = Invoke(m, b, null);
-            if (r is IEnumerator e && b is MonoBehaviour mb) mb.StartCoroutine(e);
         }
 
         internal static void Awaken(Component c)
@@ -108,14 +99,9 @@ namespace UnityEngine
         internal static void Enable(Behaviour b) { if (b.enableCalled) return; b.enableCalled = true; Call(b, "OnEnable", null); }
         internal static void Disable(Behaviour b) { if (!b.enableCalled) return; b.enableCalled = false; Call(b, "OnDisable", null); }
 
-        static IEnumerable<GameObject> Subtree(GameObject g)
-        {
-            yield return g;
-            foreach (Transform t in g.transform.children.ToArray()) foreach (GameObject c in Subtree(t.gameObject)) yield return c;
-        }
         internal static void Activated(GameObject root)
         {
-            foreach (GameObject g in Subtree(root).ToArray())
+            foreach (GameObject g in root.Tree(true).ToArray())
             {
                 if (!g.activeInHierarchy) continue;
                 foreach (Component c in g.components.ToArray())
@@ -128,12 +114,12 @@ namespace UnityEngine
         }
         internal static void Deactivated(GameObject root)
         {
-            foreach (GameObject g in Subtree(root).ToArray())
+            foreach (GameObject g in root.Tree(true).ToArray())
             {
                 if (!g.activeInHierarchy) continue;
                 foreach (Component c in g.components.ToArray())
                 {
-                    if (c is MonoBehaviour m) foreach (Coroutine co in m.coroutines.ToArray()) co.Stop();
+                    if (c is MonoBehaviour m) m.StopAllCoroutines();
                     if (c is Behaviour b) Disable(b);
                 }
             }
@@ -161,7 +147,6 @@ namespace UnityEngine
                 g.destroyed = true;
                 g.transform.SetParent(null, false);
                 objects.Remove(g);
-                Cancel(g, null);
             }
             else if (o is Component c)
             {
@@ -174,19 +159,14 @@ namespace UnityEngine
         static void DestroyComponent(Component c)
         {
             if (c.destroyed) return;
-            if (c is MonoBehaviour m) foreach (Coroutine co in m.coroutines.ToArray()) co.Stop();
+            if (c is MonoBehaviour m) m.StopAllCoroutines();
             if (c is Behaviour b && c.go.activeInHierarchy) Disable(b);
             if (c is Behaviour ab && ab.awoken) Call(c, "OnDestroy", null);
             c.destroyed = true;
-            Cancel(c, null);
+            scheduled.RemoveAll(s => ReferenceEquals(s.owner, c));
         }
 
-        internal static void Schedule(float at, Action call, Object owner = null, string name = null) { scheduled.Add((at, call, owner, name)); }
-        internal static void Cancel(Object owner, string name)
-        {
-            scheduled.RemoveAll(s => ReferenceEquals(s.owner, owner) && (name == null || s.name == name));
-        }
-        internal static bool IsScheduled(Object owner, string name) { return scheduled.Any(s => ReferenceEquals(s.owner, owner) && s.name == name); }
+        internal static void Schedule(float at, Action call, Object owner = null) { scheduled.Add((at, call, owner)); }
 
         static void Resume(Func<object, bool> which)
         {
@@ -210,18 +190,9 @@ namespace UnityEngine
         {
             MethodInfo m = Find(target.GetType(), name);
             if (m == null) return false;
-            if (m.GetParameters().Length == 1)
-            {
-                ParameterInfo p = m.GetParameters()[0];
-                object a = arg ?? (p.HasDefaultValue ? p.DefaultValue : null);
-                object r = Invoke(m, target, new[] { a });
-                if (r is IEnumerator e && target is MonoBehaviour mb) mb.StartCoroutine(e);
-            }
-            else
-            {
-                object r = Invoke(m, target, null);
-                if (r is IEnumerator e && target is MonoBehaviour mb) mb.StartCoroutine(e);
-            }
+            ParameterInfo[] ps = m.GetParameters();
+            object[] args = ps.Length == 0 ? null : new[] { arg ?? (ps[0].HasDefaultValue ? ps[0].DefaultValue : null) };
+            if (Invoke(m, target, args) is IEnumerator e && target is MonoBehaviour mb) mb.StartCoroutine(e);
             return true;
         }
 
@@ -256,18 +227,6 @@ namespace UnityEngine
         readonly float until;
         public WaitForSecondsRealtime(float time) { until = Time.realtimeSinceStartup + time; }
         public override bool keepWaiting { get { return Time.realtimeSinceStartup < until; } }
-    }
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting { get { return !predicate(); } }
-    }
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting { get { return predicate(); } }
     }
 
     public sealed class Coroutine : YieldInstruction

@@ -105,7 +105,6 @@ namespace UnityEngine
         public Transform transform { get { return tr; } }
         public string tag { get { return objTag; } set { objTag = value; } }
         public int layer { get; set; }
-        public bool isStatic { get; set; }
         public bool activeSelf { get { return selfActive; } }
         public bool activeInHierarchy { get { return !destroyed && selfActive && (tr.parent == null || tr.parent.gameObject.activeInHierarchy); } }
         [Obsolete] public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
@@ -153,12 +152,11 @@ namespace UnityEngine
         public T GetComponent<T>() { foreach (Component c in components) if (c is T t && !c.destroyed) return t; return default(T); }
         public Component GetComponent(Type type) { foreach (Component c in components) if (type.IsInstanceOfType(c) && !c.destroyed) return c; return null; }
         public Component GetComponent(string type) { foreach (Component c in components) if (c.GetType().Name == type && !c.destroyed) return c; return null; }
-        public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null; }
         public T[] GetComponents<T>() { return components.Where(c => !c.destroyed).OfType<T>().ToArray(); }
         public void GetComponents<T>(List<T> results) { results.Clear(); results.AddRange(GetComponents<T>()); }
         public Component[] GetComponents(Type type) { return components.Where(c => !c.destroyed && type.IsInstanceOfType(c)).ToArray(); }
 
-        IEnumerable<GameObject> Tree(bool includeInactive)
+        internal IEnumerable<GameObject> Tree(bool includeInactive)
         {
             if (!includeInactive && !activeInHierarchy) yield break;
             yield return this;
@@ -171,7 +169,6 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return Tree(includeInactive).SelectMany(g => g.GetComponents<T>()).ToArray(); }
         public T GetComponentInParent<T>() { for (Transform t = tr; t != null; t = t.parent) { T c = t.gameObject.GetComponent<T>(); if (c != null) return c; } return default(T); }
-        public T[] GetComponentsInParent<T>() { var l = new List<T>(); for (Transform t = tr; t != null; t = t.parent) l.AddRange(t.gameObject.GetComponents<T>()); return l.ToArray(); }
 
         public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
         public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
@@ -183,14 +180,6 @@ namespace UnityEngine
                 if (c is MonoBehaviour && !c.destroyed) received |= Engine.Call(c, methodName, value);
             if (!received && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
-        }
-        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            for (Transform t = tr; t != null; t = t.parent) t.gameObject.SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
-        }
-        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            foreach (GameObject g in Tree(true).ToArray()) g.SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
         }
 
         public static GameObject Find(string name)
@@ -205,22 +194,8 @@ namespace UnityEngine
             }
             return Engine.objects.FirstOrDefault(g => g.activeInHierarchy && g.name == name);
         }
-        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
         public static GameObject FindGameObjectWithTag(string tag) { return Engine.objects.FirstOrDefault(g => g.activeInHierarchy && g.objTag == tag); }
-        public static GameObject[] FindGameObjectsWithTag(string tag) { return Engine.objects.Where(g => g.activeInHierarchy && g.objTag == tag).ToArray(); }
-        public static GameObject CreatePrimitive(PrimitiveType type)
-        {
-            var g = new GameObject(type.ToString());
-            g.AddComponent<MeshFilter>();
-            g.AddComponent<MeshRenderer>();
-            if (type == PrimitiveType.Sphere) g.AddComponent<SphereCollider>();
-            else if (type == PrimitiveType.Capsule) g.AddComponent<CapsuleCollider>();
-            else g.AddComponent<BoxCollider>();
-            return g;
-        }
     }
-
-    public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
 
     public class Component : Object
     {
@@ -234,7 +209,6 @@ namespace UnityEngine
         public T GetComponent<T>() { return go.GetComponent<T>(); }
         public Component GetComponent(Type type) { return go.GetComponent(type); }
         public Component GetComponent(string type) { return go.GetComponent(type); }
-        public bool TryGetComponent<T>(out T component) { return go.TryGetComponent(out component); }
         public T[] GetComponents<T>() { return go.GetComponents<T>(); }
         public void GetComponents<T>(List<T> results) { go.GetComponents(results); }
         public T GetComponentInChildren<T>() { return go.GetComponentInChildren<T>(); }
@@ -242,13 +216,10 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>() { return go.GetComponentsInChildren<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return go.GetComponentsInChildren<T>(includeInactive); }
         public T GetComponentInParent<T>() { return go.GetComponentInParent<T>(); }
-        public T[] GetComponentsInParent<T>() { return go.GetComponentsInParent<T>(); }
         public void SendMessage(string methodName) { go.SendMessage(methodName); }
         public void SendMessage(string methodName, object value) { go.SendMessage(methodName, value); }
         public void SendMessage(string methodName, object value, SendMessageOptions options) { go.SendMessage(methodName, value, options); }
         public void SendMessage(string methodName, SendMessageOptions options) { go.SendMessage(methodName, options); }
-        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { go.SendMessageUpwards(methodName, value, options); }
-        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { go.BroadcastMessage(methodName, value, options); }
 
         // Engine-side work of built-in components (physics bodies, agents, animators, sounds).
         internal virtual void EngineUpdate(float dt) { }
@@ -316,13 +287,10 @@ namespace UnityEngine
             {
                 if (this == null) return;
                 Engine.Call(this, methodName, null);
-                if (repeatRate >= 0f) Engine.Schedule(Time.time + repeatRate, call, this, methodName);
+                if (repeatRate >= 0f) Engine.Schedule(Time.time + repeatRate, call, this);
             };
-            Engine.Schedule(Time.time + time, call, this, methodName);
+            Engine.Schedule(Time.time + time, call, this);
         }
-        public void CancelInvoke() { Engine.Cancel(this, null); }
-        public void CancelInvoke(string methodName) { Engine.Cancel(this, methodName); }
-        public bool IsInvoking(string methodName) { return Engine.IsScheduled(this, methodName); }
         public static void print(object message) { Debug.Log(message); }
     }
 
