@@ -4,9 +4,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine.AI
 {
-    public enum NavMeshPathStatus { PathComplete, PathPartial, PathInvalid }
-    public enum ObstacleAvoidanceType { NoObstacleAvoidance, LowQualityObstacleAvoidance, MedQualityObstacleAvoidance, GoodQualityObstacleAvoidance, HighQualityObstacleAvoidance }
-
     public struct NavMeshHit
     {
         public Vector3 position { get; set; }
@@ -23,50 +20,21 @@ namespace UnityEngine.AI
         public int[] areas;
     }
 
-    public sealed class NavMeshPath
-    {
-        public Vector3[] corners { get; internal set; } = new Vector3[0];
-        public NavMeshPathStatus status { get; internal set; } = NavMeshPathStatus.PathInvalid;
-        public void ClearCorners() { corners = new Vector3[0]; status = NavMeshPathStatus.PathInvalid; }
-    }
-
     public sealed class NavMeshAgent : Behaviour
     {
-        Vector3 dest, simPos, vel;
+        Vector3 dest, simPos;
         bool pathSet, placed;
 
         public float speed { get; set; } = 3.5f;
         public float angularSpeed { get; set; } = 120f;
-        public float acceleration { get; set; } = 8f;
         public float stoppingDistance { get; set; }
-        public float radius { get; set; } = 0.5f;
-        public float height { get; set; } = 2f;
-        public float baseOffset { get; set; }
-        public bool autoBraking { get; set; } = true;
-        public bool autoRepath { get; set; } = true;
         public bool updatePosition { get; set; } = true;
         public bool updateRotation { get; set; } = true;
         public bool isStopped { get; set; }
-        public int areaMask { get; set; } = NavMesh.AllAreas;
-        public ObstacleAvoidanceType obstacleAvoidanceType { get; set; } = ObstacleAvoidanceType.HighQualityObstacleAvoidance;
-        public int avoidancePriority { get; set; } = 50;
         public bool pathPending { get { return false; } }
         public bool hasPath { get { return pathSet && isActiveAndEnabled; } }
-        public bool isOnNavMesh { get { return isActiveAndEnabled; } }
-        public bool isPathStale { get { return false; } }
-        public NavMeshPathStatus pathStatus { get { return NavMeshPathStatus.PathComplete; } }
 
-        public Vector3 nextPosition { get { return Position; } set { simPos = value; placed = true; if (updatePosition) transform.position = value; } }
-        public Vector3 destination { get { return hasPath ? dest : Position; } set { SetDestination(value); } }
         public Vector3 pathEndPosition { get { return hasPath ? dest : Position; } }
-        public float remainingDistance { get { return hasPath ? Vector3.Distance(Position, dest) : 0f; } }
-        public Vector3 velocity { get { return isActiveAndEnabled ? vel : Vector3.zero; } set { vel = value; } }
-        public Vector3 steeringTarget { get { return hasPath ? dest : Position; } }
-        public NavMeshPath path
-        {
-            get { var p = new NavMeshPath(); if (hasPath) { p.corners = new[] { Position, dest }; p.status = NavMeshPathStatus.PathComplete; } return p; }
-            set { if (value != null && value.corners.Length > 0) SetDestination(value.corners[value.corners.Length - 1]); }
-        }
 
         // Straight toward the destination at full speed; zero once within the stopping distance or when stopped.
         public Vector3 desiredVelocity
@@ -92,31 +60,14 @@ namespace UnityEngine.AI
             dest = target; pathSet = true;
             return true;
         }
-        public bool SetPath(NavMeshPath p) { path = p; return hasPath; }
-        public void ResetPath() { pathSet = false; }
-        public bool CalculatePath(Vector3 targetPosition, NavMeshPath p)
-        {
-            p.corners = new[] { Position, targetPosition };
-            p.status = NavMeshPathStatus.PathComplete;
-            return true;
-        }
-        public bool Warp(Vector3 newPosition)
-        {
-            transform.position = newPosition; simPos = newPosition; placed = true; vel = Vector3.zero;
-            return true;
-        }
-        public void Move(Vector3 offset) { nextPosition = Position + offset; }
-        public void Stop() { isStopped = true; }
-        public void Resume() { isStopped = false; }
 
         void OnEnable() { simPos = transform.position; placed = true; }
-        void OnDisable() { pathSet = false; vel = Vector3.zero; }
+        void OnDisable() { pathSet = false; }
 
         internal override void EngineUpdate(float dt)
         {
             if (!isActiveAndEnabled || !started) return;
-            Vector3 pos = Position;
-            vel = Vector3.zero;
+            Vector3 pos = Position, vel = Vector3.zero;
             if (pathSet && !isStopped && dt > 0f)
             {
                 float left = Vector3.Distance(pos, dest) - stoppingDistance;

@@ -13,15 +13,12 @@ namespace UnityEngine
         FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64,
         FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126
     }
-    public enum RigidbodyInterpolation { None, Interpolate, Extrapolate }
-    public enum CollisionDetectionMode { Discrete, Continuous, ContinuousDynamic, ContinuousSpeculative }
     public enum QueryTriggerInteraction { UseGlobal, Ignore, Collide }
 
     public class Collider : Component
     {
         public bool enabled { get; set; } = true;
         public bool isTrigger { get; set; }
-        public float contactOffset { get; set; } = 0.01f;
         public Rigidbody attachedRigidbody { get { return go == null ? null : go.GetComponentInParent<Rigidbody>(); } }
 
         // World axis-aligned box around the shape; zero when the collider is disabled or inactive, as in Unity.
@@ -53,17 +50,6 @@ namespace UnityEngine
         {
             WorldBox(out Vector3 min, out Vector3 max);
             return Vector3.Min(Vector3.Max(position, min), max);
-        }
-        public Vector3 ClosestPointOnBounds(Vector3 position) { return ClosestPoint(position); }
-
-        public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
-        {
-            hitInfo = new RaycastHit();
-            if (!Physics.Live(this)) return false;
-            WorldBox(out Vector3 min, out Vector3 max);
-            if (!Physics.RayBox(ray.origin, ray.direction.normalized, min, max, out float t, out Vector3 n) || t > maxDistance) return false;
-            hitInfo = new RaycastHit { m_Collider = this, point = ray.origin + ray.direction.normalized * t, normal = n, distance = t };
-            return true;
         }
     }
 
@@ -114,12 +100,9 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         Vector3 vel, angVel, accel, deltaV, angAccel, deltaW;
-        bool sleeping;
-        Vector3? movePos; Quaternion? moveRot;
-        internal Vector3 stepVelocity;
 
-        public Vector3 velocity { get { return vel; } set { vel = value; sleeping = false; } }
-        public Vector3 angularVelocity { get { return angVel; } set { angVel = value; sleeping = false; } }
+        public Vector3 velocity { get { return vel; } set { vel = value; } }
+        public Vector3 angularVelocity { get { return angVel; } set { angVel = value; } }
         public float mass { get; set; } = 1f;
         public float drag { get; set; }
         public float angularDrag { get; set; } = 0.05f;
@@ -135,21 +118,16 @@ namespace UnityEngine
         }
         public Vector3 centerOfMass { get; set; }
         public Vector3 worldCenterOfMass { get { return transform.TransformPoint(centerOfMass); } }
-        public RigidbodyInterpolation interpolation { get; set; }
-        public CollisionDetectionMode collisionDetectionMode { get; set; }
         public Vector3 position { get { return transform.position; } set { transform.position = value; } }
         public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
 
         // Forces are gathered and applied at the next physics step, as in Unity.
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force) { Gather(force, mode, ref accel, ref deltaV); }
-        public void AddForce(float x, float y, float z, ForceMode mode = ForceMode.Force) { AddForce(new Vector3(x, y, z), mode); }
-        public void AddRelativeForce(Vector3 force, ForceMode mode = ForceMode.Force) { AddForce(transform.TransformDirection(force), mode); }
         public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force) { Gather(torque, mode, ref angAccel, ref deltaW); }
         // A force or torque: Force and Acceleration act over the step, Impulse and VelocityChange at once.
         void Gather(Vector3 f, ForceMode mode, ref Vector3 acceleration, ref Vector3 change)
         {
             if (isKinematic) return;
-            sleeping = false;
             float m = mass > 0f ? mass : 1f;
             switch (mode)
             {
@@ -159,34 +137,18 @@ namespace UnityEngine
                 default: change += f; break;
             }
         }
-        public void AddRelativeTorque(Vector3 torque, ForceMode mode = ForceMode.Force) { AddTorque(transform.TransformDirection(torque), mode); }
         public void AddForceAtPosition(Vector3 force, Vector3 position, ForceMode mode = ForceMode.Force)
         {
             AddForce(force, mode);
             AddTorque(Vector3.Cross(position - worldCenterOfMass, force), mode);
         }
-        public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius, float upwardsModifier = 0f, ForceMode mode = ForceMode.Force)
-        {
-            Vector3 d = worldCenterOfMass - (explosionPosition - Vector3.up * upwardsModifier);
-            float dist = Vector3.Distance(worldCenterOfMass, explosionPosition);
-            if (explosionRadius > 0f && dist > explosionRadius) return;
-            float k = explosionRadius > 0f ? 1f - dist / explosionRadius : 1f;
-            AddForce((d.sqrMagnitude > 0f ? d.normalized : Vector3.up) * explosionForce * k, mode);
-        }
-        public void MovePosition(Vector3 position) { movePos = position; }
-        public void MoveRotation(Quaternion rot) { moveRot = rot; }
-        public void Sleep() { sleeping = true; vel = angVel = Vector3.zero; }
-        public void WakeUp() { sleeping = false; }
-        public bool IsSleeping() { return sleeping; }
 
         internal bool Dynamic { get { return !isKinematic; } }
 
         internal void Integrate(float dt)
         {
             Transform t = transform;
-            if (movePos.HasValue) { t.position = movePos.Value; movePos = null; }
-            if (moveRot.HasValue) { t.rotation = moveRot.Value; moveRot = null; }
-            if (isKinematic || sleeping) { accel = deltaV = angAccel = deltaW = Vector3.zero; stepVelocity = isKinematic ? Vector3.zero : vel; return; }
+            if (isKinematic) { accel = deltaV = angAccel = deltaW = Vector3.zero; return; }
             Vector3 v = vel + accel * dt + deltaV;
             if (useGravity) v += Physics.gravity * dt;
             v *= Mathf.Clamp01(1f - drag * dt);
@@ -201,7 +163,7 @@ namespace UnityEngine
             if ((c & RigidbodyConstraints.FreezeRotationZ) != 0) w.z = 0f;
             if (w.magnitude > maxAngularVelocity) w = w.normalized * maxAngularVelocity;
             accel = deltaV = angAccel = deltaW = Vector3.zero;
-            vel = v; angVel = w; stepVelocity = v;
+            vel = v; angVel = w;
             if (v != Vector3.zero) t.position += v * dt;
             if (w != Vector3.zero) t.rotation = Quaternion.AngleAxis(w.magnitude * dt * Mathf.Rad2Deg, w.normalized) * t.rotation;
         }
@@ -213,7 +175,6 @@ namespace UnityEngine
         public Vector3 point { get; set; }
         public Vector3 normal { get; set; }
         public float distance { get; set; }
-        public int triangleIndex { get { return -1; } }
         public Collider collider { get { return m_Collider; } }
         public Rigidbody rigidbody { get { return m_Collider != null ? m_Collider.attachedRigidbody : null; } }
         public Transform transform
@@ -226,30 +187,13 @@ namespace UnityEngine
         }
     }
 
-    public struct ContactPoint
-    {
-        internal Vector3 m_Point, m_Normal; internal Collider m_This, m_Other; internal float m_Separation;
-        public Vector3 point { get { return m_Point; } }
-        public Vector3 normal { get { return m_Normal; } }
-        public Collider thisCollider { get { return m_This; } }
-        public Collider otherCollider { get { return m_Other; } }
-        public float separation { get { return m_Separation; } }
-    }
-
     // What a collider's object is told about the other one in OnCollisionEnter/Stay/Exit.
     public class Collision
     {
-        internal Collider m_Collider; internal Rigidbody m_Rigidbody; internal Vector3 m_RelativeVelocity; internal ContactPoint[] m_Contacts = new ContactPoint[0];
+        internal Collider m_Collider; internal Rigidbody m_Rigidbody;
         public Collider collider { get { return m_Collider; } }
         public Rigidbody rigidbody { get { return m_Rigidbody; } }
         public Transform transform { get { return m_Rigidbody != null ? m_Rigidbody.transform : m_Collider != null ? m_Collider.transform : null; } }
-        public GameObject gameObject { get { return m_Rigidbody != null ? m_Rigidbody.gameObject : m_Collider != null ? m_Collider.gameObject : null; } }
-        public Vector3 relativeVelocity { get { return m_RelativeVelocity; } }
-        public Vector3 impulse { get { return Vector3.zero; } }
-        public ContactPoint[] contacts { get { return (ContactPoint[])m_Contacts.Clone(); } }
-        public int contactCount { get { return m_Contacts.Length; } }
-        public ContactPoint GetContact(int index) { return m_Contacts[index]; }
-        public int GetContacts(ContactPoint[] contacts) { int n = Math.Min(contacts.Length, m_Contacts.Length); Array.Copy(m_Contacts, contacts, n); return n; }
     }
 
     public static class Physics
@@ -259,11 +203,9 @@ namespace UnityEngine
         public static bool queriesHitTriggers { get; set; } = true;
         const float Skin = 1e-4f;
 
-        static readonly bool[,] ignoredLayers = new bool[32, 32];
-        static readonly HashSet<(int, int)> ignoredPairs = new HashSet<(int, int)>();
         static Dictionary<(int, int), Contact> contacts = new Dictionary<(int, int), Contact>();
 
-        class Contact { public Collider a, b; public bool trigger; public Vector3 normal, point; }
+        class Contact { public Collider a, b; public bool trigger; }
 
         static (int, int) Key(Collider a, Collider b)
         {
@@ -273,16 +215,7 @@ namespace UnityEngine
         internal static bool Live(Collider c) { return !c.destroyed && c.enabled && c.go != null && c.go.activeInHierarchy; }
         static bool HitTriggers(QueryTriggerInteraction q) { return q == QueryTriggerInteraction.Collide || (q == QueryTriggerInteraction.UseGlobal && queriesHitTriggers); }
 
-        internal static List<Collider> LiveColliders()
-        {
-            var list = new List<Collider>();
-            foreach (GameObject g in Engine.objects)
-            {
-                if (g.destroyed || !g.activeInHierarchy) continue;
-                foreach (Component c in g.components) if (c is Collider col && !col.destroyed && col.enabled) list.Add(col);
-            }
-            return list;
-        }
+        internal static List<Collider> LiveColliders() { return Engine.Live<Collider>().Where(Live).ToList(); }
         static IEnumerable<Collider> Query(int layerMask, QueryTriggerInteraction q)
         {
             bool triggers = HitTriggers(q);
@@ -291,7 +224,7 @@ namespace UnityEngine
         }
 
         // Ray against an axis-aligned box; a ray starting inside the box does not hit it, as in Unity.
-        internal static bool RayBox(Vector3 o, Vector3 d, Vector3 min, Vector3 max, out float t, out Vector3 normal)
+        static bool RayBox(Vector3 o, Vector3 d, Vector3 min, Vector3 max, out float t, out Vector3 normal)
         {
             t = 0f; normal = Vector3.zero;
             float near = float.NegativeInfinity, far = float.PositiveInfinity;
@@ -313,109 +246,49 @@ namespace UnityEngine
             return true;
         }
 
-        static List<RaycastHit> Cast(Vector3 origin, Vector3 direction, float radius, float maxDistance, int layerMask, QueryTriggerInteraction q)
-        {
-            var hits = new List<RaycastHit>();
-            if (direction.sqrMagnitude == 0f) return hits;
-            Vector3 d = direction.normalized, r = Vector3.one * radius;
-            foreach (Collider c in Query(layerMask, q))
-            {
-                c.WorldBox(out Vector3 min, out Vector3 max);
-                if (!RayBox(origin, d, min - r, max + r, out float t, out Vector3 n) || t > maxDistance) continue;
-                hits.Add(new RaycastHit { m_Collider = c, point = origin + d * t - n * radius, normal = n, distance = t });
-            }
-            hits.Sort((a, b) => a.distance.CompareTo(b.distance));
-            return hits;
-        }
-
         public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
         {
             return Raycast(origin, direction, out RaycastHit _, maxDistance, layerMask, queryTriggerInteraction);
         }
+        // The nearest hit along the ray within maxDistance.
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
         {
-            List<RaycastHit> hits = Cast(origin, direction, 0f, maxDistance, layerMask, queryTriggerInteraction);
+            var hits = new List<RaycastHit>();
+            if (direction.sqrMagnitude > 0f)
+            {
+                Vector3 d = direction.normalized;
+                foreach (Collider c in Query(layerMask, queryTriggerInteraction))
+                {
+                    c.WorldBox(out Vector3 min, out Vector3 max);
+                    if (!RayBox(origin, d, min, max, out float t, out Vector3 n) || t > maxDistance) continue;
+                    hits.Add(new RaycastHit { m_Collider = c, point = origin + d * t, normal = n, distance = t });
+                }
+                hits.Sort((a, b) => a.distance.CompareTo(b.distance));
+            }
             hitInfo = hits.Count > 0 ? hits[0] : new RaycastHit();
             return hits.Count > 0;
-        }
-        public static bool Raycast(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-        {
-            return Raycast(ray.origin, ray.direction, out RaycastHit _, maxDistance, layerMask, queryTriggerInteraction);
-        }
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-        {
-            return Raycast(ray.origin, ray.direction, out hitInfo, maxDistance, layerMask, queryTriggerInteraction);
-        }
-        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-        {
-            return Cast(origin, direction, 0f, maxDistance, layerMask, queryTriggerInteraction).ToArray();
-        }
-        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-        {
-            return RaycastAll(ray.origin, ray.direction, maxDistance, layerMask, queryTriggerInteraction);
-        }
-        public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-        {
-            List<RaycastHit> hits = Cast(origin, direction, radius, maxDistance, layerMask, queryTriggerInteraction);
-            hitInfo = hits.Count > 0 ? hits[0] : new RaycastHit();
-            return hits.Count > 0;
-        }
-        public static bool SphereCast(Ray ray, float radius, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-        {
-            return SphereCast(ray.origin, radius, ray.direction, out hitInfo, maxDistance, layerMask, queryTriggerInteraction);
-        }
-        public static bool Linecast(Vector3 start, Vector3 end, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-        {
-            return Linecast(start, end, out RaycastHit _, layerMask, queryTriggerInteraction);
-        }
-        public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-        {
-            return Raycast(start, end - start, out hitInfo, (end - start).magnitude, layerMask, queryTriggerInteraction);
         }
 
-        static float SqrDistance(Vector3 p, Vector3 min, Vector3 max) { return (Vector3.Min(Vector3.Max(p, min), max) - p).sqrMagnitude; }
         public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = AllLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
         {
-            var list = new List<Collider>();
-            foreach (Collider c in Query(layerMask, queryTriggerInteraction))
-            {
-                c.WorldBox(out Vector3 min, out Vector3 max);
-                if (SqrDistance(position, min, max) <= radius * radius) list.Add(c);
-            }
-            return list.ToArray();
+            return Query(layerMask, queryTriggerInteraction).Where(c => (c.ClosestPoint(position) - position).sqrMagnitude <= radius * radius).ToArray();
         }
-        public static bool CheckSphere(Vector3 position, float radius, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-        {
-            return OverlapSphere(position, radius, layerMask, queryTriggerInteraction).Length > 0;
-        }
-
-        public static void IgnoreCollision(Collider collider1, Collider collider2, bool ignore = true)
-        {
-            if (ignore) ignoredPairs.Add(Key(collider1, collider2)); else ignoredPairs.Remove(Key(collider1, collider2));
-        }
-        public static bool GetIgnoreCollision(Collider collider1, Collider collider2) { return ignoredPairs.Contains(Key(collider1, collider2)); }
-        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true) { ignoredLayers[layer1, layer2] = ignoredLayers[layer2, layer1] = ignore; }
-        public static bool GetIgnoreLayerCollision(int layer1, int layer2) { return ignoredLayers[layer1, layer2]; }
 
         // One physics step, run by the player loop after FixedUpdate: move the bodies, keep moving bodies out of
         // static and kinematic colliders, then send the trigger and collision messages of the pairs in contact.
         internal static void Simulate(float dt)
         {
-            foreach (GameObject g in Engine.objects.ToArray())
-            {
-                if (g.destroyed || !g.activeInHierarchy) continue;
-                foreach (Component c in g.components.ToArray()) if (c is Rigidbody rb && !rb.destroyed) rb.Integrate(dt);
-            }
+            foreach (Rigidbody rb in Engine.Live<Rigidbody>()) rb.Integrate(dt);
 
             List<Collider> cols = LiveColliders();
             int n = cols.Count;
-            var rbs = new Rigidbody[n]; var mins = new Vector3[n]; var maxs = new Vector3[n];
+            var rbs = new Rigidbody[n]; var roots = new Transform[n]; var mins = new Vector3[n]; var maxs = new Vector3[n];
             var bodied = new List<int>();
             for (int i = 0; i < n; i++)
             {
                 rbs[i] = cols[i].attachedRigidbody;
                 cols[i].WorldBox(out mins[i], out maxs[i]);
-                if (rbs[i] != null) bodied.Add(i);
+                if (rbs[i] != null) { roots[i] = rbs[i].transform.root; bodied.Add(i); }
             }
 
             var now = new Dictionary<(int, int), Contact>();
@@ -424,18 +297,14 @@ namespace UnityEngine
                 {
                     if (j == i || (rbs[j] != null && j < i)) continue;
                     Rigidbody ri = rbs[i], rj = rbs[j];
-                    if (rj != null && (ReferenceEquals(ri, rj) || ri.transform.root == rj.transform.root)) continue;
+                    if (rj != null && roots[i] == roots[j]) continue;
                     if (!ri.detectCollisions || (rj != null && !rj.detectCollisions)) continue;
                     Collider a = cols[i], b = cols[j];
                     bool trigger = a.isTrigger || b.isTrigger;
                     if (!trigger && !ri.Dynamic && (rj == null || !rj.Dynamic)) continue;
-                    if (ignoredLayers[a.go.layer, b.go.layer] || ignoredPairs.Contains(Key(a, b))) continue;
                     float skin = trigger ? 0f : Skin;
                     if (!Overlaps(mins[i], maxs[i], mins[j], maxs[j], skin)) continue;
-                    var contact = new Contact { a = a, b = b, trigger = trigger };
                     Separation(mins[i], maxs[i], mins[j], maxs[j], out Vector3 normal, out float depth);
-                    contact.normal = normal;
-                    contact.point = (Vector3.Max(mins[i], mins[j]) + Vector3.Min(maxs[i], maxs[j])) * 0.5f;
                     if (!trigger && depth > 0f)
                     {
                         Rigidbody mover = ri.Dynamic && (rj == null || !rj.Dynamic) ? ri : rj != null && rj.Dynamic && !ri.Dynamic ? rj : null;
@@ -448,7 +317,7 @@ namespace UnityEngine
                             for (int k = 0; k < n; k++) if (ReferenceEquals(rbs[k], mover)) cols[k].WorldBox(out mins[k], out maxs[k]);
                         }
                     }
-                    now[Key(a, b)] = contact;
+                    now[Key(a, b)] = new Contact { a = a, b = b, trigger = trigger };
                 }
 
             var messages = new List<(Contact c, string phase)>();
@@ -463,8 +332,8 @@ namespace UnityEngine
             contacts = now;
             foreach (var (c, phase) in messages)
             {
-                Send(c.a, c.b, c, phase, c.normal);
-                Send(c.b, c.a, c, phase, -c.normal);
+                Send(c.a, c.b, c.trigger, phase);
+                Send(c.b, c.a, c.trigger, phase);
             }
         }
 
@@ -488,23 +357,13 @@ namespace UnityEngine
 
         // Messages go to the collider's object and, when the body sits higher in the hierarchy, to the body's object;
         // as in Unity they reach disabled scripts too.
-        static void Send(Collider self, Collider other, Contact c, string phase, Vector3 normal)
+        static void Send(Collider self, Collider other, bool trigger, string phase)
         {
             object arg;
             string method;
             Rigidbody selfRb = self.attachedRigidbody;
-            if (c.trigger) { method = "OnTrigger" + phase; arg = other; }
-            else
-            {
-                method = "OnCollision" + phase;
-                Rigidbody otherRb = other.attachedRigidbody;
-                Vector3 sv = selfRb != null ? selfRb.stepVelocity : Vector3.zero, ov = otherRb != null ? otherRb.stepVelocity : Vector3.zero;
-                arg = new Collision
-                {
-                    m_Collider = other, m_Rigidbody = otherRb, m_RelativeVelocity = ov - sv,
-                    m_Contacts = new[] { new ContactPoint { m_Point = c.point, m_Normal = normal, m_This = self, m_Other = other } }
-                };
-            }
+            if (trigger) { method = "OnTrigger" + phase; arg = other; }
+            else { method = "OnCollision" + phase; arg = new Collision { m_Collider = other, m_Rigidbody = other.attachedRigidbody }; }
             SendTo(self.go, method, arg);
             if (selfRb != null && selfRb.go != self.go) SendTo(selfRb.go, method, arg);
         }
