@@ -13,12 +13,9 @@ namespace UnityEngine
         public static float timeScale { get; set; } = 1f;
         public static float deltaTime { get { return Engine.inFixed ? fixedDeltaTime : scaledDelta; } }
         public static float unscaledDeltaTime { get { return unscaledDelta; } }
-        public static float smoothDeltaTime { get { return scaledDelta; } }
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float fixedUnscaledDeltaTime { get { return fixedDeltaTime; } }
         public static float time { get; private set; }
         public static float fixedTime { get; internal set; }
-        public static float unscaledTime { get; private set; }
         public static float realtimeSinceStartup { get; private set; }
         public static float timeSinceLevelLoad { get { return time - levelLoadTime; } }
         public static int frameCount { get { return Engine.frameCount; } }
@@ -29,13 +26,12 @@ namespace UnityEngine
             unscaledDelta = dt;
             scaledDelta = dt * timeScale;
             time += scaledDelta;
-            unscaledTime += dt;
             realtimeSinceStartup += dt;
         }
         internal static void Reset()
         {
             scaledDelta = unscaledDelta = 0f;
-            time = unscaledTime = realtimeSinceStartup = fixedTime = levelLoadTime = 0f;
+            time = realtimeSinceStartup = fixedTime = levelLoadTime = 0f;
             timeScale = 1f; fixedDeltaTime = 0.02f;
         }
     }
@@ -49,8 +45,6 @@ namespace UnityEngine
         public static void SetInt(string key, int value) { prefs[key] = value; }
         public static void SetFloat(string key, float value) { prefs[key] = value; }
         public static void SetString(string key, string value) { prefs[key] = value; }
-        public static bool HasKey(string key) { return prefs.ContainsKey(key); }
-        public static void DeleteKey(string key) { prefs.Remove(key); }
         public static void DeleteAll() { prefs.Clear(); }
         public static void Save() { }
     }
@@ -68,8 +62,6 @@ namespace UnityEngine
         public static void LogWarning(object message, Object context) { Write("Warning: ", message); }
         public static void LogError(object message) { Write("Error: ", message); }
         public static void LogError(object message, Object context) { Write("Error: ", message); }
-        public static void LogException(Exception e) { Write("Exception: ", e); }
-        public static void LogFormat(string format, params object[] args) { Write("", string.Format(format, args)); }
         public static void DrawRay(Vector3 start, Vector3 dir) { }
         public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration = 0f) { }
         public static void DrawLine(Vector3 start, Vector3 end) { }
@@ -78,7 +70,6 @@ namespace UnityEngine
     }
 
     public enum RuntimePlatform { WindowsEditor, OSXPlayer, WindowsPlayer, IPhonePlayer, Android, LinuxPlayer }
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 
     public static class Application
     {
@@ -86,25 +77,16 @@ namespace UnityEngine
         public static bool isPlaying { get { return true; } }
         public static bool isEditor { get { return false; } }
         public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
-        public static NetworkReachability internetReachability { get { return NetworkReachability.NotReachable; } }
-        public static int targetFrameRate { get; set; } = -1;
         public static string version { get { return "1.0"; } }
-        public static string persistentDataPath { get { return System.IO.Path.GetTempPath(); } }
         public static void Quit() { quitRequested = true; }
-        public static void OpenURL(string url) { Debug.Log("OpenURL " + url); }
-        [Obsolete] public static void LoadLevel(int index) { SceneManager.LoadScene(index); }
-        [Obsolete] public static int loadedLevel { get { return SceneManager.GetActiveScene().buildIndex; } }
     }
 
     public static class Screen
     {
         public static int width { get; set; } = 1280;
         public static int height { get; set; } = 720;
-        public static float dpi { get { return 160f; } }
-        public static int sleepTimeout { get; set; }
         public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
     }
-    public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
     public enum ScreenOrientation { Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5 }
 
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
@@ -131,11 +113,8 @@ namespace UnityEngine
         public static readonly bool[] mouseButtons = new bool[3];
         public static readonly bool[] mouseButtonsDown = new bool[3];
         public static Vector3 mousePosition { get; set; }
-        public static Vector2 mouseScrollDelta { get; set; }
-        public static bool multiTouchEnabled { get; set; } = true;
 
         public static float GetAxis(string axisName) { return axes.TryGetValue(axisName, out float v) ? v : 0f; }
-        public static float GetAxisRaw(string axisName) { return GetAxis(axisName); }
         public static bool GetButton(string buttonName) { return buttons.Contains(buttonName); }
         public static bool GetButtonDown(string buttonName) { return buttonsDown.Contains(buttonName); }
         public static bool GetButtonUp(string buttonName) { return false; }
@@ -147,8 +126,6 @@ namespace UnityEngine
         public static bool GetMouseButtonUp(int button) { return false; }
         public static int touchCount { get { return touches.Count; } }
         public static Touch GetTouch(int index) { return touches[index]; }
-        public static bool anyKey { get { return keys.Count > 0 || touches.Count > 0; } }
-        public static bool anyKeyDown { get { return keysDown.Count > 0; } }
         public static void Clear()
         {
             axes.Clear(); buttons.Clear(); buttonsDown.Clear(); keys.Clear(); keysDown.Clear(); touches.Clear();
@@ -174,8 +151,6 @@ namespace UnityEngine
         public static readonly Dictionary<string, Object> assets = new Dictionary<string, Object>();
         public static Object Load(string path) { return assets.TryGetValue(path, out Object o) ? o : null; }
         public static T Load<T>(string path) where T : Object { return Load(path) as T; }
-        public static T[] FindObjectsOfTypeAll<T>() where T : Object { return Object.FindObjectsOfType<T>(); }
-        public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { isDone = true, progress = 1f }; }
     }
 
     public static class Gizmos
@@ -194,9 +169,6 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; internal set; }
-        public float progress { get; internal set; }
-        public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
     }
 
     // No network here: every request ends at once with an error.
@@ -260,13 +232,6 @@ namespace UnityEngine.SceneManagement
             else DoLoad(sceneBuildIndex);
         }
         public static void LoadScene(string sceneName) { LoadScene(sceneName.StartsWith("Scene") ? int.Parse(sceneName.Substring(5)) : 0); }
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex)
-        {
-            var op = new AsyncOperation();
-            Engine.pendingScene = sceneBuildIndex;
-            Engine.Schedule(0f, () => { op.isDone = true; op.progress = 1f; });
-            return op;
-        }
 
         internal static void DoLoad(int index)
         {
