@@ -1,5 +1,5 @@
 // Stand-in for Unity's small engine services: Time, PlayerPrefs (in memory), Debug, Application,
-// Screen, Input (set by the host), QualitySettings, Resources, Gizmos, WWW (no network), the
+// Screen, Input (set by the host), QualitySettings, Gizmos, WWW (no network), the
 // inspector attributes, and SceneManager, whose LoadScene raises sceneLoaded for the host to build the scene.
 using System;
 using System.Collections.Generic;
@@ -46,38 +46,21 @@ namespace UnityEngine
         public static void SetFloat(string key, float value) { prefs[key] = value; }
         public static void SetString(string key, string value) { prefs[key] = value; }
         public static void DeleteAll() { prefs.Clear(); }
-        public static void Save() { }
     }
-
-    public enum LogType { Error, Assert, Warning, Log, Exception }
 
     public static class Debug
     {
         public static readonly List<string> messages = new List<string>();
-        public static bool isDebugBuild { get { return true; } }
         static void Write(string kind, object m) { messages.Add(kind + m); }
         public static void Log(object message) { Write("", message); }
-        public static void Log(object message, Object context) { Write("", message); }
         public static void LogWarning(object message) { Write("Warning: ", message); }
-        public static void LogWarning(object message, Object context) { Write("Warning: ", message); }
         public static void LogError(object message) { Write("Error: ", message); }
-        public static void LogError(object message, Object context) { Write("Error: ", message); }
-        public static void DrawRay(Vector3 start, Vector3 dir) { }
         public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration = 0f) { }
-        public static void DrawLine(Vector3 start, Vector3 end) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0f) { }
-        public static void Break() { }
     }
-
-    public enum RuntimePlatform { WindowsEditor, OSXPlayer, WindowsPlayer, IPhonePlayer, Android, LinuxPlayer }
 
     public static class Application
     {
         public static bool quitRequested { get; internal set; }
-        public static bool isPlaying { get { return true; } }
-        public static bool isEditor { get { return false; } }
-        public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
-        public static string version { get { return "1.0"; } }
         public static void Quit() { quitRequested = true; }
     }
 
@@ -85,51 +68,35 @@ namespace UnityEngine
     {
         public static int width { get; set; } = 1280;
         public static int height { get; set; } = 720;
-        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
     }
-    public enum ScreenOrientation { Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5 }
 
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
     public struct Touch
     {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
         public Vector2 deltaPosition { get; set; }
-        public float deltaTime { get; set; }
-        public int tapCount { get; set; }
         public TouchPhase phase { get; set; }
     }
     public enum KeyCode { None, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32, A = 97, C = 99, D = 100, E = 101, F = 102, Q = 113, R = 114, S = 115, W = 119, LeftShift = 304, LeftControl = 306, Mouse0 = 323, Mouse1 = 324 }
 
-    // Input as the host sets it: axes, buttons, keys, the mouse and touches.
+    // Input as the host sets it: axes, buttons, keys and touches.
     public static class Input
     {
         public static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
         public static readonly HashSet<string> buttons = new HashSet<string>();
         public static readonly HashSet<string> buttonsDown = new HashSet<string>();
         public static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>();
-        public static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
         public static readonly List<Touch> touches = new List<Touch>();
-        public static readonly bool[] mouseButtons = new bool[3];
-        public static readonly bool[] mouseButtonsDown = new bool[3];
-        public static Vector3 mousePosition { get; set; }
 
         public static float GetAxis(string axisName) { return axes.TryGetValue(axisName, out float v) ? v : 0f; }
         public static bool GetButton(string buttonName) { return buttons.Contains(buttonName); }
         public static bool GetButtonDown(string buttonName) { return buttonsDown.Contains(buttonName); }
-        public static bool GetButtonUp(string buttonName) { return false; }
         public static bool GetKey(KeyCode key) { return keys.Contains(key); }
-        public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
-        public static bool GetKeyUp(KeyCode key) { return false; }
-        public static bool GetMouseButton(int button) { return mouseButtons[button]; }
-        public static bool GetMouseButtonDown(int button) { return mouseButtonsDown[button]; }
-        public static bool GetMouseButtonUp(int button) { return false; }
         public static int touchCount { get { return touches.Count; } }
         public static Touch GetTouch(int index) { return touches[index]; }
         public static void Clear()
         {
-            axes.Clear(); buttons.Clear(); buttonsDown.Clear(); keys.Clear(); keysDown.Clear(); touches.Clear();
-            for (int i = 0; i < 3; i++) mouseButtons[i] = mouseButtonsDown[i] = false;
+            axes.Clear(); buttons.Clear(); buttonsDown.Clear(); keys.Clear(); touches.Clear();
         }
     }
 
@@ -138,32 +105,14 @@ namespace UnityEngine
         public static string[] names { get; set; } = { "Very Low", "Low", "Medium", "High" };
         static int level = 2;
         public static int GetQualityLevel() { return level; }
-        public static void SetQualityLevel(int index) { SetQualityLevel(index, true); }
         public static void SetQualityLevel(int index, bool applyExpensiveChanges) { level = Math.Max(0, Math.Min(index, names.Length - 1)); }
-        public static float shadowDistance { get; set; } = 50f;
-        public static int vSyncCount { get; set; }
-        public static int antiAliasing { get; set; }
-    }
-
-    // Resources: the host registers what the game would load from a Resources folder.
-    public static class Resources
-    {
-        public static readonly Dictionary<string, Object> assets = new Dictionary<string, Object>();
-        public static Object Load(string path) { return assets.TryGetValue(path, out Object o) ? o : null; }
-        public static T Load<T>(string path) where T : Object { return Load(path) as T; }
     }
 
     public static class Gizmos
     {
         public static Color color { get; set; }
-        public static Matrix4x4 matrix { get; set; }
         public static void DrawRay(Vector3 from, Vector3 direction) { }
-        public static void DrawRay(Ray r) { }
         public static void DrawWireSphere(Vector3 center, float radius) { }
-        public static void DrawSphere(Vector3 center, float radius) { }
-        public static void DrawLine(Vector3 from, Vector3 to) { }
-        public static void DrawWireCube(Vector3 center, Vector3 size) { }
-        public static void DrawCube(Vector3 center, Vector3 size) { }
     }
 
     public class AsyncOperation : YieldInstruction
@@ -172,31 +121,22 @@ namespace UnityEngine
     }
 
     // No network here: every request ends at once with an error.
-    public class WWW : IDisposable
+    public class WWW
     {
-        public WWW(string url) { this.url = url; }
-        public string url { get; private set; }
+        public WWW(string url) { }
         public bool isDone { get { return true; } }
         public string error { get { return "Cannot resolve destination host"; } }
-        public string text { get { return ""; } }
-        public byte[] bytes { get { return new byte[0]; } }
-        public float progress { get { return 1f; } }
-        public void Dispose() { }
     }
 
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
     [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class DisallowMultipleComponent : Attribute { }
     public class PropertyAttribute : Attribute { }
     public sealed class HeaderAttribute : PropertyAttribute { public readonly string header; public HeaderAttribute(string header) { this.header = header; } }
-    public sealed class SpaceAttribute : PropertyAttribute { public readonly float height; public SpaceAttribute() { height = 8f; } public SpaceAttribute(float height) { this.height = height; } }
-    public sealed class TooltipAttribute : PropertyAttribute { public readonly string tooltip; public TooltipAttribute(string tooltip) { this.tooltip = tooltip; } }
+    public sealed class SpaceAttribute : PropertyAttribute { public readonly float height; public SpaceAttribute(float height) { this.height = height; } }
     public sealed class RangeAttribute : PropertyAttribute { public readonly float min, max; public RangeAttribute(float min, float max) { this.min = min; this.max = max; } }
-    public sealed class TextAreaAttribute : PropertyAttribute { public TextAreaAttribute() { } public TextAreaAttribute(int minLines, int maxLines) { } }
-    public sealed class MultilineAttribute : PropertyAttribute { public MultilineAttribute() { } public MultilineAttribute(int lines) { } }
     [AttributeUsage(AttributeTargets.Class)]
-    public sealed class CreateAssetMenuAttribute : Attribute { public string menuName { get; set; } public string fileName { get; set; } public int order { get; set; } }
+    public sealed class CreateAssetMenuAttribute : Attribute { public string menuName { get; set; } }
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {
@@ -212,17 +152,13 @@ namespace UnityEngine.SceneManagement
     public struct Scene
     {
         public int buildIndex { get; internal set; }
-        public string name { get; internal set; }
-        public bool isLoaded { get { return true; } }
-        public bool IsValid() { return buildIndex >= 0; }
     }
     public enum LoadSceneMode { Single, Additive }
 
     public static class SceneManager
     {
-        static Scene active = new Scene { buildIndex = 0, name = "Scene0" };
+        static Scene active = new Scene { buildIndex = 0 };
         public static event UnityEngine.Events.UnityAction<Scene, LoadSceneMode> sceneLoaded;
-        public static int sceneCountInBuildSettings { get; set; } = 3;
         public static Scene GetActiveScene() { return active; }
 
         // Called during a frame, the load happens at its end as in Unity; called from outside, at once.
@@ -231,16 +167,15 @@ namespace UnityEngine.SceneManagement
             if (Engine.inFrame) Engine.pendingScene = sceneBuildIndex;
             else DoLoad(sceneBuildIndex);
         }
-        public static void LoadScene(string sceneName) { LoadScene(sceneName.StartsWith("Scene") ? int.Parse(sceneName.Substring(5)) : 0); }
 
         internal static void DoLoad(int index)
         {
             foreach (GameObject g in Engine.objects.ToArray())
                 if (!g.destroyed && g.transform.parent == null && !g.keepOnLoad) Engine.DestroyNow(g);
-            active = new Scene { buildIndex = index, name = "Scene" + index };
+            active = new Scene { buildIndex = index };
             Time.levelLoadTime = Time.time;
             sceneLoaded?.Invoke(active, LoadSceneMode.Single);
         }
-        internal static void ResetScene() { active = new Scene { buildIndex = 0, name = "Scene0" }; }
+        internal static void ResetScene() { active = new Scene { buildIndex = 0 }; }
     }
 }
