@@ -13,6 +13,8 @@ namespace CnControls
     }
 
     // Answers from the enabled controls on active objects; a name no control gives falls back to Input, as the package does.
+    // The controls are those registered: each registers in OnEnable and unregisters in OnDisable, which the engine
+    // calls on every disable, deactivation and destroy.
     public static class CnInputManager
     {
         static readonly List<IVirtualControl> controls = new List<IVirtualControl>();
@@ -20,16 +22,9 @@ namespace CnControls
         internal static void Register(IVirtualControl c) { if (!controls.Contains(c)) controls.Add(c); }
         internal static void Unregister(IVirtualControl c) { controls.Remove(c); }
 
-        static IEnumerable<IVirtualControl> OnScreen()
-        {
-            controls.RemoveAll(c => (MonoBehaviour)c == null);
-            foreach (IVirtualControl c in controls.ToArray())
-                if (((MonoBehaviour)c).isActiveAndEnabled) yield return c;
-        }
-
         public static float GetAxis(string axisName)
         {
-            foreach (IVirtualControl c in OnScreen())
+            foreach (IVirtualControl c in controls)
             {
                 float v = c.Axis(axisName);
                 if (v != 0f) return v;
@@ -39,13 +34,13 @@ namespace CnControls
 
         public static bool GetButton(string buttonName)
         {
-            foreach (IVirtualControl c in OnScreen()) if (c.Button(buttonName)) return true;
+            foreach (IVirtualControl c in controls) if (c.Button(buttonName)) return true;
             return Input.GetButton(buttonName);
         }
 
         public static bool GetButtonDown(string buttonName)
         {
-            foreach (IVirtualControl c in OnScreen()) if (c.ButtonDown(buttonName)) return true;
+            foreach (IVirtualControl c in controls) if (c.ButtonDown(buttonName)) return true;
             return Input.GetButtonDown(buttonName);
         }
     }
@@ -115,12 +110,11 @@ namespace CnControls
         bool IVirtualControl.ButtonDown(string buttonName) { return pressed && buttonName == ButtonName && pressFrame == Time.frameCount; }
     }
 
-    // The axes are the pointer's drag delta of this frame times Sensitivity; with no drag this frame they are zero.
+    // The axes are the pointer's drag delta of this frame; with no drag this frame they are zero.
     public class Touchpad : MonoBehaviour, IVirtualControl, IPointerDownHandler, IDragHandler, IPointerUpHandler
     {
         public string HorizontalAxisName = "Horizontal";
         public string VerticalAxisName = "Vertical";
-        public float Sensitivity = 1f;
         Vector2 value;
         int dragFrame = -1;
 
@@ -131,7 +125,7 @@ namespace CnControls
 
         public void OnDrag(PointerEventData eventData)
         {
-            value = eventData.delta * Sensitivity;
+            value = eventData.delta;
             dragFrame = Time.frameCount;
         }
 

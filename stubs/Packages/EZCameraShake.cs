@@ -6,13 +6,12 @@ namespace EZCameraShake
 {
     public class CameraShakeInstance
     {
-        public float Magnitude, Roughness;
-        internal readonly float fadeIn, fadeOut;
+        internal readonly float magnitude, fadeIn, fadeOut;
         internal float time;
 
         public CameraShakeInstance(float magnitude, float roughness, float fadeInTime, float fadeOutTime)
         {
-            Magnitude = magnitude; Roughness = roughness; fadeIn = fadeInTime; fadeOut = fadeOutTime;
+            this.magnitude = magnitude; fadeIn = fadeInTime; fadeOut = fadeOutTime;
         }
 
         // Rises over fadeIn, then falls to zero over fadeOut.
@@ -51,7 +50,7 @@ namespace EZCameraShake
             {
                 s.time += Time.deltaTime;
                 if (s.IsDone) { shakes.Remove(s); continue; }
-                float amount = s.Magnitude * s.CurrentFade;
+                float amount = s.magnitude * s.CurrentFade;
                 offset += new Vector3(Random.Range(-1f, 1f) * DefaultPosInfluence.x, Random.Range(-1f, 1f) * DefaultPosInfluence.y, Random.Range(-1f, 1f) * DefaultPosInfluence.z) * amount;
             }
             transform.localPosition = transform.localPosition - applied + offset;

@@ -9,13 +9,12 @@ public class ThirdPersonCharacter : MonoBehaviour
     [SerializeField] float m_JumpPower = 12f;
     [SerializeField] float m_MoveSpeedMultiplier = 1f;
     [SerializeField] float m_GroundCheckDistance = 0.1f;
-    bool m_IsGrounded = true;
 
     public void Move(Vector3 move, bool crouch, bool jump)
     {
         if (move.magnitude > 1f) move.Normalize();
         Rigidbody rb = GetComponent<Rigidbody>();
-        m_IsGrounded = rb == null || CheckGround(rb);
+        bool grounded = rb == null || CheckGround(rb);
 
         Vector3 local = transform.InverseTransformDirection(move);
         float turn = Mathf.Atan2(local.x, local.z);
@@ -27,7 +26,7 @@ public class ThirdPersonCharacter : MonoBehaviour
         if (rb != null)
         {
             float up = rb.velocity.y;
-            if (m_IsGrounded && jump && !crouch) { up = m_JumpPower; m_IsGrounded = false; }
+            if (grounded && jump && !crouch) { up = m_JumpPower; grounded = false; }
             rb.velocity = new Vector3(v.x, up, v.z);
         }
         else transform.position += v * Time.deltaTime;
@@ -38,7 +37,7 @@ public class ThirdPersonCharacter : MonoBehaviour
             anim.SetFloat("Forward", forward);
             anim.SetFloat("Turn", turn);
             anim.SetBool("Crouch", crouch);
-            anim.SetBool("OnGround", m_IsGrounded);
+            anim.SetBool("OnGround", grounded);
         }
     }
 

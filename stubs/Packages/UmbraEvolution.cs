@@ -16,7 +16,6 @@ namespace UmbraEvolution
         public LayerCullInfo[] layerCullInfos;
 
         void Start() { Apply(); }
-        void OnValidate() { Apply(); }
         void Update() { Apply(); }
 
         void Apply()
