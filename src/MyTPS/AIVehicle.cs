@@ -18,7 +18,11 @@ namespace MyTPS
         public Transform currentNode, nextNode, lastNode;
         public float forwardSpeed = 12;   //Скорость AI в м/с
         [HideInInspector]
-        public bool startCar, react, stop, dead;
+        public bool react, stop, dead;
+        /// <summary>
+        /// True while the AI has the wheel, so the player's own car never has it.
+        /// </summary>
+        public bool startCar => vehicleStatus == VehicleStatus.AI && !dead;
 
         [Header("Gauges")]
         public bool automaticGear = true;
@@ -42,8 +46,6 @@ namespace MyTPS
 
         private void FixedUpdate()
         {
-            // startCar stays true while the AI has the wheel, so the player's own car never has it.
-            startCar = vehicleStatus == VehicleStatus.AI && !dead;
             if (!startCar || nextNode == null)
                 return;
 

@@ -22,10 +22,15 @@ namespace MyTPS
 
         private StatesManager states;
         private Transform near;     //Свободный транспорт рядом
-        private Transform vehicle, seat;
+        private Tank nearTank;
+        private AIVehicle nearAiv;
+        private CarComponents nearCc;
+        private Transform seat;
         private AIVehicle aiv;
         private Tank tank;
         private HelicopterController heli;
+        private CarComponents cc;
+        private VehicleControl vc;
         private IEnumerator change;
 
         private void Awake()
@@ -41,14 +46,25 @@ namespace MyTPS
         private void OnTriggerStay(Collider other)
         {
             Transform r = other.transform.root;
-            if (r != transform.root && (r.GetComponent<CarComponents>() || r.GetComponent<Tank>()))
-                near = r;
+            if (r != near && r != transform.root && (r.GetComponent<CarComponents>() || r.GetComponent<Tank>()))
+                SetNear(r);
         }
 
         private void OnTriggerExit(Collider other)
         {
             if (other.transform.root == near)
-                near = null;
+                SetNear(null);
+        }
+
+        /// <summary>
+        /// Keeps the components Free reads beside near, so they are fetched once per vehicle.
+        /// </summary>
+        private void SetNear(Transform v)
+        {
+            near = v;
+            nearTank = v ? v.GetComponent<Tank>() : null;
+            nearAiv = v ? v.GetComponent<AIVehicle>() : null;
+            nearCc = v ? v.GetComponent<CarComponents>() : null;
         }
 
         private void Update()
@@ -63,8 +79,8 @@ namespace MyTPS
                     StartChange(false);
                 return;
             }
-            bool free = Free(near);
-            bool isTank = free && near.GetComponent<Tank>();
+            bool free = Free();
+            bool isTank = free && nearTank;
             gm.getInVehicle.SetActive(free && !isTank);
             gm.getInTank.SetActive(isTank);
             if (free && (isTank ? GameManager.tank : GameManager.driving || GameManager.helicFlying))
@@ -74,18 +90,16 @@ namespace MyTPS
         }
 
         /// <summary>
-        /// A vehicle can be taken while its driver's seat is empty, it is not wrecked and no AI
-        /// drives it.
+        /// The vehicle near can be taken while its driver's seat is empty, it is not wrecked and no
+        /// AI drives it.
         /// </summary>
-        private bool Free(Transform v)
+        private bool Free()
         {
-            if (v == null)
+            if (near == null)
                 return false;
-            Tank t = v.GetComponent<Tank>();
-            if (t)
-                return t.sitPoint.childCount == 0;
-            AIVehicle a = v.GetComponent<AIVehicle>();
-            return !a.dead && a.vehicleStatus != VehicleStatus.AI && v.GetComponent<CarComponents>().sitPoint[0].childCount == 0;
+            if (nearTank)
+                return nearTank.sitPoint.childCount == 0;
+            return !nearAiv.dead && nearAiv.vehicleStatus != VehicleStatus.AI && nearCc.sitPoint[0].childCount == 0;
         }
 
         public void FastIn(Vehicle type, GameObject go)
@@ -118,7 +132,7 @@ namespace MyTPS
         {
             StopChange();
             Out(false);
-            near = null;
+            SetNear(null);
             transform.parent = null;
             GameManager.driving = GameManager.helicFlying = GameManager.tank = false;
         }
@@ -161,10 +175,8 @@ namespace MyTPS
 
         private void SwingDoor(bool open)
         {
-            VehicleControl vc = vehicle.GetComponent<VehicleControl>();
             if (vc)
                 (open ? vc.carSounds.openDoor : vc.carSounds.closeDoor).Play();
-            CarComponents cc = vehicle.GetComponent<CarComponents>();
             if (cc && cc.doors.Length != 0)
             {
                 cc.doors[0].open = open;
@@ -175,11 +187,12 @@ namespace MyTPS
         private void In(Transform v)
         {
             GameManager gm = GameManager.instance;
-            vehicle = v;
             aiv = v.GetComponent<AIVehicle>();
             tank = v.GetComponent<Tank>();
             heli = v.GetComponent<HelicopterController>();
-            seat = tank ? tank.sitPoint : v.GetComponent<CarComponents>().sitPoint[0];
+            cc = v.GetComponent<CarComponents>();
+            vc = v.GetComponent<VehicleControl>();
+            seat = tank ? tank.sitPoint : cc.sitPoint[0];
             transform.parent = seat;
             transform.localPosition = Vector3.zero;
             transform.localRotation = Quaternion.identity;
@@ -187,7 +200,7 @@ namespace MyTPS
             states.anim.SetBool("DriveCar", true);
             states.anim.SetFloat("CarStatus", (float)PlayerCarStatus.Sit);
             states.anim.CrossFade("Drive Car", 0, -1, 0);
-            near = null;
+            SetNear(null);
             gm.getInVehicle.SetActive(false);
             gm.getInTank.SetActive(false);
             GameManager.tank = tank != null;
@@ -247,7 +260,6 @@ namespace MyTPS
                 transform.parent = null;
             if (alive)
             {
-                CarComponents cc = vehicle.GetComponent<CarComponents>();
                 Transform exit = tank ? tank.exitPoint : (cc.doors.Length != 0 ? cc.doors[0].exit : null);
                 transform.position = exit ? exit.position : seat.position - seat.right * 1.5f;
                 transform.rotation = Quaternion.Euler(0, (exit ? exit : seat).eulerAngles.y, 0);
@@ -259,7 +271,6 @@ namespace MyTPS
             gm.vehicleCamera.enabled = false;
             gm.playerCamera.enabled = true;
             GameManager.driving = GameManager.helicFlying = GameManager.tank = false;
-            vehicle = null;
             if (inOutEvent != null)
                 inOutEvent(false);
         }
