@@ -25,7 +25,6 @@ namespace MyTPS.Example
             public GameManager gameManager;
             public Settings settings;
             public PlayerManager playerManager;
-            public AudioManager audio;
             public Minimap minimap;
             public CreateAI createAI;
             public MissionController missions;
@@ -38,7 +37,7 @@ namespace MyTPS.Example
             public ResourcesManager resources;
             public SimpleJoystick moveJoystick;  // "Horizontal"/"Vertical"
             public Touchpad lookTouchpad;        // "Mouse X"/"Mouse Y"
-            public SimpleButton fire, aim, sprint, crouch, reload;
+            public SimpleButton fire, sprint, crouch;
             public Button getInCar, getOutCar, skipIntro;
             public Transform baseTr, respPlayer, firstRespCar;
             public TriggerMenu baseGate;
@@ -132,10 +131,7 @@ namespace MyTPS.Example
             CreateAI createAI = h.createAI = gmo.AddComponent<CreateAI>();
             createAI.cam = h.mainCamera;
             createAI.checkBound = h.ground;
-            h.audio = SceneBuilder.Add<AudioManager>("AudioManager");
-            h.audio.policeRadio = SceneBuilder.Many<AudioClip>(3, "Police Radio ", h.audio.transform);
-            h.audio.musicClips = SceneBuilder.Many<AudioClip>(3, "Music ", h.audio.transform);
-            h.audio.clicks = SceneBuilder.Many<AudioClip>(2, "Click ", h.audio.transform);
+            SceneBuilder.Audio();
             h.pooler = Pooler();
 
             // The HUD canvas: GunShop holds the weapon wheel below it.
@@ -150,10 +146,10 @@ namespace MyTPS.Example
             h.lookTouchpad.HorizontalAxisName = "Mouse X";
             h.lookTouchpad.VerticalAxisName = "Mouse Y";
             h.fire = Pad("Fire", tps);
-            h.aim = Pad("Aim", tps);
+            Pad("Aim", tps);
             h.sprint = Pad("Sprint", tps);
             h.crouch = Pad("Crouch", tps);
-            h.reload = Pad("Reload", tps);
+            Pad("Reload", tps);
             Crosshair cross = SceneBuilder.Add<Crosshair>("Crosshair", tps);
             cross.defaultSpread = new Vector2(40, 40);
             cross.targetSpread = ScriptableObject.CreateInstance<Vector2Variable>();
@@ -263,12 +259,7 @@ namespace MyTPS.Example
             settings.sun = sun;
             settings.cam = culling;
             settings.city = city.gameObject;
-            settings.graph = SceneBuilder.Add<Dropdown>("Graphics", settings.settings.transform);
-            settings.graph.AddOptions(new List<string> { "Low", "Medium", "High", "Ultra" });
-            settings.sens = SceneBuilder.Slider("Sensitivity", settings.settings.transform, 0.005f, 0.05f, 0.023f);
-            settings.humTraf = SceneBuilder.Slider("People", settings.settings.transform, 0, 40, 20, true);
-            settings.music = SceneBuilder.Slider("Music", settings.settings.transform, -80, 0, -5);
-            settings.SFX = SceneBuilder.Slider("SFX", settings.settings.transform, -80, 0, -5);
+            (settings.graph, settings.sens, settings.humTraf, settings.music, settings.SFX) = SceneBuilder.SettingsControls(settings.settings.transform);
             settings.sens.onValueChanged.AddListener(settings.TouchSensitivity);
             settings.music.onValueChanged.AddListener(settings.MusicVolume);
             settings.SFX.onValueChanged.AddListener(settings.SFXVolume);
@@ -325,7 +316,6 @@ namespace MyTPS.Example
             SceneBuilder.Button("Back", shop.gunShop.transform, () => shop.OnOffGunShop(false));
             SceneBuilder.Wire(shop);
 
-            SceneBuilder.Wire(h.audio);
             SceneBuilder.Wire(gm);
             SceneBuilder.Wire(h.minimap);
 

@@ -18,15 +18,13 @@ namespace MyTPS.Example
             public MenuManager menu;
             public GunShopMenu gunShop;
             public SettingsMenu settings;
-            public AudioManager audio;
             public ResourcesManager resources;
             public RotatePlayer rotatePlayer;
             public RotateItemShop rotateItemShop;
             public CurrentButton[] shopIconButtons;
             public SimpleJoystick joystick;      // "Horizontal"/"Vertical": turns the player or car preview
             public Touchpad shopTouchpad;        // "CNShopX": turns the shop's item preview
-            public Button newGame, continueGame, openGunShop, closeGunShop, buy;
-            public EventSystem eventSystem;
+            public Button newGame, continueGame, openGunShop, buy;
         }
 
         public const int CarCount = 6;      // cars 0-5: GunShopMenu.UnlockAll owns CarHave0..5
@@ -46,7 +44,7 @@ namespace MyTPS.Example
                 Object.DontDestroyOnLoad(services);
             }
 
-            h.eventSystem = SceneBuilder.Add<EventSystem>("EventSystem");
+            SceneBuilder.Add<EventSystem>("EventSystem");
 
             GameObject cam = SceneBuilder.Obj("Main Camera");
             cam.tag = "MainCamera";
@@ -54,11 +52,7 @@ namespace MyTPS.Example
             cam.AddComponent<AudioListener>();
             cam.transform.position = new Vector3(0, 1.5f, -5);
 
-            h.audio = SceneBuilder.Add<AudioManager>("AudioManager");
-            h.audio.policeRadio = SceneBuilder.Many<AudioClip>(3, "Police Radio ", h.audio.transform);
-            h.audio.musicClips = SceneBuilder.Many<AudioClip>(3, "Music ", h.audio.transform);
-            h.audio.clicks = SceneBuilder.Many<AudioClip>(2, "Click ", h.audio.transform);
-            SceneBuilder.Wire(h.audio);
+            SceneBuilder.Audio();
 
             // The preview player with its five outfit parts, and the garage's cars.
             Transform player = SceneBuilder.Obj("Player Preview").transform;
@@ -113,19 +107,14 @@ namespace MyTPS.Example
             h.rotateItemShop = shopModels.AddComponent<RotateItemShop>();
             h.shopIconButtons = Shop(gs, canvas.transform, h.resources, mm.clothMaterial, shopModels.transform, out h.buy, out h.shopTouchpad, out h.rotatePlayer);
             gs.menu = menu.gameObject;
-            h.closeGunShop = SceneBuilder.Button("Back", gs.gunShop.transform, () => gs.OnOffGunShop(false));
+            SceneBuilder.Button("Back", gs.gunShop.transform, () => gs.OnOffGunShop(false));
             SceneBuilder.Wire(gs);
             GameObject shop = gs.gunShop;
 
-            // Settings panel, sliders in the mixer's and the code's ranges, wired to their callbacks.
+            // Settings panel, sliders wired to their callbacks.
             SettingsMenu sm = h.settings = SceneBuilder.Add<SettingsMenu>("Settings", menu);
             sm.mixer = SceneBuilder.mixer;
-            sm.graph = SceneBuilder.Add<Dropdown>("Graphics", sm.transform);
-            sm.graph.AddOptions(new List<string> { "Low", "Medium", "High", "Ultra" });
-            sm.sens = SceneBuilder.Slider("Sensitivity", sm.transform, 0.005f, 0.05f, 0.023f);
-            sm.humTraf = SceneBuilder.Slider("People", sm.transform, 0, 40, 20, true);
-            sm.music = SceneBuilder.Slider("Music", sm.transform, -80, 0, -5);
-            sm.SFX = SceneBuilder.Slider("SFX", sm.transform, -80, 0, -5);
+            (sm.graph, sm.sens, sm.humTraf, sm.music, sm.SFX) = SceneBuilder.SettingsControls(sm.transform);
             sm.graph.onValueChanged.AddListener(sm.GraphLevel);
             sm.sens.onValueChanged.AddListener(sm.TouchSensitivity);
             sm.humTraf.onValueChanged.AddListener(sm.TrafficPeople);

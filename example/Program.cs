@@ -35,7 +35,7 @@ namespace MyTPS.Example
             try
             {
                 SceneManager.LoadScene(1);
-                Engine.Run(30);
+                Engine.Run(2);
                 if (print) Console.WriteLine("Menu: money " + Menu.menu.money.text + ", car " + Menu.menu.car);
 
                 // New Game, clicked as the button is.

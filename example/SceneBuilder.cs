@@ -147,6 +147,26 @@ namespace MyTPS.Example
 
         public static GameObject Inactive(GameObject g) { g.SetActive(false); return g; }
 
+        // The audio manager both scenes hold: its clips, and its sources wired.
+        public static AudioManager Audio()
+        {
+            AudioManager a = Add<AudioManager>("AudioManager");
+            a.policeRadio = Many<AudioClip>(3, "Police Radio ", a.transform);
+            a.musicClips = Many<AudioClip>(3, "Music ", a.transform);
+            a.clicks = Many<AudioClip>(2, "Click ", a.transform);
+            return Wire(a);
+        }
+
+        // The settings controls both scenes' panels hold, in the mixer's and the code's ranges; each
+        // scene wires its own callbacks.
+        public static (Dropdown graph, Slider sens, Slider humTraf, Slider music, Slider sfx) SettingsControls(Transform parent)
+        {
+            Dropdown graph = Add<Dropdown>("Graphics", parent);
+            graph.AddOptions(new List<string> { "Low", "Medium", "High", "Ultra" });
+            return (graph, Slider("Sensitivity", parent, 0.005f, 0.05f, 0.023f), Slider("People", parent, 0, 40, 20, true),
+                Slider("Music", parent, -80, 0, -5), Slider("SFX", parent, -80, 0, -5));
+        }
+
         // The weapons asset: every weapon id the shops, the HUD slots and the pickups name, each with
         // a model prefab carrying its WeaponHook (a scope weapon keeps its scope as child 0).
         public static ResourcesManager Resources()

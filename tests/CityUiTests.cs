@@ -8,11 +8,9 @@ using Xunit;
 
 namespace MyTPS.Tests
 {
-    // Jobs 22 to 26: the city's gun shop and exit trigger, settings, pause and map menu, audio, minimap and arrow.
+    // Jobs 22 to 26: the city's gun shop (its exit trigger is in VehicleTests), settings, pause and map menu, audio, minimap and arrow.
     public class CityUiTests : GameTest
     {
-        static void Near(Vector3 expected, Vector3 actual) { Assert.True((expected - actual).magnitude < 0.01f, expected + " != " + actual); }
-
         static Transform Icon(Minimap map, string name) { return map.transform.Cast<Transform>().Single(t => t.name == name + "(Clone)"); }
 
         [Fact]
@@ -66,17 +64,13 @@ namespace MyTPS.Tests
             Assert.DoesNotContain(map.transform.Cast<Transform>(), t => t.name.EndsWith("(Clone)"));
         }
 
-        static void Click(GameObject button) { button.GetComponent<Button>().OnPointerClick(new PointerEventData(null)); }
         static string Said(GunShop shop) { return shop.mesShop.GetComponent<Text>().text; }
         static string BuyText(GunShop shop) { return shop.buttonBuy.GetComponentInChildren<Text>().text; }
 
         static CityScene.Handles City(int money)
         {
-            PlayerPrefs.SetInt("FirstPlay", 1);
             PlayerPrefs.SetInt("money", money);
-            CityScene.Handles c = CityScene.Build();
-            Engine.Run(2);
-            return c;
+            return PlayerTests.City(1);
         }
 
         [Fact]
@@ -90,14 +84,14 @@ namespace MyTPS.Tests
             shop.OnPanelItemsClick(0);
             shop.OnItemShopClick(8);  // the sniper rifle costs more than the player has
             Assert.Equal("6000", BuyText(shop));
-            Click(shop.buttonBuy);
+            Click(shop.buttonBuy.transform);
             Assert.Equal(5000, c.playerManager.money);
 
             shop.OnItemShopClick(0);
             Assert.Equal("Pistol", shop.itemName.text);
             Assert.Equal(0.2f, shop.damageSlider.value);
             Assert.Equal("500", BuyText(shop));
-            Click(shop.buttonBuy);
+            Click(shop.buttonBuy.transform);
             Assert.Equal(4500, c.playerManager.money);
             Assert.Equal("4500", c.playerManager.moneyText.text);
             Assert.Equal("Purchase Complete", Said(shop));
@@ -110,7 +104,7 @@ namespace MyTPS.Tests
             shop.OnPanelItemsClick(2);
             shop.OnItemShopClick(14);
             Assert.Equal("Armor", shop.panelInfo.GetComponentInChildren<Text>().text);
-            Click(shop.buttonBuy);
+            Click(shop.buttonBuy.transform);
             Assert.Equal(c.player.maxArmor, c.player.curArmor);
             Assert.Equal(4000, c.playerManager.money);
             Assert.Equal(4000, PlayerPrefs.GetInt("money"));  // saved
@@ -127,18 +121,18 @@ namespace MyTPS.Tests
             shop.OnOffGunShop(true);
             shop.OnPanelItemsClick(2);
             shop.OnItemShopClick(13);
-            Click(shop.buttonBuy);  // healing at full health is refused
+            Click(shop.buttonBuy.transform);  // healing at full health is refused
             Assert.Equal("Maximized", Said(shop));
             Assert.Equal(20000, c.playerManager.money);
             c.player.curHealth = 40;
-            Click(shop.buttonBuy);
+            Click(shop.buttonBuy.transform);
             Assert.Equal(100, c.player.curHealth);
             Assert.Equal(19700, c.playerManager.money);
 
             c.player.maxHealth = 190;
             shop.OnItemShopClick(15);
-            Click(shop.buttonBuy);
-            Click(shop.buttonBuy);
+            Click(shop.buttonBuy.transform);
+            Click(shop.buttonBuy.transform);
             Assert.Equal(200, c.player.maxHealth);
             Assert.Equal("Maximized", Said(shop));
             Assert.Equal(18700, c.playerManager.money);
@@ -146,19 +140,19 @@ namespace MyTPS.Tests
             shop.OnPanelItemsClick(3);
             shop.OnItemShopClick(24);
             Assert.Equal("3000", BuyText(shop));
-            Click(shop.buttonBuy);
+            Click(shop.buttonBuy.transform);
             Assert.Equal(15700, c.playerManager.money);
             Assert.Equal("Get changed", BuyText(shop));
             Assert.Equal(1, PlayerPrefs.GetInt("Cloth"));
-            Click(shop.buttonBuy);
+            Click(shop.buttonBuy.transform);
             Assert.Equal("Already wearing", Said(shop));
             shop.OnItemShopClick(23);
-            Click(shop.buttonBuy);
+            Click(shop.buttonBuy.transform);
             Assert.Equal("Changed", Said(shop));
             Assert.Equal(0, PlayerPrefs.GetInt("Cloth"));
             shop.OnItemShopClick(24);
             Assert.Equal("Get changed", BuyText(shop));  // bought once, worn again for free
-            Click(shop.buttonBuy);
+            Click(shop.buttonBuy.transform);
             Assert.Equal(1, PlayerPrefs.GetInt("Cloth"));
             Assert.Equal(15700, c.playerManager.money);
 
@@ -266,7 +260,7 @@ namespace MyTPS.Tests
             Assert.False(menu.menuBtn.activeSelf);
             Assert.Equal("Exit", menu.textExit.text);
             c.playerManager.money = 800;
-            Click(menu.exitBtn);
+            Click(menu.exitBtn.transform);
             Assert.Equal(800, PlayerPrefs.GetInt("money"));
             Assert.True(Application.quitRequested);
             c.playerManager.money = 900;
@@ -274,28 +268,6 @@ namespace MyTPS.Tests
             Assert.Equal(900, PlayerPrefs.GetInt("money"));
             Assert.Equal(1f, Time.timeScale);
             Assert.Equal(1, UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex);
-        }
-
-        [Fact]
-        public void HiddenCarBroughtToTheBaseIsUnlockedAndTheMenuLoads()
-        {
-            CityScene.Handles c = City(300);
-            AdsManager ads = SceneBuilder.Add<AdsManager>("Ads");
-            SceneBuilder.Activate();
-            HideVehicle hidden = Object.FindObjectsOfType<HideVehicle>().Single(h => h.id == 2);
-            Engine.Run(5);
-
-            c.playerManager.money = 450;
-            hidden.transform.position = c.baseGate.transform.position;
-            Engine.Run(3);
-            Assert.Equal(1, PlayerPrefs.GetInt("CarHave2"));
-            Assert.Equal(450, PlayerPrefs.GetInt("money"));
-            Assert.True(c.playerManager.blackPanel.gameObject.activeSelf);
-            Engine.RunFor(1.5f);
-            Assert.Equal(0, UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex);
-            Engine.RunFor(0.6f);
-            Assert.Equal(1, UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex);
-            Assert.Empty(ads.shownAds);  // offline: no ad before the menu
         }
 
         [Fact]

@@ -13,7 +13,6 @@ namespace MyTPS.Tests;
 // Jobs 1 to 8: the main menu scene, pressed as a player presses its buttons.
 public class MenuTests : GameTest
 {
-    static void Click(Component c) => c.GetComponent<Button>().OnPointerClick(new PointerEventData(null));
     static int[] Ints(params string[] keys) => keys.Select(k => PlayerPrefs.GetInt(k)).ToArray();
     static string Label(MenuScene.Handles m) => m.buy.GetComponentInChildren<Text>().text;
     static string Message(MenuScene.Handles m) => m.gunShop.mesShop.GetComponent<Text>().text;
@@ -173,8 +172,7 @@ public class MenuTests : GameTest
     public void JoystickTurnsThePreviewsAndIconsFollowTheButtons()
     {
         var m = Menu(); var mm = m.menu;
-        m.joystick.OnPointerDown(new PointerEventData(null));
-        m.joystick.OnDrag(new PointerEventData(null) { position = new Vector2(m.joystick.MovementRange, 0) });
+        Push(m.joystick, 1, 0);
         Engine.Run(10);
         float turned = mm.plrTr.eulerAngles.y;
         Assert.InRange(turned, 10, 30);  // easing in to 3 a frame

@@ -67,14 +67,13 @@ namespace MyTPS.Tests
 
         static AIVehicle Car(VehicleType type) { return Object.FindObjectsOfType<AIVehicle>().First(a => a.vehicleType == type); }
         static string Message(CityScene.Handles c) { return c.playerManager.message.GetComponentInChildren<Text>(true).text; }
-        static void Tap(Button b) { b.OnPointerClick(new PointerEventData(null)); }
 
         // The player walks up to the car and taps the get-in button.
         static void GetIn(CityScene.Handles c, AIVehicle car)
         {
             c.player.transform.position = car.transform.position + Vector3.left * 2.5f;
             Run(0.1f);
-            Tap(c.getInCar);
+            Click(c.getInCar);
             Run(1.5f);
         }
 
@@ -82,7 +81,7 @@ namespace MyTPS.Tests
         static void GetOut(CityScene.Handles c)
         {
             Run(1.6f);
-            Tap(c.getOutCar);
+            Click(c.getOutCar);
             Run(3.1f);
         }
 
@@ -341,7 +340,8 @@ namespace MyTPS.Tests
             Assert.False(panel.activeSelf);
         }
 
-        // Job 19: an enemy spawned as IKExample does; a wall hides the player, once gone it shoots.
+        // Jobs 19 and 29 (IKExample): IKExample spawns the enemy at its place and starts it without
+        // its agent, listening for the player's death; a wall hides the player, once gone it shoots.
         [Fact]
         public void AMissionEnemySeesThePlayerAndShoots()
         {
@@ -360,6 +360,9 @@ namespace MyTPS.Tests
             SceneBuilder.Activate();
             Run(1.5f);
             var e = Object.FindObjectsOfType<MissionEnemy>().Single().GetComponent<AIManager>();
+            Assert.Equal(new[] { ik.transform.position.x, ik.transform.position.z }, new[] { e.transform.position.x, e.transform.position.z });
+            Assert.False(e.navAgent.enabled);  // InitMission without an agent
+            Assert.Contains(c.player.deathEvent.GetInvocationList(), d => d.Target == (object)e);
             Assert.True(e.target == null && !e.fear);
             Object.Destroy(wall.gameObject);
             Run(3);

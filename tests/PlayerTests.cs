@@ -27,11 +27,9 @@ namespace MyTPS.Tests
 
         internal static void Drag(Touchpad pad, float dx, float dy) { pad.OnPointerDown(O); pad.OnDrag(At(dx, dy)); Engine.Frame(F); pad.OnPointerUp(); }
 
-        static void Walk(CityScene.Handles c, bool on) { if (on) { c.moveJoystick.OnPointerDown(O); c.moveJoystick.OnDrag(At(0, 50)); } else c.moveJoystick.OnPointerUp(O); }
+        static void Walk(CityScene.Handles c, bool on) { if (on) Push(c.moveJoystick, 0, 1); else c.moveJoystick.OnPointerUp(O); }
 
         static RuntimeWeapon Rw(StatesManager p, int id) { return p.runtime.runtime_weapons.Single(r => r.w_actual.id == id); }
-
-        static void Near(Vector3 a, Vector3 b, float d) { Assert.True((a - b).magnitude < d, a + " != " + b); }
 
         [Fact]
         public void GameStartLoadsTheSaveAndTheSkippedIntroHandsTheCarOver()

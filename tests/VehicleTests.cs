@@ -3,13 +3,12 @@ using CnControls;
 using MyTPS.Example;
 using UnityEngine;
 using UnityEngine.Analytics;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
 namespace MyTPS.Tests
 {
-    // Jobs 14 to 16: cars, the tank and the helicopter's height, in the city scene.
+    // Jobs 14 to 16: cars, the tank and the helicopter's height, in the city scene (and job 22's exit trigger, reached by car).
     public class VehicleTests : GameTest
     {
         // The city without the intro: the player on foot beside the cars, all owned but car 1 when
@@ -18,7 +17,6 @@ namespace MyTPS.Tests
         {
             PlayerPrefs.SetInt("FirstPlay", 1);
             for (int i = hidden ? 2 : 1; i < CityScene.CarCount; i++) PlayerPrefs.SetInt("CarHave" + i, 1);
-            Analytics.events.Clear();
             CityScene.Handles c = CityScene.Build();
             Engine.Run(5);
             return c;
@@ -27,18 +25,6 @@ namespace MyTPS.Tests
         static AIVehicle Car(int id) { return Object.FindObjectsOfType<AIVehicle>().Single(a => a.name == "Car " + id + "(Clone)"); }
 
         static T Find<T>(string name) where T : Component { return GameObject.Find(name).GetComponent<T>(); }
-
-        static void Click(Button b)
-        {
-            Assert.True(b.gameObject.activeInHierarchy, b.name + " is not on screen");
-            b.OnPointerClick(new PointerEventData(EventSystem.current));
-        }
-
-        static void Push(SimpleJoystick j, float x, float y)
-        {
-            j.OnPointerDown(new PointerEventData(null) { position = Vector2.zero });
-            j.OnDrag(new PointerEventData(null) { position = new Vector2(x, y) * j.MovementRange });
-        }
 
         static void Until(System.Func<bool> done) { for (int i = 0; i < 600 && !done(); i++) Engine.Frame(); }
 
@@ -95,12 +81,14 @@ namespace MyTPS.Tests
             Assert.True(!gm.Car_UI.activeSelf && gm.TPS_UI.activeSelf && inCar == false);
         }
 
-        // Job 14: driving a hidden car finds it; the gate on the way opens for it and shuts behind
-        // it, a lamp post breaks, and the base's gate unlocks the car.
+        // Jobs 14 and 22: driving a hidden car finds it; the gate on the way opens for it and shuts
+        // behind it, a lamp post breaks, and the base's gate (the exit trigger) unlocks the car,
+        // saves and, with no ad offline, fades to the menu.
         [Fact]
         public void AHiddenCarIsFoundAndUnlockedAtTheBase()
         {
             CityScene.Handles c = City(true);
+            AdsManager ads = SceneBuilder.Add<AdsManager>("Ads");
             AIVehicle car = Car(1);
             Vector3 at = car.transform.position = c.baseTr.position + Vector3.back * 40;  // parked south of the base
             Animator gate = SceneBuilder.Add<Animator>("Gate Door");
@@ -128,8 +116,16 @@ namespace MyTPS.Tests
             Assert.True(!lamp.GetComponent<Rigidbody>().isKinematic && !lamp.GetComponent<SphereCollider>().enabled && lamp.GetComponent<DestroyGameObject>().enabled);
             Assert.Contains(c.pooler.GetComponentsInChildren<ParticleSystem>(), p => p.name == "Hit(Clone)" && p.transform.position == at + new Vector3(0, 1, 20));
             Assert.Equal(0, PlayerPrefs.GetInt("CarHave1", 0));
+            c.playerManager.money = 450;
             Until(() => car.transform.position.z > at.z + 36);
             Assert.Equal(1, PlayerPrefs.GetInt("CarHave1", 0));
+            Assert.Equal(450, PlayerPrefs.GetInt("money"));
+            Assert.True(c.playerManager.blackPanel.gameObject.activeSelf);
+            Engine.RunFor(1.5f);
+            Assert.Equal(0, UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex);
+            Engine.RunFor(0.6f);
+            Assert.Equal(1, UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex);
+            Assert.Empty(ads.shownAds);  // offline: no ad before the menu
         }
 
         // Job 14: a car driven into water is wrecked and the driver dies in it; one rolling in while
@@ -247,7 +243,7 @@ namespace MyTPS.Tests
             c.player.transform.position = tank.transform.position + Vector3.left * 2.5f;
             Engine.Run(3);
             Assert.False(gm.getInVehicle.activeSelf);
-            Click(gm.getInTank.GetComponent<Button>());
+            Click(gm.getInTank.transform);
             Engine.RunFor(1.1f);
             Assert.Same(tank.sitPoint, c.player.transform.parent);
             Assert.True(gm.Tank_UI.activeSelf && !gm.TPS_UI.activeSelf && tank.DriveVehicle == c.drive);

@@ -1,7 +1,6 @@
 using System.Linq;
 using MyTPS.Example;
 using UnityEngine;
-using UnityEngine.AI;
 using UnityEngine.UI;
 using Xunit;
 using static MyTPS.Tests.PlayerTests;
@@ -115,25 +114,10 @@ namespace MyTPS.Tests
         // Zombies from the city's pool, started as CreateAI does.
         static StatesManager[] Zombies(CityScene.Handles c, params Vector3[] at)
         {
-            GameObject z = SceneBuilder.Prefab("Zombie");
-            z.layer = 9;
-            CapsuleCollider cc = z.AddComponent<CapsuleCollider>();
-            cc.center = Vector3.up * 0.9f; cc.height = 1.8f; cc.radius = 0.3f;
-            z.AddComponent<Rigidbody>(); z.AddComponent<AudioSource>(); z.AddComponent<NavMeshAgent>();
-            StatesManager sm = z.AddComponent<StatesManager>();
-            sm.isAI = true; sm.r_manager = c.resources;
-            SceneBuilder.Add<ParticleSystem>("Fire", z.transform);
-            GameObject model = SceneBuilder.Obj("Model", z.transform);
-            sm.anim = model.AddComponent<Animator>(); sm.activeModel = model;
-            sm.pelColPos = SceneBuilder.Obj("Hips", model.transform).transform;
-            SceneBuilder.Add<SpriteRenderer>("Sprites", z.transform);
-            sm.root = SceneBuilder.Obj("Root", z.transform);
-            sm.hitAudio = sm.deathAudio = SceneBuilder.Many<AudioClip>(1, "Clip", null);
-            DestroyGameObject dgo = z.AddComponent<DestroyGameObject>();
-            dgo.myRoot = z; dgo.human = true;
-            dgo.myBody = SceneBuilder.Add<SkinnedMeshRenderer>("Body", model.transform);
-            ZombieAI ai = z.AddComponent<ZombieAI>();
-            ai.head = SceneBuilder.Obj("Head", model.transform);
+            ZombieAI ai = CityScene.Character<ZombieAI>("Zombie", c.resources);
+            GameObject z = ai.gameObject;
+            z.GetComponent<DestroyGameObject>().human = true;
+            ai.head = SceneBuilder.Obj("Head", z.transform);
             ai.headHeight = 1.5f;
             GameObject meat = SceneBuilder.Prefab("Meat");
             meat.AddComponent<DestroyGameObject>().meats = true;

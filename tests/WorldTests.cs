@@ -1,6 +1,4 @@
-using MyTPS.Example;
 using UnityEngine;
-using UnityEngine.AI;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
@@ -8,11 +6,10 @@ using static MyTPS.Example.SceneBuilder;
 
 namespace MyTPS.Tests;
 
-// Jobs 27 to 29: the ambient world, the UI effects and the helpers, each built as a scene holds it.
+// Jobs 27 to 29: the ambient world, the UI effects and the helpers (IKExample's in MissionTests), each built as a scene holds it.
 public class WorldTests : GameTest
 {
     static void Near(float expected, float actual) => Assert.InRange(actual, expected - 0.01f, expected + 0.01f);
-    static void Near(Vector3 expected, Vector3 actual) => Assert.True((expected - actual).magnitude < 0.01f, actual + "");
     static void Sky(DayNight d, params float[] v) => Assert.All(new[] { d.lightSun[0].intensity, d.lightSun[1].intensity, d.skybox.GetFloat("_Exposure"), d.flare.brightness }, (a, i) => Near(v[i], a));
 
     [Fact]
@@ -165,31 +162,5 @@ public class WorldTests : GameTest
         restart.Restart();
         Assert.Equal(0, SceneManager.GetActiveScene().buildIndex);
         Assert.True(Time.timeScale == 1 && hero == null);
-    }
-
-    [Fact]
-    public void IKExampleStartsItsMissionEnemy()
-    {
-        PlayerPrefs.SetInt("FirstPlay", 1);
-        Add<SocialInstance>("Social");
-        var city = CityScene.Build();
-        GameObject pref = Prefab("Bandit");
-        pref.AddComponent<NavMeshAgent>(); pref.AddComponent<CapsuleCollider>(); pref.AddComponent<Rigidbody>();
-        var sm = pref.AddComponent<StatesManager>();
-        sm.isAI = true; sm.r_manager = city.resources;
-        sm.anim = Add<Animator>("Model", pref.transform); sm.activeModel = sm.anim.gameObject;
-        sm.pelColPos = Obj("Hips", sm.activeModel.transform).transform;
-        sm.root = Obj("Root", pref.transform);
-        Obj("Sprites", pref.transform); Add<ParticleSystem>("Fire", pref.transform);
-        pref.AddComponent<DestroyGameObject>().myRoot = pref;
-        pref.AddComponent<AIManager>();
-        var ik = Add<IKExample>("IK");
-        ik.pref = pref; ik.transform.position = new Vector3(3, 0, 3);
-        Activate();
-        Engine.Run(2);
-        AIManager ai = Object.FindObjectOfType<AIManager>();
-        Assert.Equal(new[] { 3f, 3 }, new[] { ai.transform.position.x, ai.transform.position.z });
-        Assert.False(ai.navAgent.enabled);  // InitMission without an agent
-        Assert.Contains(city.player.deathEvent.GetInvocationList(), d => d.Target == (object)ai);
     }
 }
