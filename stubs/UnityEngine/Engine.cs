@@ -250,7 +250,6 @@ namespace UnityEngine
         {
             if (waiting is WaitForSeconds) return Time.time >= resumeAt;
             if (waiting is Coroutine c) return c.done;
-            if (waiting is AsyncOperation op) return op.isDone;
             if (waiting is WWW w) return w.isDone;
             return true;
         }

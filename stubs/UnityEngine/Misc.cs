@@ -115,11 +115,6 @@ namespace UnityEngine
         public static void DrawWireSphere(Vector3 center, float radius) { }
     }
 
-    public class AsyncOperation : YieldInstruction
-    {
-        public bool isDone { get; internal set; }
-    }
-
     // No network here: every request ends at once with an error.
     public class WWW
     {
