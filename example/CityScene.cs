@@ -12,9 +12,9 @@ namespace MyTPS.Example
     // The city scene (build index 2) as its scene file holds it: the player tagged GG with its
     // camera rig, the managers, the HUD, the world (ground, base, spawn and road points) and the
     // car prefabs PlayerManager spawns.
-    public static class CityScene
+    public static partial class CityScene
     {
-        public class Handles
+        public partial class Handles
         {
             public StatesManager player;
             public InputHandler input;
@@ -285,7 +285,6 @@ namespace MyTPS.Example
             h.missions.timerObj = SceneBuilder.Text("Timer", group).gameObject;
             h.missions.btnStartMission = SceneBuilder.Button("Start Mission", group).gameObject;
             h.missions.btnAction = SceneBuilder.Button("Action", group).gameObject;
-            SceneBuilder.Wire(h.missions);
 
             h.gifts = MenuScene.Gifts(canvas.transform);
 
@@ -316,6 +315,12 @@ namespace MyTPS.Example
             SceneBuilder.Button("Back", shop.gunShop.transform, () => shop.OnOffGunShop(false));
             SceneBuilder.Wire(shop);
 
+            // The city's vehicles, missions and people (CityVehicles.cs, CityMissions.cs, CityPeople.cs).
+            Vehicles(h, city, canvas.transform, group);
+            Missions(h, city, canvas.transform, group);
+            People(h, city, canvas.transform, group);
+
+            SceneBuilder.Wire(h.missions);
             SceneBuilder.Wire(gm);
             SceneBuilder.Wire(h.minimap);
 
