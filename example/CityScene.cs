@@ -33,6 +33,8 @@ namespace MyTPS.Example
             public NavigationArrow arrow;
             public ObjectPooler pooler;
             public AnimationWeapon weaponWheel;
+            public Button openWheel;             // on the wheel's own icon
+            public Button[] weaponGroups;        // Melee, Pistols, Light, Heavy
             public WeaponUIButton[] weaponButtons;
             public ResourcesManager resources;
             public SimpleJoystick moveJoystick;  // "Horizontal"/"Vertical"
@@ -42,6 +44,7 @@ namespace MyTPS.Example
             public Transform baseTr, respPlayer, firstRespCar;
             public TriggerMenu baseGate;
             public GameMenu gameMenu;
+            public Button map, resume, openSettings, saveSettings, cancelSettings, exitGame, toMainMenu, freeMoney, closeFreeMoney, achievements, leaderboard;
             public Transform[] respOurCar;
             public GameObject[] carPrefabs;
             public Collider ground;
@@ -131,7 +134,7 @@ namespace MyTPS.Example
             CreateAI createAI = h.createAI = gmo.AddComponent<CreateAI>();
             createAI.cam = h.mainCamera;
             createAI.checkBound = h.ground;
-            SceneBuilder.Audio();
+            AudioManager audio = SceneBuilder.Audio();
             h.pooler = Pooler();
 
             // The HUD canvas: GunShop holds the weapon wheel below it.
@@ -263,8 +266,8 @@ namespace MyTPS.Example
             settings.sens.onValueChanged.AddListener(settings.TouchSensitivity);
             settings.music.onValueChanged.AddListener(settings.MusicVolume);
             settings.SFX.onValueChanged.AddListener(settings.SFXVolume);
-            SceneBuilder.Button("Save", settings.settings.transform, settings.SaveChange);
-            SceneBuilder.Button("Cancel", settings.settings.transform, settings.Cancel);
+            h.saveSettings = SceneBuilder.Button("Save", settings.settings.transform, settings.SaveChange);
+            h.cancelSettings = SceneBuilder.Button("Cancel", settings.settings.transform, settings.Cancel);
 
             // Minimap: the HUD's map and, far below the city, the indicators and the map camera.
             h.minimap = SceneBuilder.Add<Minimap>("Minimap");
@@ -277,8 +280,10 @@ namespace MyTPS.Example
             h.minimap.enemyIcon = SceneBuilder.Prefab("Enemy Icon");
             h.minimap.carIcon = SceneBuilder.Prefab("Car Icon");
 
+            // The navigation arrow floats above the player's head; its meter is on the HUD.
             h.arrow = SceneBuilder.Add<NavigationArrow>("Navigation Arrow", group);
-            h.arrow.arrow = SceneBuilder.Inactive(SceneBuilder.Obj("Arrow", h.arrow.transform, true)).transform;
+            h.arrow.arrow = SceneBuilder.Inactive(SceneBuilder.Obj("Arrow", player.transform)).transform;
+            h.arrow.arrow.localPosition = new Vector3(0, 2.3f, 0);
             h.arrow.meter = SceneBuilder.Inactive(SceneBuilder.Text("Meters", h.arrow.transform).gameObject);
 
             h.missions = SceneBuilder.Add<MissionController>("MissionController");
@@ -295,21 +300,33 @@ namespace MyTPS.Example
             menu.bigCam.AddComponent<Camera>();
             menu.panelADFree = SceneBuilder.Inactive(SceneBuilder.Obj("Panel AD Free", canvas.transform, true));
             menu.textAD = SceneBuilder.Text("Text AD", menu.panelADFree.transform);
-            menu.watchBtn = SceneBuilder.Button("Watch", menu.panelADFree.transform, menu.WatchAD).gameObject;
+            menu.watchBtn = SceneBuilder.Button("Watch", menu.panelADFree.transform, menu.FreeMoney).gameObject;
+            h.closeFreeMoney = SceneBuilder.Button("Close", menu.panelADFree.transform, menu.CloseFreePanel);
+            SceneBuilder.Button("Watch", pm.panelAD.transform, menu.WatchAD);
+            SceneBuilder.Button("Close", pm.panelAD.transform, menu.CloseAD);
             menu.exitPanel = SceneBuilder.Inactive(SceneBuilder.Obj("Exit Panel", menu.menu_UI.transform, true));
             menu.textExit = SceneBuilder.Text("Text Exit", menu.exitPanel.transform);
             menu.exitBtn = SceneBuilder.Button("Exit", menu.exitPanel.transform, menu.Exit).gameObject;
             menu.menuBtn = SceneBuilder.Button("Main Menu", menu.exitPanel.transform, menu.MainMenu).gameObject;
             menu.shopButton = SceneBuilder.Button("Shop", menu.menu_UI.transform, () => h.gunShop.OnOffGunShop(true)).gameObject;
             menu.shopIcon = SceneBuilder.Obj("Shop Icon", menu.shopButton.transform, true);
-            SceneBuilder.Button("Map", group, menu.MenuUp);
-            SceneBuilder.Button("Resume", menu.menu_UI.transform, menu.MenuDown);
+            // Map and Resume each call the menu and the music, as a button's list of calls does.
+            h.map = SceneBuilder.Button("Map", group, menu.MenuUp);
+            h.map.onClick.AddListener(audio.PlayMenuMusic);
+            h.resume = SceneBuilder.Button("Resume", menu.menu_UI.transform, menu.MenuDown);
+            h.resume.onClick.AddListener(audio.ExitMenu);
+            h.openSettings = SceneBuilder.Button("Settings", menu.menu_UI.transform, settings.OpenSettings);
+            h.exitGame = SceneBuilder.Button("Exit Game", menu.menu_UI.transform, () => menu.OpenExitMenu(true));
+            h.toMainMenu = SceneBuilder.Button("To Main Menu", menu.menu_UI.transform, () => menu.OpenExitMenu(false));
+            h.freeMoney = SceneBuilder.Button("Free Money", menu.menu_UI.transform, menu.CheckVideo);
+            h.achievements = SceneBuilder.Button("Achievements", menu.menu_UI.transform, menu.OpenAchiv);
+            h.leaderboard = SceneBuilder.Button("Leaderboard", menu.menu_UI.transform, menu.OpenLeadBoard);
 
             // The city's gun shop (its panel hidden once awake) and the shop's 3D previews.
             GameObject shopModels = SceneBuilder.Obj("Shop Models", city);
             shopModels.transform.position = new Vector3(-60, 0, 60);
             shopModels.AddComponent<RotateItemShop>();
-            MenuScene.Shop(shop, canvas.transform, h.resources, pm.clothMaterial, shopModels.transform, out _, out _, out _);
+            MenuScene.Shop(shop, canvas.transform, h.resources, pm.clothMaterial, shopModels.transform, out _, out _, out _, out _);
             shop.minimap = h.minimap.map.gameObject;
             shop.canvasUI = group.gameObject;
             SceneBuilder.Button("Back", shop.gunShop.transform, () => shop.OnOffGunShop(false));
@@ -420,20 +437,26 @@ namespace MyTPS.Example
             return pooler;
         }
 
-        // The weapon wheel: AnimationWeapon with its groups of WeaponUIButtons (grandchildren, as
-        // WeaponUIButton looks its wheel up), the fist first.
+        // The weapon wheel: AnimationWeapon, a button on its icon that opens it, with its group
+        // buttons holding their WeaponUIButtons (grandchildren, as WeaponUIButton looks its wheel
+        // up), the fist first.
         static AnimationWeapon WeaponWheel(Transform parent, Handles h)
         {
             AnimationWeapon aw = SceneBuilder.Add<AnimationWeapon>("Weapon Wheel", parent);
             aw.gameObject.AddComponent<Image>();
             aw.animator = aw.gameObject.AddComponent<Animator>();
             aw.fist = Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), Vector2.one / 2);
+            h.openWheel = aw.gameObject.AddComponent<Button>();
+            h.openWheel.onClick.AddListener(() => aw.WeaponType(true));
             string[] groups = { "Melee", "Pistols", "Light", "Heavy" };
+            UnityEngine.Events.UnityAction[] open = { aw.Melee, aw.Pistols, aw.Light, aw.Heavy };
+            h.weaponGroups = new Button[groups.Length];
             int[][] ids = { new[] { 0 }, new[] { 1, 2, 17 }, new[] { 3, 4, 6 }, new[] { 5, 10, 11, 15, 18, 19, 20 } };
             var buttons = new List<WeaponUIButton>();
             for (int g = 0; g < groups.Length; g++)
             {
-                Transform group = SceneBuilder.Obj(groups[g], aw.transform, true).transform;
+                h.weaponGroups[g] = SceneBuilder.Button(groups[g], aw.transform, open[g]);
+                Transform group = h.weaponGroups[g].transform;
                 foreach (int id in ids[g])
                 {
                     Image img = SceneBuilder.Add<Image>("Weapon " + id, group);

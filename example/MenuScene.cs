@@ -23,8 +23,10 @@ namespace MyTPS.Example
             public RotateItemShop rotateItemShop;
             public CurrentButton[] shopIconButtons;
             public SimpleJoystick joystick;      // "Horizontal"/"Vertical": turns the player or car preview
+            public SimpleJoystick shopStick;     // "Horizontal" in the shop: turns the outfit model
             public Touchpad shopTouchpad;        // "CNShopX": turns the shop's item preview
-            public Button newGame, continueGame, openGunShop, buy;
+            public Button newGame, continueGame, openGunShop, buy, garage, freeMoney, closeAd, achievements, leaderboard, exit, accept, decline;
+            public Button[] cars, outfits;
         }
 
         public const int CarCount = 6;      // cars 0-5: GunShopMenu.UnlockAll owns CarHave0..5
@@ -78,9 +80,13 @@ namespace MyTPS.Example
             mm.noAD.AddComponent<CanvasGroup>();
             mm.panelADFree = SceneBuilder.Inactive(SceneBuilder.Obj("Panel AD Free", menu, true));
             mm.textAD = SceneBuilder.Text("Text AD", mm.panelADFree.transform);
-            mm.watchBtn = SceneBuilder.Button("Watch", mm.panelADFree.transform).gameObject;
+            mm.watchBtn = SceneBuilder.Button("Watch", mm.panelADFree.transform, mm.FreeMoneyButton).gameObject;
+            h.closeAd = SceneBuilder.Button("Close", mm.panelADFree.transform, () => mm.panelADFree.SetActive(false));
             mm.stopPanel = SceneBuilder.Inactive(SceneBuilder.Obj("Stop Panel", canvas.transform, true));
-            mm.privacyPanel = SceneBuilder.Inactive(SceneBuilder.Obj("Privacy Panel", canvas.transform, true));
+            // The privacy panel is on screen when the menu opens; its buttons close it.
+            mm.privacyPanel = SceneBuilder.Obj("Privacy Panel", canvas.transform, true);
+            h.accept = SceneBuilder.Button("Accept", mm.privacyPanel.transform, mm.Accept);
+            h.decline = SceneBuilder.Button("Decline", mm.privacyPanel.transform, mm.Renouncement);
             mm.clothes = clothes;
             mm.clothMaterial = SceneBuilder.Many<Material>(4, "Cloth Material ", null);
             mm.playerRender = body;
@@ -92,6 +98,8 @@ namespace MyTPS.Example
             mm.lockImage = SceneBuilder.Add<Image>("Lock", mm.carPanel.transform).gameObject;
             mm.buyBtn = SceneBuilder.Button("Buy Car", mm.carPanel.transform, mm.BuyCar).gameObject;
             mm.carPrice = SceneBuilder.Text("Car Price", mm.carPanel.transform, "5000").gameObject;
+            h.cars = new Button[CarCount];
+            for (int i = 0; i < CarCount; i++) { int id = i; h.cars[i] = SceneBuilder.Button("Take Car " + i, mm.carPanel.transform, () => mm.TakeCar(id)); }
             mm.tipsTarget = SceneBuilder.Add<RectTransform>("Tips Target", canvas.transform);
             mm.itemsTarget = SceneBuilder.Add<RectTransform>("Items Target", canvas.transform);
             SceneBuilder.Wire(mm);
@@ -100,12 +108,20 @@ namespace MyTPS.Example
             h.continueGame = SceneBuilder.Button("Continue", menu, mm.Continue);
             h.joystick = SceneBuilder.Add<SimpleJoystick>("Joystick", menu);
             h.openGunShop = SceneBuilder.Button("Gun Shop", menu, () => gs.OnOffGunShop(true));
+            h.garage = SceneBuilder.Button("Garage", menu, mm.OpenCloseCarPanel);
+            Transform outfits = SceneBuilder.Obj("Outfits", menu, true).transform;
+            h.outfits = new Button[mm.clothMaterial.Length];
+            for (int i = 0; i < h.outfits.Length; i++) { int id = i; h.outfits[i] = SceneBuilder.Button("Outfit " + i, outfits, () => mm.TakeCloth(id)); }
+            h.freeMoney = SceneBuilder.Button("Free Money", menu, mm.CheckVideo);
+            h.achievements = SceneBuilder.Button("Achievements", menu, mm.OpenAchiv);
+            h.leaderboard = SceneBuilder.Button("Leaderboard", menu, mm.OpenLeadBoard);
+            h.exit = SceneBuilder.Button("Exit", menu, mm.Exit);
 
             // The gun shop panel, and its 3D previews in the world.
             GameObject shopModels = SceneBuilder.Obj("Shop Models");
             shopModels.transform.position = new Vector3(20, 0, 0);
             h.rotateItemShop = shopModels.AddComponent<RotateItemShop>();
-            h.shopIconButtons = Shop(gs, canvas.transform, h.resources, mm.clothMaterial, shopModels.transform, out h.buy, out h.shopTouchpad, out h.rotatePlayer);
+            h.shopIconButtons = Shop(gs, canvas.transform, h.resources, mm.clothMaterial, shopModels.transform, out h.buy, out h.shopTouchpad, out h.shopStick, out h.rotatePlayer);
             gs.menu = menu.gameObject;
             SceneBuilder.Button("Back", gs.gunShop.transform, () => gs.OnOffGunShop(false));
             SceneBuilder.Wire(gs);
@@ -131,7 +147,7 @@ namespace MyTPS.Example
         // their fields have the same names. The panel is saved active so the shop's Awake finds its
         // scroll view; the scene's build hides it once awake. Returns the item buttons.
         public static CurrentButton[] Shop(MonoBehaviour gs, Transform canvas, ResourcesManager rm, Material[] clothMaterial, Transform models,
-            out Button buy, out Touchpad touchpad, out RotatePlayer rotatePlayer)
+            out Button buy, out Touchpad touchpad, out SimpleJoystick stick, out RotatePlayer rotatePlayer)
         {
             System.Type type = gs.GetType();
             void Set(string field, object value) { type.GetField(field).SetValue(gs, value); }
@@ -231,13 +247,15 @@ namespace MyTPS.Example
                 if (i == ContentCount - 1) Set("firstTip_g", cb.gameObject);
             }
 
-            // The 3D previews: a model per item id 0-22, the outfit preview last.
+            // The 3D previews: a model per item id 0-22, the outfit preview last, turned by the
+            // shop's own "Horizontal" stick beside it (the shop hides the scene's other one).
             var list = Get<List<GameObject>>("models");
             for (int i = 0; i < 23; i++) list.Add(SceneBuilder.Obj("Model " + i, models));
             GameObject outfit = SceneBuilder.Obj("Outfit Model", models);
             SceneBuilder.Add<SkinnedMeshRenderer>("Body", outfit.transform);
             rotatePlayer = outfit.AddComponent<RotatePlayer>();
             rotatePlayer.speedRotate = 3;
+            stick = SceneBuilder.Add<SimpleJoystick>("Outfit Stick", shop.transform);
             list.Add(outfit);
             return icons.ToArray();
         }

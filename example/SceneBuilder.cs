@@ -147,14 +147,20 @@ namespace MyTPS.Example
 
         public static GameObject Inactive(GameObject g) { g.SetActive(false); return g; }
 
-        // The audio manager both scenes hold: its clips, and its sources wired.
+        // The audio manager both scenes hold: its clips, and its sources wired; the menu music,
+        // typing and siren sources hold their clips and play when the code starts them.
         public static AudioManager Audio()
         {
             AudioManager a = Add<AudioManager>("AudioManager");
             a.policeRadio = Many<AudioClip>(3, "Police Radio ", a.transform);
             a.musicClips = Many<AudioClip>(3, "Music ", a.transform);
             a.clicks = Many<AudioClip>(2, "Click ", a.transform);
-            return Wire(a);
+            Wire(a);
+            a.menuMus.clip = a.menu;
+            a.text.clip = AudioClip.Create("Typing", 44100, 1, 44100, false);
+            a.policeSiren.clip = AudioClip.Create("Siren", 44100, 1, 44100, false);
+            a.menuMus.playOnAwake = a.text.playOnAwake = a.policeSiren.playOnAwake = false;
+            return a;
         }
 
         // The settings controls both scenes' panels hold, in the mixer's and the code's ranges; each

@@ -58,6 +58,8 @@ namespace UnityEngine
             Resume(y => !(y is WaitForEndOfFrame) && !(y is WaitForFixedUpdate));
             foreach (MonoBehaviour m in Live<MonoBehaviour>()) if (m.started && m.enabled) Call(m, "LateUpdate", null);
             FlushDestroy();
+            // Rendering: each enabled camera renders, running the scripts' OnRenderObject.
+            foreach (Camera c in Live<Camera>()) if (c.enabled) c.Render();
             Resume(y => y is WaitForEndOfFrame);
             FlushDestroy();
             frameCount++;
@@ -68,7 +70,7 @@ namespace UnityEngine
         public static void Run(int frames, float dt = 1f / 60f) { for (int i = 0; i < frames; i++) Frame(dt); }
         public static void RunFor(float seconds, float dt = 1f / 60f) { for (float t = 0f; t < seconds - 1e-6f; t += dt) Frame(dt); }
 
-        // Destroys every object and clears time and schedules: a fresh process for the next test.
+        // Destroys every object and clears time, schedules and scene-load listeners: a fresh process for the next test.
         public static void Reset()
         {
             foreach (GameObject g in objects.ToArray()) if (g.transform.parent == null) DestroyNow(g);

@@ -171,6 +171,6 @@ namespace UnityEngine.SceneManagement
             Time.levelLoadTime = Time.time;
             sceneLoaded?.Invoke(active, LoadSceneMode.Single);
         }
-        internal static void ResetScene() { active = new Scene { buildIndex = 0 }; }
+        internal static void ResetScene() { active = new Scene { buildIndex = 0 }; sceneLoaded = null; }
     }
 }
