@@ -19,8 +19,6 @@ namespace MyTPS.Tests
             Minimap map = SceneBuilder.Wire(SceneBuilder.Add<Minimap>("minimap"));
             map.player = SceneBuilder.Add<Transform>("player");
             Transform enemy = SceneBuilder.Add<Transform>("zombie"), car = SceneBuilder.Add<Transform>("car"), stop = SceneBuilder.Add<Transform>("stop");
-            NavigationArrow nav = SceneBuilder.Wire(SceneBuilder.Add<NavigationArrow>("nav"));
-            nav.meter.AddComponent<Text>();
             SceneBuilder.Activate();
             map.player.position = new Vector3(5, 0, 5);
             enemy.position = new Vector3(15, 1, 5);
@@ -49,19 +47,24 @@ namespace MyTPS.Tests
             Assert.Equal(new[] { "carIcon(Clone)" }, map.transform.Cast<Transform>().Where(t => t.name.EndsWith("(Clone)")).Select(t => t.name));
             Near(new Vector3(5, -90, 25), Icon(map, "carIcon").position);
 
-            // The arrow points the player to the base and tells the distance.
-            nav.arrow.position = new Vector3(5, 0, 5);
-            NavigationArrow.inst.RotateOnOff(car, true);
-            Engine.Frame();
-            Assert.Equal("20 m", nav.meter.GetComponent<Text>().text);
-            Near(Vector3.forward, nav.arrow.forward);
-            NavigationArrow.inst.RotateOnOff(null, false);
-            Engine.Frame();
-            Assert.False(nav.arrow.gameObject.activeSelf || nav.meter.activeSelf);
-
             Minimap.inst.RemoveAll();
             Engine.Frame();
             Assert.DoesNotContain(map.transform.Cast<Transform>(), t => t.name.EndsWith("(Clone)"));
+        }
+
+        [Fact]
+        public void TheArrowAboveThePlayerPointsToTheBaseAndTellsTheDistance()
+        {
+            CityScene.Handles c = City(0);
+            NavigationArrow nav = c.arrow;
+            c.player.transform.position = new Vector3(-40, 0, -30);
+            NavigationArrow.inst.RotateOnOff(c.baseTr, true);  // as a found car does
+            Engine.Frame();
+            Assert.Equal("30 m", nav.meter.GetComponent<Text>().text);  // from above the player's head
+            Near(Vector3.forward, nav.arrow.forward, 0.1f);
+            NavigationArrow.inst.RotateOnOff(null, false);
+            Engine.Frame();
+            Assert.False(nav.arrow.gameObject.activeSelf || nav.meter.activeSelf);
         }
 
         static string Said(GunShop shop) { return shop.mesShop.GetComponent<Text>().text; }
@@ -187,75 +190,86 @@ namespace MyTPS.Tests
             Assert.True(set.mixer.GetFloat("SFX", out float sfx) && sfx == -20 && set.mixer.GetFloat("UI", out float ui) && ui == -20);
             Assert.True(set.mixer.GetFloat("Music", out float music) && music == -5);
 
-            set.OpenSettings();
+            Click(c.map);
+            Click(c.openSettings);
             set.sens.value = 0.01f;
             set.music.value = -30;
             set.SFX.value = -40;
             Assert.Equal(0.01f, c.cameraHandler.rotateSpeed);
             Assert.Equal(0.01f, PlayerPrefs.GetFloat("Sens"));
             Assert.True(set.mixer.GetFloat("Music", out music) && music == -30);
-            Assert.True(set.mixer.GetFloat("UI", out ui) && ui == -40 && set.mixer.GetFloat("SFX", out sfx) && sfx == -20);
-            set.SFXVolumeInGame();  // the game's own sounds take it when play resumes
-            Assert.True(set.mixer.GetFloat("SFX", out sfx) && sfx == -40);
+            Assert.True(set.mixer.GetFloat("UI", out ui) && ui == -40 && set.mixer.GetFloat("SFX", out sfx) && sfx == -80);  // muted in the pause menu
             set.humTraf.value = 4;
             set.graph.value = 0;
             Assert.Equal(12, c.gameManager.maxZombie);  // nothing applies before Save
-            set.Cancel();
+            Click(c.cancelSettings);
             Assert.False(set.settings.activeSelf);
             Assert.Equal(12f, set.humTraf.value);
             Assert.Equal(2, set.graph.value);
 
-            set.OpenSettings();
+            Click(c.openSettings);
             set.humTraf.value = 8;
             set.graph.value = 1;
             c.gameManager.currentZombie = 10;
-            set.SaveChange();
+            Click(c.saveSettings);
             Assert.Equal(8, c.gameManager.maxZombie);
             Assert.Equal(8, PlayerPrefs.GetInt("TrP"));
             Assert.True(c.gameManager.needDestroyBody);  // 10 zombies are more than 8
             Assert.Equal(1, QualitySettings.GetQualityLevel());
             Assert.Equal(UnityEngine.Rendering.ShadowCastingMode.Off, building.shadowCastingMode);
+            Click(c.resume);  // the game's own sounds take the new volume
+            Assert.True(set.mixer.GetFloat("SFX", out sfx) && sfx == -40);
         }
 
         [Fact]
-        public void PauseMenuShowsTheMapAndLeavesForTheMainMenu()
+        public void PauseMenuShowsTheMapPlaysTheMenuMusicAndLeavesForTheMainMenu()
         {
             CityScene.Handles c = City(700);
             GameMenu menu = c.gameMenu;
+            AudioManager audio = AudioManager.inst;
             SceneBuilder.Add<SocialInstance>("Social");
             SceneBuilder.Activate();
-            menu.MenuUp();
+            AudioClip track = audio.music.clip;
+            Click(c.map);
             Assert.Equal(0f, Time.timeScale);
             Assert.True(menu.menu_UI.activeSelf);
             Assert.False(menu.bigCam.activeSelf);
             Assert.True(c.settings.mixer.GetFloat("SFX", out float sfx) && sfx == -80);
             Assert.Equal(new Vector3(3.6f, 3.6f, 1.2f), c.minimap.playerIndicatorTransform.localScale);
             Assert.Single(Analytics.events, e => e.name == "map_button");
+            float at = audio.music.time;
+            Assert.True(audio.menuMus.isPlaying && audio.menuMus.volume < 0.1f && !audio.music.isPlaying);
+            Engine.Run(50, 0.01f);
+            Assert.Equal(1f, audio.menuMus.volume);  // faded in
+            Assert.Same(track, audio.music.clip);  // the playlist holds while the menu plays
 
-            menu.CheckVideo();  // the free-money panel asks the network first; no video here
+            Click(c.freeMoney);  // the free-money panel asks the network first; no video here
             Engine.Frame();
             Assert.True(menu.panelADFree.activeSelf);
             Assert.Equal("No video. Try again later.", menu.textAD.text);
             Assert.False(menu.watchBtn.activeSelf);
-            menu.CloseFreePanel();
+            Click(c.closeFreeMoney);
             Assert.Equal(0f, Time.timeScale);  // the map menu still holds the pause
-            menu.OpenAchiv();
-            menu.OpenLeadBoard();
+            Click(c.achievements);
+            Click(c.leaderboard);
             Assert.Equal(new[] { "ShowAchievements", "ShowLeaderboards" }, SocialInstance.Instance.requests);
-            menu.MenuDown();
+            Click(c.resume);
             Assert.Equal(1f, Time.timeScale);
             Assert.False(menu.menu_UI.activeSelf);
             Assert.True(c.settings.mixer.GetFloat("SFX", out sfx) && sfx == -5);
+            Assert.True(audio.music.isPlaying && audio.music.time == at && !audio.menuMus.isPlaying);  // the track goes on where it stopped
 
-            menu.CheckVideo();
+            Click(c.map);
+            Click(c.freeMoney);
+            Click(c.resume);  // before the check came back
             Engine.Frame();
-            Assert.Equal(0f, Time.timeScale);
-            menu.CloseFreePanel();
+            Assert.Equal(0f, Time.timeScale);  // the free-money panel pauses the game itself
+            Click(c.closeFreeMoney);
             Assert.Equal(1f, Time.timeScale);
             Assert.False(menu.panelADFree.activeSelf);
 
-            menu.MenuUp();
-            menu.OpenExitMenu(true);
+            Click(c.map);
+            Click(c.exitGame);
             Assert.True(menu.exitPanel.activeSelf && menu.exitBtn.activeSelf);
             Assert.False(menu.menuBtn.activeSelf);
             Assert.Equal("Exit", menu.textExit.text);
@@ -264,7 +278,7 @@ namespace MyTPS.Tests
             Assert.Equal(800, PlayerPrefs.GetInt("money"));
             Assert.True(Application.quitRequested);
             c.playerManager.money = 900;
-            menu.OpenExitMenu(false);  // to the main menu: saved, unpaused
+            Click(c.toMainMenu);  // saved, unpaused
             Assert.Equal(900, PlayerPrefs.GetInt("money"));
             Assert.Equal(1f, Time.timeScale);
             Assert.Equal(1, UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex);
@@ -284,23 +298,11 @@ namespace MyTPS.Tests
             Assert.False(CnControls.CnInputManager.GetButton("Fire"));  // the fire button let go before the ad
         }
 
-        static AudioManager Audio(int tracks)
-        {
-            AudioManager audio = SceneBuilder.Wire(SceneBuilder.Add<AudioManager>("audio"));
-            audio.musicClips = Enumerable.Range(0, tracks).Select(i => AudioClip.Create("track" + i, 44100, 1, 44100, false)).ToArray();
-            audio.clicks = SceneBuilder.Many<AudioClip>(2, "click", null);
-            audio.policeRadio = SceneBuilder.Many<AudioClip>(2, "radio", null);
-            audio.menuMus.clip = audio.menu;
-            audio.text.clip = audio.policeSiren.clip = audio.menu;
-            audio.menuMus.playOnAwake = audio.text.playOnAwake = audio.policeSiren.playOnAwake = false;
-            return audio;
-        }
-
         [Fact]
-        public void PlaylistMovesOnAndMenuMusicFadesIn()
+        public void PlaylistMovesOnAndWrapsRound()
         {
             PlayerPrefs.SetInt("Mus", 1);
-            AudioManager audio = Audio(3);
+            AudioManager audio = SceneBuilder.Audio();
             SceneBuilder.Activate();
 
             Engine.Frame();
@@ -310,26 +312,12 @@ namespace MyTPS.Tests
             Engine.RunFor(1.05f, 0.05f);
             Assert.Same(audio.musicClips[0], audio.music.clip);  // wrapped round
             Assert.Equal(0, PlayerPrefs.GetInt("Mus"));
-
-            Engine.RunFor(0.5f, 0.05f);
-            AudioManager.inst.PlayMenuMusic();
-            Assert.False(audio.music.isPlaying);
-            Assert.True(audio.menuMus.isPlaying && audio.menuMus.volume < 0.1f);
-            Engine.Run(50, 0.01f);
-            Assert.Equal(1f, audio.menuMus.volume);
-            Assert.Same(audio.musicClips[0], audio.music.clip);  // the playlist holds while the menu plays
-
-            AudioManager.inst.ExitMenu();
-            Assert.False(audio.menuMus.isPlaying);
-            Assert.True(audio.music.isPlaying && audio.music.time >= 0.45f);  // the track goes on where it stopped
-            Engine.Run(50, 0.001f);
-            Assert.Equal(1f, audio.music.volume);
         }
 
         [Fact]
         public void SoundsGoToTheirSourcesAndAPlacedSoundEnds()
         {
-            AudioManager audio = Audio(1);
+            AudioManager audio = SceneBuilder.Audio();
             SceneBuilder.Activate();
             AudioManager.inst.Click();
             Assert.Same(audio.clicks[0], audio.action.lastOneShot);

@@ -41,9 +41,9 @@ public class MenuTests : GameTest
     [Fact]
     public void GarageSellsTheLockedCarFor5000()
     {
-        var mm = Menu(4999).menu;
-        mm.OpenCloseCarPanel();
-        mm.TakeCar(3);
+        var m = Menu(4999); var mm = m.menu;
+        Click(m.garage);
+        Click(m.cars[3]);
         Assert.True(mm.cars[3].activeSelf && !mm.cars[0].activeSelf && mm.lockImage.activeSelf && mm.buyBtn.activeSelf && mm.carPrice.activeSelf);
         Click(mm.buyBtn.transform);  // under 5000
         Assert.Equal(new[] { 4999, 0 }, Ints("money", "Car"));
@@ -58,10 +58,10 @@ public class MenuTests : GameTest
     public void OutfitSwitchesClothesAndMaterial()
     {
         PlayerPrefs.SetInt("Cloth", 1);
-        var mm = Menu().menu;
+        var m = Menu(); var mm = m.menu;
         Assert.Equal(new[] { true, true, false, false, false }, mm.clothes.Select(c => c.activeSelf));
         Assert.Same(mm.clothMaterial[1], mm.playerRender.sharedMaterial);
-        mm.TakeCloth(2);
+        Click(m.outfits[2]);
         Assert.Equal(new[] { false, false, false, true, true }, mm.clothes.Select(c => c.activeSelf));
         Assert.Same(mm.clothMaterial[2], mm.playerRender.sharedMaterial);
         Assert.Equal(2, PlayerPrefs.GetInt("Cloth"));
@@ -70,23 +70,28 @@ public class MenuTests : GameTest
     [Fact]
     public void AdPanelPrivacySocialAndExit()
     {
-        var m = Menu(1200); var mm = m.menu;
-        mm.CheckVideo();
+        MenuScene.Handles m = null;
+        foreach (bool accept in new[] { false, true })  // the privacy panel is on screen at every opening
+        {
+            m = Menu(1200);
+            Click(accept ? m.accept : m.decline);
+            Assert.False(m.menu.privacyPanel.activeSelf);
+        }
+        var mm = m.menu;
+        Click(m.freeMoney);
         Engine.Run(2);
         Assert.True(mm.panelADFree.activeSelf && !mm.watchBtn.activeSelf);
         Assert.Equal("No video. Try again later.", mm.textAD.text);
-        mm.FreeMoney();  // the ad's reward
+        Click(m.closeAd);
+        Assert.False(mm.panelADFree.activeSelf);
+        Click(m.freeMoney);
+        Engine.Run(2);
+        mm.FreeMoney();  // the ad's reward, the panel open
         Assert.All(new[] { mm.money.text, m.gunShop.money.text, m.gunShop.curMoney + "", m.gunShop.uiMoney + "", PlayerPrefs.GetInt("money") + "" }, t => Assert.Equal("1450", t));
         Assert.False(mm.panelADFree.activeSelf);
-        foreach (Action close in new Action[] { mm.Accept, mm.Renouncement })
-        {
-            mm.privacyPanel.SetActive(true);
-            close();
-            Assert.False(mm.privacyPanel.activeSelf);
-        }
-        mm.OpenAchiv(); mm.OpenLeadBoard();
+        Click(m.achievements); Click(m.leaderboard);
         Assert.Equal(new[] { "ShowAchievements", "ShowLeaderboards" }, SocialInstance.Instance.requests);
-        mm.Exit();
+        Click(m.exit);
         Assert.True(Application.quitRequested);
     }
 
@@ -177,16 +182,23 @@ public class MenuTests : GameTest
         float turned = mm.plrTr.eulerAngles.y;
         Assert.InRange(turned, 10, 30);  // easing in to 3 a frame
         Assert.Equal(turned, m.rotatePlayer.transform.localEulerAngles.y, 3);
-        mm.OpenCloseCarPanel();  // the car turns, from 150
+        Click(m.garage);  // the car turns, from 150
         Engine.Run(10);
         Assert.Equal(turned, mm.plrTr.eulerAngles.y, 3);
         Assert.InRange(mm.carTr.eulerAngles.y, 150 + 20, 150 + 30);
+        m.joystick.OnPointerUp(null);
+        Engine.Run(60);  // eased out
         Click(m.openGunShop);
-        Transform tab = m.gunShop.panelItem.transform.Find("Tabs").GetChild(2);
+        Transform tab = m.gunShop.panelItem.transform.Find("Tabs").GetChild(3);
         Click(tab);
         CurrentButton item = m.shopIconButtons.First(b => b.transform.parent.gameObject.activeSelf);
         Click(item);
         Assert.Equal(new[] { tab, item.transform }, new[] { mm.tipsTarget.parent, mm.itemsTarget.parent });
+        Transform outfit = m.rotatePlayer.transform;
+        float from = outfit.eulerAngles.y;
+        Push(m.shopStick, 1, 0);  // the shop's own stick, beside the outfit model
+        Engine.Run(10);
+        Assert.InRange(outfit.eulerAngles.y - from, 10, 30);
         m.shopTouchpad.OnDrag(new PointerEventData(null) { delta = new Vector2(15, 0) });
         Engine.Frame();
         Assert.Equal(90 + 15, m.rotateItemShop.transform.eulerAngles.y, 3);

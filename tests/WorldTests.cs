@@ -1,3 +1,4 @@
+using MyTPS.Example;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -53,9 +54,7 @@ public class WorldTests : GameTest
     [Fact]
     public void UIEffectsRunOnTheirClocks()
     {
-        AudioManager am = Add<AudioManager>("audio");
-        am.clicks = am.musicClips = Many<AudioClip>(1, "click", am.transform);
-        Wire(am);
+        Audio();
         Transform ui = Obj("canvas", null, true).transform;
         var arrow = Wire(Add<Arrow>("arrow", ui));
         arrow.upRT.SetParent(ui, false);
@@ -154,13 +153,13 @@ public class WorldTests : GameTest
         Near(new Vector3(3, 0, 0), Vector3.Scale(hero.transform.position, new Vector3(1, 0, 1)));  // along the camera
         Assert.True(hero.transform.position.y > 5);  // jumped
 
-        cam.Render();
-        Assert.Equal(new Vector4(1, 2, 3, 0), blast.material.GetVector("_Center"));
+        Assert.Equal(new Vector4(1, 2, 3, 0), blast.material.GetVector("_Center"));  // the frames rendered the camera
         Assert.Equal(new[] { 4f, 0 }, new[] { blast.material.GetFloat("_Radius"), shared.GetFloat("_Radius") });
 
         Time.timeScale = 0;
-        restart.Restart();
-        Assert.Equal(0, SceneManager.GetActiveScene().buildIndex);
-        Assert.True(Time.timeScale == 1 && hero == null);
+        Program.Host();
+        restart.Restart();  // scene 0, the start, opens the menu
+        Assert.Equal(1, SceneManager.GetActiveScene().buildIndex);
+        Assert.True(Time.timeScale == 1 && hero == null && Program.Menu.menu != null);
     }
 }
