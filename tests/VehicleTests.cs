@@ -3,12 +3,14 @@ using CnControls;
 using MyTPS.Example;
 using UnityEngine;
 using UnityEngine.Analytics;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
 namespace MyTPS.Tests
 {
     // Jobs 14 to 16: cars, the tank and the helicopter's height, in the city scene (and job 22's exit trigger, reached by car).
+    // The car is driven with the HUD's pedals.
     public class VehicleTests : GameTest
     {
         // The city without the intro: the player on foot beside the cars, all owned but car 1 when
@@ -28,12 +30,12 @@ namespace MyTPS.Tests
 
         static void Until(System.Func<bool> done) { for (int i = 0; i < 600 && !done(); i++) Engine.Frame(); }
 
-        static T Trigger<T>(string name, Vector3 position, Vector3 size) where T : Component
+        // The pedal pressed (down) or released on screen.
+        static void Pedal(EventTrigger pedal, bool down)
         {
-            T t = SceneBuilder.Add<T>(name);
-            Box(t.gameObject, Vector3.zero, size, true);
-            t.transform.position = position;
-            return t;
+            Assert.True(pedal.gameObject.activeInHierarchy, pedal.name + " is not on screen");
+            if (down) pedal.OnPointerDown(new PointerEventData(null));
+            else pedal.OnPointerUp(new PointerEventData(null));
         }
 
         // Job 14: beside a car the get-in button seats the player behind the opening door, the
@@ -62,17 +64,17 @@ namespace MyTPS.Tests
             Engine.RunFor(1f);
             Assert.True(!c.drive.gettingIntoOut && vc.carSounds.closeDoor.isPlaying);
 
-            gm.VehicleAccelForward(1);  // 8 m/s more each second: 16 m/s (58 km/h) in 2 s, second gear
+            Pedal(c.gas, true);  // 8 m/s more each second: 16 m/s (58 km/h) in 2 s, second gear
             Engine.RunFor(2f);
             Assert.InRange(int.Parse(gm.speedText.text), 56, 59);
             Assert.True(gm.gearText.text == "2" && gm.gearText.color == Color.green);
             Assert.InRange(gm.tachometerNeedle.rectTransform.eulerAngles.z, 350f, 360f);  // ~3600 RPM
-            gm.VehicleAccelForward(0);
-            gm.VehicleHandBrake(true);
+            Pedal(c.gas, false);
+            Pedal(c.handbrake, true);
             Engine.RunFor(1.5f);
             Assert.True(gm.speedText.text == "0" && gm.gearText.text == "N");
             Assert.Equal(135f, gm.tachometerNeedle.rectTransform.eulerAngles.z, 2);  // idle 800 RPM
-            gm.VehicleHandBrake(false);
+            Pedal(c.handbrake, false);
 
             Click(c.getOutCar);
             Engine.RunFor(1.1f);
@@ -81,9 +83,8 @@ namespace MyTPS.Tests
             Assert.True(!gm.Car_UI.activeSelf && gm.TPS_UI.activeSelf && inCar == false);
         }
 
-        // Jobs 14 and 22: driving a hidden car finds it; the gate on the way opens for it and shuts
-        // behind it, a lamp post breaks, and the base's gate (the exit trigger) unlocks the car,
-        // saves and, with no ad offline, fades to the menu.
+        // Jobs 14 and 22: driving a hidden car finds it, and the base's gate (the exit trigger)
+        // unlocks the car, saves and, with no ad offline, fades to the menu.
         [Fact]
         public void AHiddenCarIsFoundAndUnlockedAtTheBase()
         {
@@ -91,15 +92,6 @@ namespace MyTPS.Tests
             AdsManager ads = SceneBuilder.Add<AdsManager>("Ads");
             AIVehicle car = Car(1);
             Vector3 at = car.transform.position = c.baseTr.position + Vector3.back * 40;  // parked south of the base
-            Animator gate = SceneBuilder.Add<Animator>("Gate Door");
-            Trigger<TriggerGate>("Gate", at + Vector3.forward * 12, new Vector3(8, 4, 1)).door = gate;
-            DestrObj lamp = SceneBuilder.Add<DestrObj>("Lamp");
-            lamp.transform.position = at + Vector3.forward * 20;
-            lamp.gameObject.AddComponent<SphereCollider>().isTrigger = true;
-            lamp.gameObject.AddComponent<Rigidbody>().isKinematic = true;
-            lamp.gameObject.AddComponent<DestroyGameObject>().enabled = false;
-            lamp.obj = "Hit";
-            lamp.up = true;
             SceneBuilder.Activate();
 
             c.drive.FastIn(DriveVehicle.Vehicle.Car, car.gameObject);
@@ -108,13 +100,8 @@ namespace MyTPS.Tests
             Assert.Contains(Analytics.events, e => e.name == "Found_F150");
             Assert.True(c.arrow.arrow.gameObject.activeSelf);
 
-            c.gameManager.VehicleAccelForward(1);
-            Until(() => car.transform.position.z > at.z + 14);
-            Assert.True(gate.GetBool("up"));
+            Pedal(c.gas, true);
             Until(() => car.transform.position.z > at.z + 24);
-            Assert.False(gate.GetBool("up"));
-            Assert.True(!lamp.GetComponent<Rigidbody>().isKinematic && !lamp.GetComponent<SphereCollider>().enabled && lamp.GetComponent<DestroyGameObject>().enabled);
-            Assert.Contains(c.pooler.GetComponentsInChildren<ParticleSystem>(), p => p.name == "Hit(Clone)" && p.transform.position == at + new Vector3(0, 1, 20));
             Assert.Equal(0, PlayerPrefs.GetInt("CarHave1", 0));
             c.playerManager.money = 450;
             Until(() => car.transform.position.z > at.z + 36);
@@ -128,27 +115,27 @@ namespace MyTPS.Tests
             Assert.Empty(ads.shownAds);  // offline: no ad before the menu
         }
 
-        // Job 14: a car driven into water is wrecked and the driver dies in it; one rolling in while
-        // the player is getting in is wrecked with the player pulled out alive.
+        // Job 14: a car driven into the lake is wrecked and the driver dies in it; one rolling in
+        // while the player is getting in is wrecked with the player pulled out alive.
         [Fact]
         public void WaterWrecksACar()
         {
             CityScene.Handles c = City();
             AIVehicle first = Car(0), second = Car(2);
-            Trigger<Water>("Lake", new Vector3(12, 0, 30), new Vector3(30, 4, 10));
-            SceneBuilder.Activate();
+            Vector3 lake = c.lake.transform.position;
 
             c.player.transform.position = first.transform.position + Vector3.left * 2.5f;
             Engine.Run(3);
             Click(c.getInCar);
             Engine.Run(2);
-            first.transform.position = new Vector3(6, 0, 30);
+            first.transform.position = lake;
             Engine.Run(2);
             Assert.True(first.dead && first.vehicleStatus == VehicleStatus.EmptyOff);
             Assert.True(!c.player.states.isDead && c.player.curState == CharState.normal && c.player.transform.parent == null);
 
+            second.transform.position = lake + Vector3.back * 25;  // on the road, facing the lake
             c.drive.FastIn(DriveVehicle.Vehicle.Car, second.gameObject);
-            c.gameManager.VehicleAccelForward(1);
+            Pedal(c.gas, true);
             Engine.RunFor(3f);
             Assert.True(second.dead && c.player.states.isDead);
             Assert.True(c.player.curState == CharState.normal && c.player.transform.parent == null);
@@ -176,11 +163,11 @@ namespace MyTPS.Tests
 
             car.vehicleStatus = VehicleStatus.EmptyOn;
             c.drive.FastIn(DriveVehicle.Vehicle.Car, car.gameObject);
-            gm.VehicleAccelBack(1);
+            Pedal(c.back, true);
             Engine.RunFor(1f);
             Assert.True(gm.gearText.text == "R" && gm.gearText.color == Color.red);
-            gm.VehicleAccelBack(0);
-            gm.VehicleAccelForward(1);
+            Pedal(c.back, false);
+            Pedal(c.gas, true);
             Engine.RunFor(2f);
             vc.ShortBrake();
             Engine.RunFor(0.9f);
@@ -195,23 +182,37 @@ namespace MyTPS.Tests
             Assert.False(vc.stopCar);
         }
 
-        // Job 14: the map border holds a car inside the map, and the police light flashes blue
-        // against red with its siren while switched on.
+        // Job 14: on the east road the gate opens for the car and shuts behind it, a lamp post
+        // breaks, and at the road's end the map's border holds the car.
         [Fact]
-        public void TheMapBorderHoldsACarAndThePoliceLightFlashes()
+        public void TheGateOpensALampPostBreaksAndTheBorderHolds()
         {
-            Rigidbody car = SceneBuilder.Add<Rigidbody>("Car");
-            car.useGravity = false;
-            SceneBuilder.Add<BoxCollider>("Body", car.transform);
-            car.transform.position = new Vector3(1510, 0, 0);
-            Trigger<MapBlock>("Border", new Vector3(1520, 0, 0), new Vector3(40, 10, 40)).X = true;
-            PoliceLight light = SceneBuilder.Wire(SceneBuilder.Add<PoliceLight>("Police Light"));
-            AudioSource siren = light.gameObject.AddComponent<AudioSource>();
-            siren.clip = AudioClip.Create("Siren", 441000, 1, 44100, false);
-            SceneBuilder.Activate();
-            Engine.Run(3);
-            Assert.Equal(new Vector3(1500, 0, 0), car.transform.position);
+            CityScene.Handles c = City();
+            AIVehicle car = Car(0);
+            DestrObj lamp = c.lamp;
+            Vector3 lampAt = lamp.transform.position;
+            car.transform.position = new Vector3(110, 0, lampAt.z - 1);  // on the road before the gate, heading east
+            car.transform.rotation = Quaternion.Euler(0, 90, 0);
+            c.drive.FastIn(DriveVehicle.Vehicle.Car, car.gameObject);
+            Pedal(c.gas, true);
+            Until(() => car.transform.position.x > c.gate.transform.position.x);
+            Assert.True(c.gate.door.GetBool("up"));
+            Until(() => car.transform.position.x > lampAt.x + 1);
+            Assert.False(c.gate.door.GetBool("up"));
+            Assert.True(!lamp.GetComponent<Rigidbody>().isKinematic && !lamp.GetComponent<SphereCollider>().enabled && lamp.GetComponent<DestroyGameObject>().enabled);
+            Assert.Contains(c.pooler.GetComponentsInChildren<ParticleSystem>(), p => p.name == "Hit(Clone)" && p.transform.position == lampAt + Vector3.up);
 
+            car.transform.position = new Vector3(1490, 0, 0);
+            Engine.RunFor(1f);
+            Assert.Equal(1500f, car.transform.position.x);
+        }
+
+        // Job 14: the police car's light flashes blue against red with its siren while switched on.
+        [Fact]
+        public void ThePoliceLightFlashes()
+        {
+            PoliceLight light = City().policeLight;
+            AudioSource siren = light.GetComponent<AudioSource>();
             Assert.Equal(0f, light.blue.brightness);
             light.LightOnOff();
             Assert.True(siren.isPlaying);
@@ -237,9 +238,9 @@ namespace MyTPS.Tests
         {
             CityScene.Handles c = City();
             GameManager gm = c.gameManager;
+            Tank tank = c.tank;
             AIVehicle target = Car(2);
-            Tank tank = TankAt(target.transform.position + new Vector3(-1, 0, -40));  // aims 1 m left: the turret will turn 2 degrees
-            SceneBuilder.Activate();
+            target.transform.position = tank.transform.position + new Vector3(1, 0, 40);  // 1 m right of its aim: the turret will turn 2 degrees
             c.player.transform.position = tank.transform.position + Vector3.left * 2.5f;
             Engine.Run(3);
             Assert.False(gm.getInVehicle.activeSelf);
@@ -280,100 +281,25 @@ namespace MyTPS.Tests
             Assert.True(c.player.states.isDead && !gm.Tank_UI.activeSelf && !c.vehicleCamera.enabled && c.cameraHandler.enabled);
         }
 
-        // Job 16: in the helicopter the HUD shows the out-of-helicopter button and, as the gas
-        // pedal climbs, its height above 30 on the slider and the text.
+        // Job 16: in the helicopter on its pad the HUD shows the out-of-helicopter button and, as
+        // the gas pedal climbs, its height above 30 on the slider and the text.
         [Fact]
         public void TheHudShowsTheHelicoptersHeight()
         {
             CityScene.Handles c = City();
             GameManager gm = c.gameManager;
-            AIVehicle heli = HelicopterAt(new Vector3(-20, 30, 0));
-            SceneBuilder.Activate();
+            AIVehicle heli = c.helicopter;
             c.player.transform.position = heli.transform.position + Vector3.left * 2.5f;
             Engine.Run(3);
             Click(c.getInCar);
             Engine.RunFor(1.1f);
             Assert.True(GameManager.helicFlying && gm.outHeli.activeSelf && !gm.outVeh.activeSelf && !gm.nitro.activeSelf);
-            gm.VehicleAccelForward(1);  // climbs 6 m/s
+            Pedal(c.gas, true);  // climbs 6 m/s
             Engine.RunFor(1f);
             float height = heli.transform.position.y - 30;
             Assert.InRange(height, 5.5f, 6.5f);
             Assert.Equal(height, gm.heightSlider.value, 3);
             Assert.Equal(((int)height).ToString(), gm.heightText.text);
-        }
-
-        // A vehicle's root as a scene holds it: tagged Vehicle, its body and the get-in zone.
-        static GameObject Vehicle(string name, Vector3 at, Vector3 size)
-        {
-            GameObject go = SceneBuilder.Obj(name);
-            go.tag = "Vehicle";
-            go.transform.position = at;
-            go.AddComponent<Rigidbody>().mass = 3000;
-            Box(go, new Vector3(0, size.y / 2, 0), size, false);
-            Box(SceneBuilder.Obj("Get In Zone", go.transform), Vector3.zero, size + new Vector3(3, 1, 2), true);
-            return go;
-        }
-
-        static BoxCollider Box(GameObject g, Vector3 center, Vector3 size, bool trigger)
-        {
-            BoxCollider b = g.AddComponent<BoxCollider>();
-            b.center = center; b.size = size; b.isTrigger = trigger;
-            return b;
-        }
-
-        // The tank on the vehicles' layer: turret, gun with two launchers at the muzzle, seat, exit,
-        // wreck and smoke; beside it the tank controller and a pooler with rockets and effects.
-        static Tank TankAt(Vector3 at)
-        {
-            GameObject go = Vehicle("Tank", at, new Vector3(3, 1.2f, 6));
-            go.layer = 14;
-            go.AddComponent<AudioSource>();
-            Tank tank = go.AddComponent<Tank>();
-            go.AddComponent<VehicleHit>();
-            tank.Turret = SceneBuilder.Obj("Turret", go.transform);
-            tank.Turret.transform.localPosition = Vector3.up;
-            tank.MainGun = SceneBuilder.Obj("Gun", tank.Turret.transform);
-            tank.MainGun.transform.localPosition = Vector3.forward;
-            tank.WeaponLists = new WeaponLauncher[2];
-            for (int i = 0; i < 2; i++)
-            {
-                WeaponLauncher wl = tank.WeaponLists[i] = SceneBuilder.Add<WeaponLauncher>("Launcher " + i, tank.MainGun.transform);
-                wl.transform.localPosition = new Vector3(0, 0, 3.5f);
-                wl.gameObject.AddComponent<AudioSource>();
-                wl.SoundGun = SceneBuilder.Many<AudioClip>(1, "Gun ", null);
-            }
-            tank.sitPoint = SceneBuilder.Obj("Seat", go.transform).transform;
-            tank.exitPoint = SceneBuilder.Obj("Exit", go.transform).transform;
-            tank.destrBody = SceneBuilder.Inactive(SceneBuilder.Obj("Wreck", go.transform));
-            tank.destrBody.AddComponent<Rigidbody>();
-            tank.smokeParticle = SceneBuilder.Inactive(SceneBuilder.Obj("Smoke", go.transform));
-
-            SceneBuilder.Add<TankController>("Tank Controller");
-            ObjectPooler pooler = SceneBuilder.Add<ObjectPooler>("Tank Pooler");
-            pooler.poolTransform = pooler.transform;
-            foreach (string tag in new[] { "TankRocket", "Muzzle", "Expl" })
-            {
-                GameObject fx = SceneBuilder.Prefab(tag);
-                fx.AddComponent<ParticleSystem>();
-                pooler.pools.Add(new Pool { prefab = fx, tag = tag, exampleSize = 3 });
-            }
-            GameObject rocket = pooler.pools[0].prefab;
-            rocket.AddComponent<Rigidbody>();
-            rocket.AddComponent<SphereCollider>().radius = 0.2f;
-            rocket.AddComponent<MoverBullet>();
-            return tank;
-        }
-
-        // A helicopter (AIVehicle, CarComponents with one seat, HelicopterController) on a pad.
-        static AIVehicle HelicopterAt(Vector3 at)
-        {
-            Box(SceneBuilder.Obj("Helipad"), at + Vector3.down * 0.5f, new Vector3(12, 1, 12), false);
-            GameObject go = Vehicle("Helicopter", at, new Vector3(2.5f, 2.5f, 8));
-            CarComponents cc = go.AddComponent<CarComponents>();
-            cc.sitPoint = new[] { SceneBuilder.Obj("Seat", go.transform).transform };
-            cc.doors = new Door[0];
-            go.AddComponent<HelicopterController>();
-            return go.AddComponent<AIVehicle>();
         }
     }
 }

@@ -38,6 +38,8 @@ namespace UnityEngine.Events
 
 namespace UnityEngine.EventSystems
 {
+    using UnityEngine.Events;
+
     public abstract class UIBehaviour : MonoBehaviour
     {
         protected virtual void OnEnable() { }
@@ -56,9 +58,14 @@ namespace UnityEngine.EventSystems
         protected override void OnDisable() { systems.Remove(this); }
     }
 
-    public class PointerEventData
+    public class BaseEventData
     {
-        public PointerEventData(EventSystem eventSystem) { }
+        public BaseEventData(EventSystem eventSystem) { }
+    }
+
+    public class PointerEventData : BaseEventData
+    {
+        public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
 
         public Vector2 position { get; set; }
         public Vector2 delta { get; set; }
@@ -69,6 +76,33 @@ namespace UnityEngine.EventSystems
     public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
     public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
     public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
+
+    // Only the pointer down and up events (with Unity's values) are here.
+    public enum EventTriggerType { PointerDown = 2, PointerUp = 3 }
+
+    // Calls the callbacks of its entries for the event it is given.
+    public class EventTrigger : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
+    {
+        [Serializable] public class TriggerEvent : UnityEvent<BaseEventData> { }
+
+        [Serializable]
+        public class Entry
+        {
+            public EventTriggerType eventID;
+            public TriggerEvent callback = new TriggerEvent();
+        }
+
+        [SerializeField] List<Entry> m_Delegates = new List<Entry>();
+        public List<Entry> triggers { get { return m_Delegates; } }
+
+        void Execute(EventTriggerType id, BaseEventData eventData)
+        {
+            foreach (Entry e in m_Delegates) if (e.eventID == id) e.callback.Invoke(eventData);
+        }
+
+        public virtual void OnPointerDown(PointerEventData eventData) { Execute(EventTriggerType.PointerDown, eventData); }
+        public virtual void OnPointerUp(PointerEventData eventData) { Execute(EventTriggerType.PointerUp, eventData); }
+    }
 }
 
 namespace UnityEngine
