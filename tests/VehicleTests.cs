@@ -282,7 +282,8 @@ namespace MyTPS.Tests
         }
 
         // Job 16: in the helicopter on its pad the HUD shows the out-of-helicopter button and, as
-        // the gas pedal climbs, its height above 30 on the slider and the text.
+        // the gas pedal climbs, its height above 30 on the slider and the text; the button lets the
+        // player out.
         [Fact]
         public void TheHudShowsTheHelicoptersHeight()
         {
@@ -300,6 +301,11 @@ namespace MyTPS.Tests
             Assert.InRange(height, 5.5f, 6.5f);
             Assert.Equal(height, gm.heightSlider.value, 3);
             Assert.Equal(((int)height).ToString(), gm.heightText.text);
+            Pedal(c.gas, false);
+            Engine.RunFor(1f);  // past the buttons' 3 s lock from getting in
+            Click(gm.outHeli.transform);
+            Engine.RunFor(1.1f);
+            Assert.True(!GameManager.helicFlying && c.player.curState == CharState.normal && !gm.Car_UI.activeSelf);
         }
     }
 }
