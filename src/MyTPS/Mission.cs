@@ -40,7 +40,7 @@ namespace MyTPS
                 endDial.Something();
             }
             // This checks the collider's own tag, not its root, unlike the vehicle checks.
-            if (other.CompareTag("GG"))
+            if (other.CompareTag("GG") && !inCar)
             {   //Запускаем диалог, если в триггер вошел игрок
                 DialogeSystem.inst.StartDialoge(dialoge);
             }

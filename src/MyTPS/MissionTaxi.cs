@@ -50,6 +50,7 @@ namespace MyTPS
 
         void InitPassenger()
         {
+            passenger.transform.position = passengerGetPoint.position;
             passenger.GetComponent<AIManager>().InitTaxi();
             // The Passenger component fails the mission if this character dies or starts running.
             passenger.AddComponent<Passenger>();
