@@ -15,7 +15,6 @@ namespace MyTPS.Example
             public Mission walkMission, carMission;
             public FinalPanel finalPanel;
             public IKExample enemySpawn;
-            public Collider cover;
             public TargetAI[] targets;
         }
 
@@ -96,12 +95,13 @@ namespace MyTPS.Example
             me.viewRadius = 25; me.viewAngle = 90; me.delayFOV = 0.5f;
             h.enemySpawn = Point("Enemy Spawn", city, new Vector3(-100, 0, -180), 180).gameObject.AddComponent<IKExample>();
             h.enemySpawn.pref = enemy;
-            h.cover = Block("Cover", city, new Vector3(-104, 2, -186), new Vector3(4, 4, 0.5f));
+            Block("Cover", city, new Vector3(-104, 2, -186), new Vector3(4, 4, 0.5f));
 
             // The shooting range: a standing target and a sliding one, raised as the scene starts.
             h.targets = new[] { Target(city, new Vector3(-120, 1.6f, -200), 0, Vector3.zero, 600), Target(city, new Vector3(-126, 1.6f, -200), 2, Vector3.right, 9) };
         }
 
+        // A container of the jobs' zones: points the stop place is put at.
         static Transform Zones(string name, Transform parent, params Vector3[] at)
         {
             Transform c = SceneBuilder.Obj(name, parent).transform;

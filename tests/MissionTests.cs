@@ -25,7 +25,8 @@ namespace MyTPS.Tests
             return c;
         }
 
-        static AIVehicle Car(VehicleType type) { return Object.FindObjectsOfType<AIVehicle>().First(a => a.vehicleType == type); }
+        // The city's taxi (1) or van (2).
+        static AIVehicle Car(CityScene.Handles c, int id) { return Object.FindObjectsOfType<AIVehicle>().Single(a => a.name == c.carPrefabs[id].name + "(Clone)"); }
         static string Message(CityScene.Handles c) { return c.playerManager.message.GetComponentInChildren<Text>(true).text; }
 
         // The player walks up to the car and taps the get-in button.
@@ -62,7 +63,7 @@ namespace MyTPS.Tests
             var c = City();
             var mc = c.missions;
             var taxi = mc.missionTaxi.GetComponent<MissionTaxi>();
-            AIVehicle car = Car(VehicleType.Taxi);
+            AIVehicle car = Car(c, 1);
             GetIn(c, car);
             Assert.Same(mc.taxiS, mc.btnStartMission.GetComponent<Image>().sprite);
             Click(mc.btnStartMission.transform);
@@ -101,7 +102,7 @@ namespace MyTPS.Tests
         {
             var c = City();
             var mc = c.missions;
-            AIVehicle car = Car(VehicleType.Cargo);
+            AIVehicle car = Car(c, 2);
             GetIn(c, car);
             Assert.Same(mc.cargoS, mc.btnStartMission.GetComponent<Image>().sprite);
             Click(mc.btnStartMission.transform);
@@ -124,7 +125,7 @@ namespace MyTPS.Tests
         {
             var c = City();
             var mc = c.missions;
-            AIVehicle van = Car(VehicleType.Cargo), taxi = Car(VehicleType.Taxi);
+            AIVehicle van = Car(c, 2), taxi = Car(c, 1);
             GetIn(c, van);
             Click(mc.btnStartMission.transform);
             var crate = mc.missionCargo.GetComponent<MissionCargo>().cargo;
@@ -156,7 +157,7 @@ namespace MyTPS.Tests
         {
             var c = City();
             var mc = c.missions;
-            AIVehicle car = Car(VehicleType.Taxi);
+            AIVehicle car = Car(c, 1);
             GetIn(c, car);
             Click(mc.btnStartMission.transform);
             Park(car, mc.stopPlace.transform, 3);
@@ -174,9 +175,9 @@ namespace MyTPS.Tests
         }
 
         // Job 18: walking into a mission types its dialogue: a touch shows the rest of the line, one
-        // too soon is ignored, the next turns to the ringing page; the last closes it, its end
-        // pays. A car stopping (not moving) in the other lets the player out, saves and types its
-        // line once; its end refuses: the save is reloaded.
+        // too soon is ignored, the next turns to the ringing page, the last closes it; the mission
+        // is paid. A car stopping (not moving) in the other lets the player out, saves and types
+        // its line once; the mission is refused: the save is reloaded.
         [Fact]
         public void AStoryMissionRunsThroughItsDialogueToSuccessAndToRefusal()
         {
@@ -209,8 +210,8 @@ namespace MyTPS.Tests
             Assert.Equal(500, pm.money);
             Assert.Equal(500, PlayerPrefs.GetInt("money"));
 
-            GetIn(c, Car(VehicleType.Taxi));
-            var car = c.player.transform.root.GetComponent<AIVehicle>();
+            AIVehicle car = c.Car();
+            GetIn(c, car);
             car.transform.position = c.carMission.transform.position;
             car.rb.velocity = car.transform.forward * 6;
             Engine.Run(2, F);
@@ -286,6 +287,7 @@ namespace MyTPS.Tests
         {
             var c = City();
             TargetAI t = c.targets[0], s = c.targets[1];
+            Vector3 slid = s.transform.position + Vector3.right;
             c.player.transform.position = t.transform.position + new Vector3(-0.5f, -1.6f, -12);
             Run(0.6f);
             Assert.Equal(0, t.transform.localEulerAngles.z, 3);
@@ -299,9 +301,9 @@ namespace MyTPS.Tests
             Assert.True(t.GetComponent<AudioSource>().isPlaying && !t.GetComponent<Collider>().enabled);
             Run(0.5f);
             Assert.True(t == null);
-            Near(new Vector3(-125, 1.6f, -200), s.transform.position, 0.1f);
+            Near(slid, s.transform.position, 0.1f);
             Assert.True(s.GetComponent<Collider>().enabled);
-            Run(10.2f - Time.time);
+            Run(10.2f - Time.time);  // risen, slid and its 9 s out
             Assert.False(s.GetComponent<Collider>().enabled || s.GetComponent<AudioSource>().isPlaying);
         }
     }
