@@ -175,9 +175,9 @@ namespace MyTPS.Tests
         }
 
         // Job 18: walking into a mission types its dialogue: a touch shows the rest of the line, one
-        // too soon is ignored, the next turns to the ringing page, the last closes it; the mission
-        // is paid. A car stopping (not moving) in the other lets the player out, saves and types
-        // its line once; the mission is refused: the save is reloaded.
+        // too soon is ignored, the next turns to the ringing page, the last closes it 0.5 s on; the
+        // mission is paid. A car stopping (not moving) in the other lets the player out, saves and
+        // types its line once; the mission is refused: the save is reloaded.
         [Fact]
         public void AStoryMissionRunsThroughItsDialogueToSuccessAndToRefusal()
         {
@@ -203,7 +203,9 @@ namespace MyTPS.Tests
             Assert.Equal("    " + c.walkMission.dialoge.pages[1].text, ds.textDialoge.text);
             Click(touch);
             Assert.True(ds.dialogeUI.GetCurrentAnimatorStateInfo(0).IsName("Down"));
-            Run(0.6f);
+            Run(0.4f);
+            Assert.True(ds.dialogeUI.gameObject.activeSelf);
+            Run(0.2f);
             Assert.False(ds.dialogeUI.gameObject.activeSelf);
             pm.MissionSuccess(500, 1, null, null, false);
             Run(8);
