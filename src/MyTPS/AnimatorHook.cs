@@ -5,7 +5,7 @@ namespace MyTPS
     /// <summary>
     /// Added to the character's model by StatesManager.Init. It keeps the aim pivot that shots start
     /// from at the right shoulder, pointed at the aim while aiming, and kicks the held weapon back
-    /// on each shot.
+    /// on each shot. A punch lands here, as the punch clip's event did.
     /// </summary>
     public class AnimatorHook : MonoBehaviour
     {
@@ -16,6 +16,7 @@ namespace MyTPS
         private Transform shoulder;
         private RuntimeWeapon curWeapon;
         private float recoil;
+        private bool punching;
 
         /// <summary>
         /// Without a shoulder bone the pivot stays 1.4 units above the character's feet.
@@ -65,6 +66,47 @@ namespace MyTPS
                 Transform w = curWeapon.m_instance.transform;
                 w.localPosition = w.parent.InverseTransformDirection(aimPivot.forward) * (-0.05f * recoil);
             }
+
+            bool punch = states.anim.GetBool(states.hashAnim.punch);
+            if (punch && !punching && curWeapon != null && curWeapon.w_actual.weaponType == WeaponType.melee)
+            {
+                Punch();
+            }
+            punching = punch;
+        }
+
+        /// <summary>
+        /// Hits the nearest other character within the weapon's range in front of the body.
+        /// </summary>
+        void Punch()
+        {
+            Vector3 chest = states.mTransform.position + Vector3.up * 1.2f;
+            StatesManager hit = null;
+            Vector3 point = chest;
+            float best = float.MaxValue;
+            foreach (Collider c in Physics.OverlapSphere(chest, curWeapon.w_actual.range, states.ignoreLayers, QueryTriggerInteraction.Ignore))
+            {
+                StatesManager sm = c.GetComponent<StatesManager>();
+                Vector3 p = c.ClosestPoint(chest);
+                float d = (p - chest).sqrMagnitude;
+                if (sm != null && sm != states && d < best && Vector3.Dot(sm.transform.position - states.mTransform.position, states.mTransform.forward) > 0)
+                {
+                    hit = sm;
+                    point = p;
+                    best = d;
+                }
+            }
+            if (hit == null)
+            {
+                return;
+            }
+            hit.GetHit(curWeapon, !states.isAI, point);
+            AIManager ai = hit.GetComponent<AIManager>();
+            if (ai != null)
+            {
+                ai.Reaction(states.transform, null, false, true);
+            }
+            states.PunchSound();
         }
     }
 }

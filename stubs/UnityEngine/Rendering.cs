@@ -42,8 +42,17 @@ namespace UnityEngine
     {
         [SerializeField] Material[] m_Materials = new Material[0];
         public ShadowCastingMode shadowCastingMode { get; set; } = ShadowCastingMode.On;
-        // Always true here, unless the host says otherwise.
-        public bool isVisible { get; set; } = true;
+        // In view of an enabled camera. No mesh is read: a unit box scaled by the transform stands for the bounds.
+        public bool isVisible
+        {
+            get
+            {
+                if (destroyed || !gameObject.activeInHierarchy) return false;
+                float r = (Collider.AbsScale(transform) * 0.5f).magnitude;
+                foreach (Camera c in Engine.Live<Camera>()) if (c.enabled && c.Sees(transform.position, r)) return true;
+                return false;
+            }
+        }
 
         public Material sharedMaterial
         {
@@ -143,6 +152,19 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public float[] layerCullDistances { get; set; } = new float[32];
+        public float fieldOfView { get; set; } = 60f;
+        public float farClipPlane { get; set; } = 1000f;
+
+        // A sphere (center, radius) at least partly in front of the camera, within its vertical field of
+        // view, the horizontal one the screen's aspect gives, and the far clip.
+        internal bool Sees(Vector3 center, float radius)
+        {
+            Vector3 p = Quaternion.Inverse(transform.rotation) * (center - transform.position);
+            float v = Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad), h = v * Screen.width / Screen.height;
+            return p.z > -radius && p.z < farClipPlane + radius
+                && Mathf.Abs(p.x) - p.z * h <= radius * (float)Math.Sqrt(1 + h * h)
+                && Mathf.Abs(p.y) - p.z * v <= radius * (float)Math.Sqrt(1 + v * v);
+        }
 
         // The enabled camera on an active object tagged MainCamera, else the first enabled one.
         public static Camera main
@@ -172,12 +194,16 @@ namespace UnityEngine
         public float brightness { get; set; } = 1f;
     }
 
-    // Only a type here: no particle reports its collisions.
+    // Only a type here: collisions reach the scripts as OnParticleCollision(GameObject) alone.
     public struct ParticleCollisionEvent { }
 
-    // Plays or not; no particles are simulated.
+    // Plays or not; no particles are simulated. While playing, its spray is a cast along its forward as far as
+    // particles fly at Unity's default start speed (5) for the default lifetime (5 s), and each physics step the
+    // object first hit (no triggers) is sent to the system's own scripts in OnParticleCollision.
     public class ParticleSystem : Component
     {
+        const float Reach = 5f * 5f;
+
         // Play state of this very instance: an Instantiate copy starts afresh.
         class Run { public bool playing, touched; public int seenFrame = int.MinValue; }
         Run run;
@@ -199,6 +225,14 @@ namespace UnityEngine
         public void Stop(bool withChildren)
         {
             foreach (ParticleSystem p in Family(withChildren)) { Run r = p.R; r.playing = false; r.touched = true; }
+        }
+
+        internal override void EngineFixedUpdate(float dt)
+        {
+            MonoBehaviour[] own = GetComponents<MonoBehaviour>();
+            if (!R.playing || own.Length == 0) return;
+            if (!Physics.Raycast(transform.position, transform.forward, out RaycastHit hit, Reach, Physics.AllLayers, QueryTriggerInteraction.Ignore)) return;
+            foreach (MonoBehaviour m in own) if (!m.destroyed) Engine.Call(m, "OnParticleCollision", hit.collider.gameObject);
         }
 
         internal override void EngineUpdate(float dt)
