@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 
 namespace MyTPS.Example
@@ -9,7 +10,7 @@ namespace MyTPS.Example
         public partial class Handles
         {
             public PoolerForAI zombiePool;
-            public AIManager[] people;   // passive, passive, puncher, puncher, shooter, shooter
+            public AIManager[] people;   // passive, passive, puncher, shooter, shooter
             public AIManager[] police;
             public Item[] pickups;       // health, armour, ammo
         }
@@ -31,10 +32,7 @@ namespace MyTPS.Example
 
             // Zombies punch with the fist only; the pool lends them to CreateAI's zones, which fill
             // while the player is 20 to 200 away and faces them.
-            var claws = ScriptableObject.CreateInstance<ResourcesManager>();
-            claws.name = "Zombie Resources";
-            claws.all_weapons = new[] { weapons[0] };
-            ZombieAI zombie = Character<ZombieAI>("Zombie", claws);
+            ZombieAI zombie = Character<ZombieAI>("Zombie", Kit("Zombie Resources", new Item[0], weapons[0]));
             zombie.head = SceneBuilder.Obj("Head", zombie.transform);
             zombie.headHeight = 1.5f; zombie.viewRadius = 20; zombie.viewAngle = 120;
             zombie.GetComponent<DestroyGameObject>().human = true;
@@ -48,7 +46,7 @@ namespace MyTPS.Example
             pool.navmeshPoint = pool.transform;
             pool.zombies = new[] { zombie.gameObject }; pool.amountH = 5;
             pool.meats = new[] { meat.gameObject }; pool.amountM = 1;
-            foreach (Vector3 at in new[] { new Vector3(-40, 0, 170), new Vector3(40, 0, 170), new Vector3(0, 0, 185) })
+            foreach (Vector3 at in new[] { new Vector3(-30, 0, 200), new Vector3(30, 0, 200) })
             {
                 GizmoObject zone = SceneBuilder.Add<GizmoObject>("Zombie Zone", city);
                 zone.transform.position = at;
@@ -56,28 +54,41 @@ namespace MyTPS.Example
                 h.createAI.spawnPoints.Add(zone);
             }
 
-            // People walk about until provoked; police come for the player from the far north.
-            var spawner = SceneBuilder.Add<PeopleSpawner>("People Spawner");
-            spawner.people = h.people = new[]
+            // People and police officers walk about until provoked (police then shoot); they hold
+            // the fist and the pistol and drop the scene's items.
+            ResourcesManager kit = Kit("People Resources", h.resources.all_items, weapons[0], weapons[1]);
+            h.people = new[]
             {
-                Person("Walker A", AIAgressive.passive, 0, h, new Vector3(-20, 0, 100)),
-                Person("Walker B", AIAgressive.passive, 0, h, new Vector3(20, 0, 100)),
-                Person("Puncher A", AIAgressive.puncher, 0, h, new Vector3(-10, 0, 110)),
-                Person("Puncher B", AIAgressive.puncher, 0, h, new Vector3(10, 0, 110)),
-                Person("Shooter A", AIAgressive.shooter, 1, h, new Vector3(-40, 0, 120)),
-                Person("Shooter B", AIAgressive.shooter, 1, h, new Vector3(40, 0, 120)),
+                Person("Walker A", AIAgressive.passive, 0, kit, new Vector3(-20, 0, 100)),
+                Person("Walker B", AIAgressive.passive, 0, kit, new Vector3(20, 0, 100)),
+                Person("Puncher", AIAgressive.puncher, 0, kit, new Vector3(-10, 0, 110)),
+                Person("Shooter A", AIAgressive.shooter, 1, kit, new Vector3(-40, 0, 120)),
+                Person("Shooter B", AIAgressive.shooter, 1, kit, new Vector3(40, 0, 120)),
             };
-            spawner.police = h.police = new[]
+            h.police = new[]
             {
-                Person("Police A", AIAgressive.shooter, 1, h, new Vector3(-80, 0, 290)),
-                Person("Police B", AIAgressive.shooter, 1, h, new Vector3(80, 0, 290)),
+                Person("Police A", AIAgressive.shooter, 1, kit, new Vector3(-60, 0, 140)),
+                Person("Police B", AIAgressive.shooter, 1, kit, new Vector3(0, 0, 140)),
+                Person("Police C", AIAgressive.shooter, 1, kit, new Vector3(60, 0, 140)),
             };
             foreach (AIManager cop in h.police) { cop.policeAI = true; cop.policeShootDis = 12; }
+            SceneBuilder.Add<PeopleSpawner>("People Spawner").people = h.people.Concat(h.police).ToArray();
+
+            // Only the player's camera looks at the city: the idle vehicle camera, parked at the
+            // origin, would keep every body north of it in view, so none would go back to the pool.
+            h.vehicleCamera.GetComponent<Camera>().enabled = false;
         }
 
-        static AIManager Person(string name, AIAgressive kind, int weapon, Handles h, Vector3 at)
+        static ResourcesManager Kit(string name, Item[] items, params Weapon[] weapons)
         {
-            AIManager ai = Character<AIManager>(name, h.resources, false);
+            var rm = ScriptableObject.CreateInstance<ResourcesManager>();
+            rm.name = name; rm.all_weapons = weapons; rm.all_items = items;
+            return rm;
+        }
+
+        static AIManager Person(string name, AIAgressive kind, int weapon, ResourcesManager rm, Vector3 at)
+        {
+            AIManager ai = Character<AIManager>(name, rm, false);
             ai.transform.position = at;
             ai.aiAgressive = kind; ai.hashWeapon = weapon; ai.shootDistanceNormal = 15;
             return ai;
@@ -100,12 +111,11 @@ namespace MyTPS.Example
     // The scene's spawner of its people: starts them as the game's spawner would (nothing in src does).
     public class PeopleSpawner : MonoBehaviour
     {
-        public AIManager[] people, police;
+        public AIManager[] people;
 
         void Start()
         {
             foreach (AIManager ai in people) ai.Init(null);
-            foreach (AIManager ai in police) ai.InitPolice(null, 0);
         }
     }
 }

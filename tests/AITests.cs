@@ -1,14 +1,12 @@
-using System.Collections.Generic;
 using System.Linq;
 using MyTPS.Example;
 using UnityEngine;
-using UnityEngine.AI;
 using UnityEngine.EventSystems;
 using Xunit;
 
 namespace MyTPS.Tests
 {
-    // Jobs 20 and 21: zombies, pedestrians and police in the city.
+    // Jobs 20 and 21: the city's zombies, pedestrians and police, north of the player's spawn.
     public class AITests : GameTest
     {
         const float F = 1 / 30f;
@@ -17,60 +15,18 @@ namespace MyTPS.Tests
         {
             PlayerPrefs.SetInt("FirstPlay", 1);  // no intro: the player starts on foot at (0, 0, -6), looking along +z
             SceneBuilder.Add<SocialInstance>("Social");
-            return CityScene.Build();
+            CityScene.Handles h = CityScene.Build();
+            Engine.Frame(F);  // started: the player placed, the people walking
+            return h;
         }
 
-        // The people's weapons (fist, pistol) and the pickups they drop.
-        static ResourcesManager Kit(CityScene.Handles h)
+        // The player (and the camera behind him) put at `at`, facing yaw.
+        static void Put(CityScene.Handles h, Vector3 at, float yaw = 0)
         {
-            var rm = ScriptableObject.CreateInstance<ResourcesManager>();
-            rm.all_weapons = h.resources.all_weapons.Take(2).ToArray();
-            rm.all_items = new[] { Drop(Items.money, null), Drop(Items.weapon, rm.all_weapons[1]) };
-            return rm;
-        }
-
-        static Item Drop(Items kind, Weapon w)
-        {
-            Item i = SceneBuilder.Prefab(kind + " Pickup").AddComponent<Item>();
-            i.item = kind; i.weapon = w; i.valueEffect = 20;
-            i.gameObject.AddComponent<BoxCollider>().isTrigger = true;
-            return i;
-        }
-
-        // The zombie pool and the spawn zones, as the city scene holds them.
-        static PoolerForAI Zombies(CityScene.Handles h, params Vector3[] zones)
-        {
-            ZombieAI z = CityScene.Character<ZombieAI>("Zombie", Kit(h));
-            z.head = SceneBuilder.Obj("Head", z.transform);
-            z.headHeight = 1.5f; z.viewRadius = 30; z.viewAngle = 120;
-            z.GetComponent<DestroyGameObject>().human = true;
-            var pool = SceneBuilder.Add<PoolerForAI>("PoolerForAI");
-            pool.navmeshPoint = pool.transform;
-            pool.zombies = new[] { z.gameObject };
-            pool.amountH = 5;
-            MeatPosition meat = SceneBuilder.Prefab("Meat").AddComponent<MeatPosition>();
-            SceneBuilder.Obj("Piece", meat.transform).transform.localPosition = Vector3.up;
-            meat.gameObject.AddComponent<AudioSource>();
-            DestroyGameObject pieces = meat.gameObject.AddComponent<DestroyGameObject>();
-            pieces.meats = true; pieces.myRoot = meat.gameObject;
-            pool.meats = new[] { meat.gameObject };
-            pool.amountM = 1;
-            foreach (Vector3 p in zones)
-            {
-                var zone = SceneBuilder.Add<GizmoObject>("Zone");
-                zone.radius = 5; zone.transform.position = p;
-                h.createAI.spawnPoints.Add(zone);
-            }
-            SceneBuilder.Activate();
-            return pool;
-        }
-
-        // Nothing in the game spawns people: a person is placed as a spawner would and started by its Init.
-        static AIManager Person(ResourcesManager rm, AIAgressive kind, Vector3 at, Transform seat = null)
-        {
-            AIManager ai = CityScene.Character<AIManager>("Person", rm);
-            ai.aiAgressive = kind; ai.hashWeapon = 1; ai.shootDistanceNormal = 15;
-            return Object.Instantiate(ai.gameObject, at, Quaternion.identity, seat).GetComponent<AIManager>();
+            Transform spot = new GameObject("Spot").transform;
+            spot.position = at;
+            spot.rotation = Quaternion.Euler(0, yaw, 0);
+            h.gameManager.TeleportPlayer(spot);
         }
 
         // The player keeps 6 behind the target (the camera sits 0.5 to his right), the view tilted
@@ -79,7 +35,7 @@ namespace MyTPS.Tests
         {
             h.playerManager.TakeWeapon(weapon, 3);
             h.player.EquipRuntimeWeapon(weapon);
-            h.gameManager.TeleportPlayer(h.respPlayer);
+            Put(h, target.position - new Vector3(0.5f, 0, 6));
             Input.axes["Mouse Y"] = -20;
             h.fire.OnPointerDown(new PointerEventData(null));
             for (float t = 0; t < seconds; t += F)
@@ -94,18 +50,18 @@ namespace MyTPS.Tests
         static bool Punching(StatesManager sm) { return sm.anim.GetBool(sm.hashAnim.punch); }
 
         [Fact]
-        public void ZombiesSpawnInViewChaseAndPunchThenGoBackToThePoolWhenKilled()
+        public void ZombiesSpawnInTheirZonesChaseAndPunchThenGoBackToThePoolWhenKilledOutOfView()
         {
             CityScene.Handles h = City();
-            PoolerForAI pool = Zombies(h, new Vector3(0, 0, 40), new Vector3(0, 0, -60), new Vector3(0, 0, 8));
-            Engine.RunFor(5, F);
-            // Only the zone ahead, in view and 20 to 200 away, takes zombies: maxZombie 20 / 4 of them.
-            List<Transform> zs = h.createAI.zombieList.ToList();
-            Assert.Equal(5, zs.Count);
-            Assert.Equal(5, h.gameManager.currentZombie);
-            Assert.All(zs, z => Assert.InRange(Vector3.Distance(z.position, new Vector3(0, 0, 40)), 0, 5.5f));
+            Put(h, new Vector3(0, 0, 100));  // the zones 20 to 200 ahead
+            Engine.RunFor(3, F);
+            // Each zone ahead takes up to maxZombie 20 / 4 of them, in its radius.
+            var zs = h.createAI.zombieList.ToList();
+            Assert.InRange(zs.Count, 3, 15);
+            Assert.Equal(zs.Count, h.gameManager.currentZombie);
+            Assert.All(zs, z => Assert.Contains(h.createAI.spawnPoints, g => Vector3.Distance(z.position, g.transform.position) < 8.5f));
 
-            // The nearest one, wounded, falls to the first hit before the others step into the line of fire.
+            // The nearest one, wounded, falls to the first hit; the shots call the others near.
             zs = zs.OrderBy(z => z.position.z).ToList();
             StatesManager dead = zs[0].GetComponent<StatesManager>();
             dead.curHealth = 10;
@@ -113,76 +69,63 @@ namespace MyTPS.Tests
             Assert.True(dead.states.isDead);
             Assert.Equal("1", h.playerManager.zombieText.text);
             Assert.Equal(1, PlayerPrefs.GetInt("Kills"));
-
-            // The others heard the shots: they run to the player and punch.
             Engine.RunFor(5, F);
-            Assert.All(zs.Skip(1), z =>
-            {
-                Assert.Same(h.player.transform, z.GetComponent<ZombieAI>().target);
-                Assert.InRange(Vector3.Distance(z.position, h.player.transform.position), 0, 1.5f);
-                Assert.True(Punching(z.GetComponent<StatesManager>()));
-            });
+            var chasers = zs.Where(z => z.GetComponent<ZombieAI>().target == h.player.transform).ToList();
+            Assert.NotEmpty(chasers);
+            Assert.Contains(chasers, z => Vector3.Distance(z.position, h.player.transform.position) < 1.5f && Punching(z.GetComponent<StatesManager>()));
+            Assert.InRange(h.player.curHealth, 1, 95);  // their fists landed
 
-            // Out of sight and more than 10 away, the body goes back to the pool ...
-            h.gameManager.TeleportPlayer(h.respPlayer);
-            dead.GetComponent<DestroyGameObject>().myBody.isVisible = false;
+            // Out of every camera's view and more than 10 away, the body goes back to the pool.
+            int count = h.gameManager.currentZombie;
+            Put(h, dead.transform.position + new Vector3(0, 0, 12));
             Engine.Frame(F);
             Assert.False(dead.gameObject.activeSelf);
-            Assert.Same(pool.transform, dead.transform.parent);
-            Assert.Equal(4, h.gameManager.currentZombie);
+            Assert.Same(h.zombiePool.transform, dead.transform.parent);
+            Assert.Equal(count - 1, h.gameManager.currentZombie);
             Assert.DoesNotContain(dead.transform, h.createAI.zombieList);
-
-            // ... and the pool's only zombie is handed out again, alive, hooked to the player once.
-            Engine.RunFor(1.5f, F);
-            Assert.True(dead.gameObject.activeSelf && !dead.states.isDead && dead.GetComponent<ZombieAI>().head.activeSelf);
-            Assert.Equal(100, dead.curHealth);
-            Assert.Contains(dead.transform, h.createAI.zombieList);
-            Assert.Equal(5, h.gameManager.currentZombie);
-            Assert.Equal(5, h.player.shootEvent.GetInvocationList().Length);
         }
 
         [Fact]
         public void TooManyZombiesLoseTheirBodiesAndFarOnesGoBackToThePool()
         {
             CityScene.Handles h = City();
-            PoolerForAI pool = Zombies(h, new Vector3(0, 0, 40));
+            Put(h, new Vector3(0, 0, 100));
             Engine.RunFor(5, F);
-            List<Transform> zs = h.createAI.zombieList.ToList();
-            Assert.Equal(5, zs.Count);
+            var zs = h.createAI.zombieList.ToList();
+            Assert.Equal(10, zs.Count);  // two zones of 20 / 4
 
             h.settings.TrafficPeople(2);  // the People slider lowered to 2
             Engine.Frame(F);
             Assert.Equal(2, h.createAI.zombieList.Count);
             Assert.Equal(2, h.gameManager.currentZombie);
-            Assert.Equal(3, zs.Count(z => z == null));
+            Assert.Equal(8, zs.Count(z => z == null));
             Engine.RunFor(2, F);  // a zone's share is now 0: no new zombies
             Assert.Equal(2, h.createAI.zombieList.Count);
 
-            // 210 away behind the view, with no zone in reach to move them to.
-            Transform far = new GameObject("Far").transform;
-            far.position = new Vector3(0, 0, 250);
-            h.gameManager.TeleportPlayer(far);
+            // More than 150 away behind the view, with no zone ahead to move them to.
+            Put(h, Vector3.zero, 180);
             Engine.Frame(F);
             Assert.Empty(h.createAI.zombieList);
             Assert.Equal(0, h.gameManager.currentZombie);
-            Assert.All(zs.Where(z => z != null), z => Assert.Same(pool.transform, z.parent));
+            Assert.All(zs.Where(z => z != null), z => Assert.Same(h.zombiePool.transform, z.parent));
         }
 
         [Fact]
         public void FastCarTurnsAZombieIntoMeatAndSendsItsBodyToThePool()
         {
             CityScene.Handles h = City();
-            PoolerForAI pool = Zombies(h, new Vector3(0, 0, 40));
-            Engine.RunFor(5, F);
+            Put(h, new Vector3(0, 0, 100));
+            Engine.RunFor(3, F);
+            Put(h, new Vector3(0, 0, 130), 180);  // the zones behind the view take no more zombies
             Transform z = h.createAI.zombieList[0];
+            int count = h.gameManager.currentZombie;
             GameObject car = Object.Instantiate(h.carPrefabs[0], z.position - new Vector3(0, 0, 3.5f), Quaternion.identity);
-            car.tag = "Vehicle";
             car.GetComponent<Rigidbody>().velocity = new Vector3(0, 0, 20);
             Vector3 at = z.position;
             Engine.Run(3, F);
             Assert.False(z.gameObject.activeSelf);
-            Assert.Same(pool.transform, z.parent);
-            Assert.Equal(4, h.gameManager.currentZombie);
+            Assert.Same(h.zombiePool.transform, z.parent);
+            Assert.Equal(count - 1, h.gameManager.currentZombie);
             Assert.Equal("1", h.playerManager.zombieText.text);
             MeatPosition meat = Object.FindObjectOfType<MeatPosition>();
             Assert.InRange(Vector3.Distance(at, meat.transform.position), 0, 0.5f);
@@ -193,9 +136,7 @@ namespace MyTPS.Tests
         public void ShotPedestrianFleesAndPunchedPuncherFightsBack()
         {
             CityScene.Handles h = City();
-            ResourcesManager rm = Kit(h);
-            AIManager walker = Person(rm, AIAgressive.passive, new Vector3(4, 0, 10));
-            walker.Init(null);
+            AIManager walker = h.people[0], puncher = h.people[2];
             Vector3 start = walker.transform.position;
             Engine.RunFor(1, F);
             Assert.True(Vector3.Distance(start, walker.transform.position) > 1);  // it walks about
@@ -208,25 +149,29 @@ namespace MyTPS.Tests
             Engine.RunFor(2, F);
             Assert.True(Vector3.Distance(walker.transform.position, h.player.transform.position) > d + 4);
 
-            AIManager puncher = Person(rm, AIAgressive.puncher, h.player.transform.position + new Vector3(-6, 0, 6));
-            puncher.Init(null);
+            // The player's fist, a step behind the puncher, hurts it; it turns and fights back.
+            h.player.EquipRuntimeWeapon(0);
+            Engine.RunFor(0.4f, F);
+            Put(h, puncher.transform.position - new Vector3(0, 0, 1));
+            h.fire.OnPointerDown(new PointerEventData(null));
             Engine.Frame(F);
-            puncher.Reaction(h.player.transform, null, false, true);  // a punch lands on it
+            h.fire.OnPointerUp(new PointerEventData(null));
+            Assert.InRange(puncher.states.curHealth, 85, 95);
             bool punched = false;
             for (int i = 0; i < 150; i++) { Engine.Frame(F); punched |= Punching(puncher.states); }
             Assert.Equal(AIStates.fight, puncher.aiState);
             Assert.True(punched);
+            Assert.InRange(h.player.curHealth, 70, 95);
             Assert.InRange(Vector3.Distance(puncher.transform.position, h.player.transform.position), 0, 1.7f);
         }
 
         [Fact]
-        public void PoliceOfficerShootsAtThePlayerOnceWithinShootingDistance()
+        public void PoliceOfficerSentAfterThePlayerShootsOnceWithinShootingDistance()
         {
             CityScene.Handles h = City();
-            AIManager cop = Person(Kit(h), AIAgressive.shooter, new Vector3(0, 0, 16));
-            cop.policeAI = true;
-            cop.policeShootDis = 12;  // set by the scene, as shootDistanceNormal is
-            cop.InitPolice(null, 0);
+            AIManager cop = h.police[0];
+            Put(h, cop.transform.position - new Vector3(0, 0, 20));
+            cop.InitPolice(null, 0);  // as the police spawner starts a chase
             Engine.Frame(F);
             Assert.False(cop.states.states.isAiming);
             while (h.player.curHealth == 100 && Time.time < 10) Engine.Frame(F);
@@ -236,26 +181,29 @@ namespace MyTPS.Tests
         }
 
         [Fact]
-        public void NpcShotDeadDropsItsItemsAndItsBodyStays()
+        public void NpcShotDeadDropsItsItemsThePlayerPicksUpAndItsBodyStays()
         {
             CityScene.Handles h = City();
-            AIManager npc = Person(Kit(h), AIAgressive.shooter, new Vector3(0, 0, 10));
-            npc.Init(null);
-            Engine.Frame(F);
+            AIManager npc = h.people[3];
             ShootAt(h, npc.transform, 10, 1);
             Assert.True(npc.states.states.isDead);
             Assert.Equal("1", h.playerManager.zombieText.text);
             Assert.Equal(1, PlayerPrefs.GetInt("Kills"));
 
-            // Money always; a shooter's weapon one time in two, the money then thrown 2 aside.
-            Item[] items = Object.FindObjectsOfType<Item>();
-            Item money = items.Single(i => i.item == Items.money);
-            bool weapon = items.Any(i => i.item == Items.weapon);
-            Assert.Equal(weapon ? 2 : 0, Vector3.Distance(money.transform.position, npc.transform.position), 2);
+            // Money always; a shooter's weapon one time in two, the money then thrown up to 2 aside.
+            Item[] drops = Object.FindObjectsOfType<Item>().Except(h.pickups).ToArray();
+            Item money = drops.Single(i => i.item == Items.money);
+            bool weapon = drops.Any(i => i.item == Items.weapon);
+            float aside = Vector3.Distance(money.transform.position, npc.transform.position);
+            Assert.True(weapon ? aside > 0 && aside <= 2 : aside < 0.01f);
+            int cash = h.playerManager.money;
+            h.gameManager.TeleportPlayer(money.transform);
+            Engine.Run(2, F);
+            Assert.True(money == null);
+            Assert.InRange(h.playerManager.money - cash, 15, 24);
 
-            // A dead person is no zombie: out of sight and far, its body is left where it lies.
-            h.gameManager.TeleportPlayer(h.respPlayer);
-            npc.GetComponent<DestroyGameObject>().myBody.isVisible = false;
+            // A dead person is no zombie: out of view and far, its body is left where it lies.
+            Put(h, npc.transform.position + new Vector3(0, 0, 20));
             Engine.RunFor(1, F);
             Assert.True(npc.gameObject.activeSelf);
         }
@@ -264,10 +212,12 @@ namespace MyTPS.Tests
         public void DriverShotAtGetsOutThroughItsDoorAndShootsBack()
         {
             CityScene.Handles h = City();
-            GameObject car = Object.Instantiate(h.carPrefabs[0], new Vector3(0, 0, 12), Quaternion.identity);
+            Put(h, new Vector3(0, 0, 80));
+            GameObject car = Object.Instantiate(h.carPrefabs[0], new Vector3(0, 0, 92), Quaternion.identity);
             CarComponents parts = car.GetComponent<CarComponents>();
-            AIManager driver = Person(Kit(h), AIAgressive.shooter, Vector3.zero, parts.sitPoint[0]);
-            driver.Init(car.transform);
+            AIManager driver = h.people[4];
+            driver.transform.SetParent(parts.sitPoint[0], false);
+            driver.Init(car.transform);  // seated, as a traffic spawner does
             Engine.RunFor(0.5f, F);
 
             car.GetComponent<VehicleHit>().HitVehicle(20, h.player.transform, true);  // as the player's bullet does

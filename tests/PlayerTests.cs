@@ -103,15 +103,8 @@ namespace MyTPS.Tests
             }
         }
 
-        static Item Pickup(Items kind, Vector3 at)
-        {
-            Item item = SceneBuilder.Add<Item>("Pickup");
-            item.gameObject.AddComponent<BoxCollider>().isTrigger = true;
-            item.transform.position = at + Vector3.up * 0.5f;
-            item.item = kind; item.valueEffect = 50; item.clip = AudioClip.Create("pick", 4410, 1, 44100, false);
-            SceneBuilder.Activate();
-            return item;
-        }
+        // The player put on one of the city's pickups, for two frames.
+        static void Stand(CityScene.Handles c, Item item) { c.gameManager.TeleportPlayer(item.transform); Engine.Run(2, F); }
 
         [Fact]
         public void DamageGoesThroughArmourPickupsCapAndDeathRespawns()
@@ -121,18 +114,21 @@ namespace MyTPS.Tests
             var p = c.player;
             var pm = c.playerManager;
 
+            Item health = c.pickups[0], armor = c.pickups[1], ammo = c.pickups[2];
+            Stand(c, health);
+            Assert.True(health != null);  // full health leaves it lying
             p.TakeArmor(30);
             var claw = new RuntimeWeapon { w_actual = ScriptableObject.CreateInstance<Weapon>() };
             claw.w_actual.damage = 45;
             p.GetHit(claw, false, p.transform.position);  // a bullet: 30 off the armour, 15 off health
             Assert.Equal((0, 85), (p.curArmor, p.curHealth));
-
-            Item armor = Pickup(Items.armor, p.transform.position), health = Pickup(Items.health, p.transform.position);
-            Engine.Run(2, F);
+            Stand(c, armor);
+            Stand(c, health);
             Assert.Equal((true, 100, 50), (armor == null && health == null, p.curHealth, p.curArmor));  // capped
-            Item spare = Pickup(Items.health, p.transform.position);
-            Engine.Run(2, F);
-            Assert.True(spare != null);  // full health leaves it lying
+            UIWeapon pistol = pm.weapons.Single(w => w.ID == 1);
+            int rounds = pistol.ammo;
+            Stand(c, ammo);
+            Assert.Equal((true, true, rounds + 12), (ammo == null, pistol.have, pistol.ammo));  // a magazine
 
             // A fall costs 10 a metre above 2, after the armour.
             p.transform.position = new Vector3(0, 10, -20);

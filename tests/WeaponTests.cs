@@ -61,16 +61,15 @@ namespace MyTPS.Tests
             Engine.RunFor(1, F);
             Assert.InRange(c.input.crosshair.targetSpread.value.x, 40, 43);  // falls back toward rest
 
-            // The flamethrower burns what it touches.
+            // The flamethrower burns what its spray reaches, the car 8 each physics step.
             Equip(c, 19);
             ParticleSystem flame = p.curWeapon.m_instance.GetComponentInChildren<ParticleSystem>();
+            float hp = car.health;
             c.fire.OnPointerDown(O);
             Engine.Run(4, 0.06f);  // a shot of fuel each 0.05 s
             Assert.True(flame.isPlaying);
             Assert.Equal("96/100", ammo.text);
-            float hp = car.health;
-            flame.SendMessage("OnParticleCollision", car.gameObject);
-            Assert.Equal(hp - 8, car.health);
+            Assert.Equal(hp - 3 * 3 * 8, car.health);  // the steps of the three frames after the press
             c.fire.OnPointerUp(O);
             Engine.Frame(F);
             Assert.False(flame.isPlaying);
@@ -86,6 +85,15 @@ namespace MyTPS.Tests
             c.fire.OnPointerUp(O);
             Assert.True(car.dead);
             Assert.NotEqual(cam, c.mainCamera.transform.localPosition);  // the blast shakes the camera
+
+            // The flame sets a zombie in its way on fire.
+            Equip(c, 19);
+            StatesManager z = Zombies(c, p.transform.position + new Vector3(0.3f, 0, 3))[0];
+            c.fire.OnPointerDown(O);
+            Engine.Run(3, 0.06f);
+            c.fire.OnPointerUp(O);
+            Assert.True(z.flameParticle.isPlaying && z.anim.GetBool(z.hashAnim.flame));
+            Assert.InRange(z.curHealth, 1, 92);
         }
 
         [Fact]
@@ -111,30 +119,17 @@ namespace MyTPS.Tests
             Assert.Equal(11, p.curWeapon.curAmmo);
         }
 
-        // Zombies from the city's pool, started as CreateAI does.
+        // Zombies of the city's pool, started as CreateAI does (in its first zone) and left standing.
         static StatesManager[] Zombies(CityScene.Handles c, params Vector3[] at)
         {
-            ZombieAI ai = CityScene.Character<ZombieAI>("Zombie", c.resources);
-            GameObject z = ai.gameObject;
-            z.GetComponent<DestroyGameObject>().human = true;
-            ai.head = SceneBuilder.Obj("Head", z.transform);
-            ai.headHeight = 1.5f;
-            GameObject meat = SceneBuilder.Prefab("Meat");
-            meat.AddComponent<DestroyGameObject>().meats = true;
-            meat.AddComponent<MeatPosition>(); meat.AddComponent<AudioSource>();
-
-            PoolerForAI pool = SceneBuilder.Add<PoolerForAI>("PoolerForAI");
-            pool.navmeshPoint = pool.transform;
-            pool.zombies = new[] { z }; pool.amountH = at.Length;
-            pool.meats = new[] { meat }; pool.amountM = 1;
-            var zone = new Sector { go = SceneBuilder.Add<GizmoObject>("Zone"), radius = 5, height = 2 };
-            SceneBuilder.Activate();
+            var zone = new Sector { go = c.createAI.spawnPoints[0], radius = 5, height = 2 };
             return at.Select(pos =>
             {
-                GameObject g = pool.TakeFromPool(PoolObjs.zombies, pos, Quaternion.identity);
-                g.GetComponent<ZombieAI>().Init(zone);
-                c.createAI.zombieList.Add(g.transform);
-                return g.GetComponent<StatesManager>();
+                ZombieAI z = c.zombiePool.TakeFromPool(PoolObjs.zombies, pos, Quaternion.identity).GetComponent<ZombieAI>();
+                z.Init(zone);
+                z.ChangeAIState(ZombieState.stay);
+                c.createAI.zombieList.Add(z.transform);
+                return z.states;
             }).ToArray();
         }
 
@@ -152,7 +147,7 @@ namespace MyTPS.Tests
             Assert.True(near.dead);
             Assert.Equal(1000f, far.health);  // 10 away, past the radius of 6
             Assert.Equal(new[] { true, false, false }, z.Select(s => s.states.isDead));  // 4, 8 away
-            Assert.Equal(new[] { z[1].transform, z[2].transform }, c.createAI.zombieList);  // turned to meat
+            Assert.Equal(new[] { false, true, true }, z.Select(s => c.createAI.zombieList.Contains(s.transform)));  // turned to meat
             Assert.Equal(15, c.playerManager.money);
 
             var shot = new RuntimeWeapon { w_actual = ScriptableObject.CreateInstance<Weapon>() };

@@ -229,9 +229,9 @@ namespace UnityEngine
 
         internal override void EngineFixedUpdate(float dt)
         {
+            if (!R.playing) return;
             MonoBehaviour[] own = GetComponents<MonoBehaviour>();
-            if (!R.playing || own.Length == 0) return;
-            if (!Physics.Raycast(transform.position, transform.forward, out RaycastHit hit, Reach, Physics.AllLayers, QueryTriggerInteraction.Ignore)) return;
+            if (own.Length == 0 || !Physics.Raycast(transform.position, transform.forward, out RaycastHit hit, Reach, Physics.AllLayers, QueryTriggerInteraction.Ignore)) return;
             foreach (MonoBehaviour m in own) if (!m.destroyed) Engine.Call(m, "OnParticleCollision", hit.collider.gameObject);
         }
 
