@@ -55,9 +55,9 @@ namespace MyTPS.Tests
             CityScene.Handles h = City();
             Put(h, new Vector3(0, 0, 100));  // the zones 20 to 200 ahead
             Engine.RunFor(3, F);
-            // Each zone ahead takes up to maxZombie 20 / 4 of them, in its radius.
+            // Each zone ahead takes 1 to 3 a second, up to maxZombie 20 / 4, in its radius.
             var zs = h.createAI.zombieList.ToList();
-            Assert.InRange(zs.Count, 3, 15);
+            Assert.InRange(zs.Count, 6, 10);
             Assert.Equal(zs.Count, h.gameManager.currentZombie);
             Assert.All(zs, z => Assert.Contains(h.createAI.spawnPoints, g => Vector3.Distance(z.position, g.transform.position) < 8.5f));
 
@@ -83,6 +83,14 @@ namespace MyTPS.Tests
             Assert.Same(h.zombiePool.transform, dead.transform.parent);
             Assert.Equal(count - 1, h.gameManager.currentZombie);
             Assert.DoesNotContain(dead.transform, h.createAI.zombieList);
+
+            // ... and the pool's only zombie is handed out again, alive, hooked to the player once.
+            Put(h, new Vector3(0, 0, 100));
+            Engine.RunFor(1.5f, F);
+            Assert.True(dead.gameObject.activeSelf && !dead.states.isDead && dead.GetComponent<ZombieAI>().head.activeSelf);
+            Assert.Equal(100, dead.curHealth);
+            Assert.Contains(dead.transform, h.createAI.zombieList);
+            Assert.Equal(h.createAI.zombieList.Count, h.player.shootEvent.GetInvocationList().Length);
         }
 
         [Fact]
