@@ -31,7 +31,8 @@ namespace MyTPS.Example
             };
 
             // Zombies punch with the fist only; the pool lends them to CreateAI's zones, which fill
-            // while the player is 20 to 200 away and faces them.
+            // while the player is 20 to 200 away and faces them: from the spawn they are just out of
+            // reach, so they come once the player heads north.
             ZombieAI zombie = Character<ZombieAI>("Zombie", Kit("Zombie Resources", new Item[0], weapons[0]));
             zombie.head = SceneBuilder.Obj("Head", zombie.transform);
             zombie.headHeight = 1.5f; zombie.viewRadius = 20; zombie.viewAngle = 120;
