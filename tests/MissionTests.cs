@@ -66,6 +66,7 @@ namespace MyTPS.Tests
             AIVehicle car = Car(c, 1);
             GetIn(c, car);
             Assert.Same(mc.taxiS, mc.btnStartMission.GetComponent<Image>().sprite);
+            Random.InitState(1);  // the job draws its stops from a known state, whatever the city drew before
             Click(mc.btnStartMission.transform);
             Run(0.1f);
             Assert.Equal("Take the passenger", Message(c));
@@ -105,6 +106,7 @@ namespace MyTPS.Tests
             AIVehicle car = Car(c, 2);
             GetIn(c, car);
             Assert.Same(mc.cargoS, mc.btnStartMission.GetComponent<Image>().sprite);
+            Random.InitState(1);  // the job draws its stops from a known state, whatever the city drew before
             Click(mc.btnStartMission.transform);
             var crate = mc.missionCargo.GetComponent<MissionCargo>().cargo;
             Near(CityScene.JobPick + new Vector3(4, 0, 0), crate.transform.position);

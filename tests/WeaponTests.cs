@@ -40,8 +40,8 @@ namespace MyTPS.Tests
             Assert.Equal(("", Color.clear), (ammo.text, hud.curAmmo.color));
 
             AnimationWeapon wheel = c.weaponWheel;
-            wheel.WeaponType(true);
-            wheel.Pistols();
+            Click(c.openWheel);
+            Click(c.weaponGroups[1]);  // Pistols
             Assert.True(wheel.animator.GetBool("WT") && wheel.animator.GetBool("PP"));
             Equip(c, 1);
             Assert.False(wheel.animator.GetBool("WT"));
