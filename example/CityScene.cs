@@ -332,10 +332,12 @@ namespace MyTPS.Example
             SceneBuilder.Button("Back", shop.gunShop.transform, () => shop.OnOffGunShop(false));
             SceneBuilder.Wire(shop);
 
-            // The city's vehicles, missions and people (CityVehicles.cs, CityMissions.cs, CityPeople.cs).
+            // The city's vehicles, missions, people and ambient world (CityVehicles.cs, CityMissions.cs,
+            // CityPeople.cs, CityWorld.cs).
             Vehicles(h, city, canvas.transform, group);
             Missions(h, city, canvas.transform, group);
             People(h, city, canvas.transform, group);
+            World(h, city, canvas.transform, group);
 
             SceneBuilder.Wire(h.missions);
             SceneBuilder.Wire(gm);
