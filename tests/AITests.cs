@@ -127,8 +127,8 @@ namespace MyTPS.Tests
             Put(h, new Vector3(0, 0, 130), 180);  // the zones behind the view take no more zombies
             Transform z = h.createAI.zombieList[0];
             int count = h.gameManager.currentZombie;
-            GameObject car = Object.Instantiate(h.carPrefabs[0], z.position - new Vector3(0, 0, 3.5f), Quaternion.identity);
-            car.GetComponent<Rigidbody>().velocity = new Vector3(0, 0, 20);
+            h.Car().transform.position = z.position - new Vector3(0, 0, 3.5f);  // the player's car, from its spawn
+            h.Car().GetComponent<Rigidbody>().velocity = new Vector3(0, 0, 20);
             Vector3 at = z.position;
             Engine.Run(3, F);
             Assert.False(z.gameObject.activeSelf);
@@ -221,14 +221,14 @@ namespace MyTPS.Tests
         {
             CityScene.Handles h = City();
             Put(h, new Vector3(0, 0, 80));
-            GameObject car = Object.Instantiate(h.carPrefabs[0], new Vector3(0, 0, 92), Quaternion.identity);
-            CarComponents parts = car.GetComponent<CarComponents>();
+            CarComponents parts = h.Car().GetComponent<CarComponents>();
+            parts.transform.position = new Vector3(0, 0, 92);
             AIManager driver = h.people[4];
             driver.transform.SetParent(parts.sitPoint[0], false);
-            driver.Init(car.transform);  // seated, as a traffic spawner does
+            driver.Init(parts.transform);  // seated, as a traffic spawner does
             Engine.RunFor(0.5f, F);
 
-            car.GetComponent<VehicleHit>().HitVehicle(20, h.player.transform, true);  // as the player's bullet does
+            parts.GetComponent<VehicleHit>().HitVehicle(20, h.player.transform, true);  // as the player's bullet does
             float opened = 0;
             while (driver.aiState != AIStates.shoot && Time.time < 8)
             {

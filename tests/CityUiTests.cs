@@ -11,45 +11,45 @@ namespace MyTPS.Tests
     // Jobs 22 to 26: the city's gun shop (its exit trigger is in VehicleTests), settings, pause and map menu, audio, minimap and arrow.
     public class CityUiTests : GameTest
     {
-        static Transform Icon(Minimap map, string name) { return map.transform.Cast<Transform>().Single(t => t.name == name + "(Clone)"); }
+        static Transform[] Icons(Minimap map) { return map.transform.Cast<Transform>().Where(t => t.name.EndsWith("Icon(Clone)")).ToArray(); }
+        // The icon of a tracked object: icons are made, and kept, in the order their objects are added.
+        static Transform Icon(Minimap map, Transform obj) { return Icons(map)[map.objs.IndexOf(obj)]; }
 
         [Fact]
         public void MinimapIconsFollowTheirObjectsAndKeepToTheRim()
         {
-            Minimap map = SceneBuilder.Wire(SceneBuilder.Add<Minimap>("minimap"));
-            map.player = SceneBuilder.Add<Transform>("player");
-            Transform enemy = SceneBuilder.Add<Transform>("zombie"), car = SceneBuilder.Add<Transform>("car"), stop = SceneBuilder.Add<Transform>("stop");
-            SceneBuilder.Activate();
-            map.player.position = new Vector3(5, 0, 5);
-            enemy.position = new Vector3(15, 1, 5);
-            car.position = new Vector3(105, 0, 5);
-            stop.position = new Vector3(5, 0, 205);
-
-            Minimap.inst.AddObject(enemy, 0);
-            Minimap.inst.AddObject(stop, 3);  // as StopPlace does: no icon for it
+            CityScene.Handles c = City(0);
+            Minimap map = c.minimap;
+            Vector3 p = c.player.transform.position;
+            int scene = Icons(map).Length;  // the base's and the hidden cars'
+            Transform zombie = c.zombiePool.TakeFromPool(PoolObjs.zombies, p + new Vector3(10, 1, 0), Quaternion.identity).transform;  // adds its own icon
+            Transform car = c.Car().transform;
+            car.position = p + new Vector3(100, 0, 0);
+            c.missions.stopPlace.SetActive(true);  // adds itself: no icon for it
             Minimap.inst.AddObject(car, 4);
             Minimap.inst.AddObject(car, 4);
             Engine.Frame();
-            Near(new Vector3(15, -90, 5), Icon(map, "enemyIcon").position);
-            Near(new Vector3(51, -80, 5), Icon(map, "carIcon").position);  // pinned 46 from the player's indicator
-            Assert.Equal(2, map.transform.Cast<Transform>().Count(t => t.name.EndsWith("(Clone)")));
+            Near(new Vector3(p.x + 10, -90, p.z), Icon(map, zombie).position);
+            Near(new Vector3(p.x + 46, -80, p.z), Icon(map, car).position);  // pinned 46 from the player's indicator
+            Assert.Equal((scene + 2, "Enemy Icon(Clone)", "Car Icon(Clone)"), (Icons(map).Length, Icon(map, zombie).name, Icon(map, car).name));
 
             Minimap.inst.ForBigMap(true);  // the big map draws every icon where it is, at scale 15
-            Near(new Vector3(105, -90, 5), Icon(map, "carIcon").position);
-            Assert.Equal(new Vector3(15, 15, 1.2f), Icon(map, "carIcon").localScale);
+            Near(new Vector3(p.x + 100, -90, p.z), Icon(map, car).position);
+            Assert.Equal(new Vector3(15, 15, 1.2f), Icon(map, car).localScale);
             Minimap.inst.ForBigMap(false);
             Assert.Equal(new Vector3(3.6f, 3.6f, 1.2f), map.playerIndicatorTransform.localScale);
 
-            Minimap.inst.RemoveObject(stop);
-            Minimap.inst.RemoveObject(enemy);
-            car.position = new Vector3(5, 0, 25);
+            c.missions.stopPlace.SetActive(false);
+            Minimap.inst.RemoveObject(zombie);
+            car.position = p + new Vector3(0, 0, 20);
             Engine.Frame();
-            Assert.Equal(new[] { "carIcon(Clone)" }, map.transform.Cast<Transform>().Where(t => t.name.EndsWith("(Clone)")).Select(t => t.name));
-            Near(new Vector3(5, -90, 25), Icon(map, "carIcon").position);
+            Assert.Equal(scene + 1, Icons(map).Length);
+            Assert.DoesNotContain(Icons(map), t => t.name == "Enemy Icon(Clone)");
+            Near(new Vector3(p.x, -90, p.z + 20), Icon(map, car).position);
 
             Minimap.inst.RemoveAll();
             Engine.Frame();
-            Assert.DoesNotContain(map.transform.Cast<Transform>(), t => t.name.EndsWith("(Clone)"));
+            Assert.Empty(Icons(map));
         }
 
         [Fact]

@@ -10,10 +10,12 @@ namespace MyTPS.Tests
     // Job 11: the weapon wheel and the weapons, fired with the HUD's Fire button.
     public class WeaponTests : GameTest
     {
-        // A car of the scene's prefabs, on the vehicles' layer 14.
-        static AIVehicle Car(CityScene.Handles c, Vector3 at)
+        // The city's car `id` (on the vehicles' layer 14), moved from its spawn to `at`.
+        static AIVehicle Car(int id, Vector3 at)
         {
-            return Object.Instantiate(c.carPrefabs[1], at, Quaternion.identity).GetComponent<AIVehicle>();
+            GameObject car = GameObject.Find("Car " + id + "(Clone)");
+            car.transform.position = at;
+            return car.GetComponent<AIVehicle>();
         }
 
         static void Equip(CityScene.Handles c, int id)
@@ -29,7 +31,7 @@ namespace MyTPS.Tests
             var p = c.player;
             AmmoMelee hud = c.weaponWheel.transform.parent.GetComponentInChildren<AmmoMelee>();
             Text ammo = c.playerManager.ammoText;
-            AIVehicle car = Car(c, new Vector3(0.5f, 0, 4));
+            AIVehicle car = Car(1, new Vector3(0.5f, 0, 4));
             Drag(c.lookTouchpad, 0, -30);  // looks down onto the car
 
             // The fist: no ammo on the HUD, Fire punches.
@@ -137,7 +139,7 @@ namespace MyTPS.Tests
         public void GrenadeHurtsWhatLiesWithinItsRadiusAndHeadshotsPayMore()
         {
             var c = City(1);
-            AIVehicle near = Car(c, new Vector3(20, 0, 20)), far = Car(c, new Vector3(20, 0, 30));
+            AIVehicle near = Car(1, new Vector3(20, 0, 20)), far = Car(2, new Vector3(20, 0, 30));
             StatesManager[] z = Zombies(c, new Vector3(24, 0, 20), new Vector3(28, 0, 20), new Vector3(28, 0, 16));
             Engine.Frame(F);
 
