@@ -126,6 +126,7 @@ namespace MyTPS.Tests
             Engine.RunFor(3, F);
             Put(h, new Vector3(0, 0, 130), 180);  // the zones behind the view take no more zombies
             Transform z = h.createAI.zombieList[0];
+            z.position = new Vector3(z.position.x, 0, 185);  // south of the zones, apart from the others
             int count = h.gameManager.currentZombie;
             h.Car().transform.position = z.position - new Vector3(0, 0, 3.5f);  // the player's car, from its spawn
             h.Car().GetComponent<Rigidbody>().velocity = new Vector3(0, 0, 20);
