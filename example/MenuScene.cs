@@ -27,6 +27,7 @@ namespace MyTPS.Example
             public Touchpad shopTouchpad;        // "CNShopX": turns the shop's item preview
             public Button newGame, continueGame, openGunShop, buy, garage, freeMoney, closeAd, achievements, leaderboard, exit, accept, decline;
             public Button[] cars, outfits;
+            public MouseOrbitImproved orbit;
         }
 
         public const int CarCount = 6;      // cars 0-5: GunShopMenu.UnlockAll owns CarHave0..5
@@ -64,6 +65,10 @@ namespace MyTPS.Example
             Transform carTr = SceneBuilder.Obj("Car Preview").transform;
             var cars = new List<GameObject>();
             for (int i = 0; i < CarCount; i++) cars.Add(SceneBuilder.Obj("Car " + i, carTr));
+            // The camera circles the preview player; a drag turns it, a pinch or the wheel zooms.
+            h.orbit = cam.AddComponent<MouseOrbitImproved>();
+            h.orbit.target = player;
+            h.orbit.useTouch = true;
 
             // Canvas: MenuManager with the menu group, the gun shop and the settings.
             GameObject canvas = SceneBuilder.Obj("Canvas", null, true);
