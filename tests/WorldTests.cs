@@ -56,7 +56,7 @@ public class WorldTests : GameTest
         Engine.RunFor(1.6f, 0.1f);
 
         Click(c.map);  // paused: these run on real time
-        c.gameMenu.FreeMoney();  // an ad plays behind the stop panel
+        c.gameMenu.FreeMoney();  // the Watch button's call: the stop panel waits out the ad
         Engine.Frame(0.1f);
         Near(50, c.shopArrow.transform.localPosition.y);  // half way up from 40 to 60
         Engine.Run(3, 0.1f);  // after a frame's wait, steps of 0.017 s
@@ -73,10 +73,11 @@ public class WorldTests : GameTest
         Near(366, ((RectTransform)c.helpControls.transform).sizeDelta.y);  // 3 x 120 + 4 + 2
         c.help.OnPointerClick(null);  // too soon
         Assert.True(c.gameManager.helpPanel.activeSelf);
+        CanvasGroup blood = c.player.GetComponent<BloodScreen>().gridBlood;
         c.player.ExplosionHit(10, false);
-        Near(0.7f, c.player.GetComponent<BloodScreen>().gridBlood.alpha);  // full, less this frame's fade
+        Near(0.7f, blood.alpha);  // full, less this frame's fade
         Engine.Run(5, 0.1f);
-        Assert.True(c.player.GetComponent<BloodScreen>().gridBlood.alpha < 0.1f);  // faded, stopping just under 0.1
+        Assert.True(blood.alpha < 0.1f);
         c.help.OnPointerClick(null);
         Assert.False(c.gameManager.helpPanel.activeSelf);
 
@@ -100,7 +101,6 @@ public class WorldTests : GameTest
         Engine.Frame(0.1f);
         Input.buttonsDown.Clear();
         Engine.Run(5, 0.1f);
-        Input.axes["Vertical"] = 0;
 
         Near(0.5f, c.trash.transform.position.y);
         Assert.All(c.trash.GetComponentsInChildren<MeshCollider>(), m => Assert.False(m.enabled));
