@@ -34,9 +34,7 @@ namespace MyTPS.Example
             mc.stopPlace.AddComponent<StopPlace>();
             foreach (float z in new[] { -1.5f, 1.5f })
             {
-                BoxCollider s = SceneBuilder.Add<BoxCollider>("Sensor", mc.stopPlace.transform);
-                s.isTrigger = true; s.size = new Vector3(0.5f, 3, 0.5f); s.center = new Vector3(0, 0, z);
-                s.gameObject.AddComponent<TriggerPlace>();
+                Box(SceneBuilder.Add<TriggerPlace>("Sensor", mc.stopPlace.transform).gameObject, new Vector3(0, 0, z), new Vector3(0.5f, 3, 0.5f), true);
             }
             MissionTaxi taxi = SceneBuilder.Inactive(SceneBuilder.Obj("Mission Taxi", mc.transform)).AddComponent<MissionTaxi>();
             mc.missionTaxi = taxi.gameObject;
@@ -107,18 +105,16 @@ namespace MyTPS.Example
             Transform c = SceneBuilder.Obj(name, parent).transform;
             foreach (Vector3 p in at)
             {
-                BoxCollider z = SceneBuilder.Add<BoxCollider>("Zone", c);
-                z.isTrigger = true; z.size = new Vector3(0.01f, 1, 0.01f); z.transform.position = p;
+                Box(SceneBuilder.Obj("Zone", c), Vector3.zero, new Vector3(0.01f, 1, 0.01f), true).transform.position = p;
             }
             return c;
         }
 
         static Mission StoryMission(string name, Transform parent, Vector3 at, Vector3 size, Sprite[] faces, EventSystem end, params (string who, string text, bool ring)[] pages)
         {
-            BoxCollider trigger = SceneBuilder.Add<BoxCollider>(name, parent);
-            trigger.isTrigger = true; trigger.size = size; trigger.center = Vector3.up * size.y / 2;
-            trigger.transform.position = at;
-            Mission m = trigger.gameObject.AddComponent<Mission>();
+            Mission m = SceneBuilder.Add<Mission>(name, parent);
+            m.transform.position = at;
+            Box(m.gameObject, Vector3.up * size.y / 2, size, true);
             m.dialoge = ScriptableObject.CreateInstance<Dialoge>();
             m.dialoge.portraits.AddRange(faces);
             foreach (var p in pages) m.dialoge.pages.Add(new Dialoge.Page { nameNPS = p.who, text = p.text, anim = p.ring, idSprite = m.dialoge.pages.Count % 2 });

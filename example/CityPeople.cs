@@ -100,8 +100,7 @@ namespace MyTPS.Example
         {
             GameObject g = parent == null ? SceneBuilder.Prefab(name) : SceneBuilder.Obj(name, parent);
             g.transform.position = at;
-            BoxCollider box = g.AddComponent<BoxCollider>();
-            box.isTrigger = true; box.center = Vector3.up * 0.5f;
+            Box(g, Vector3.up * 0.5f, Vector3.one, true);
             Item item = g.AddComponent<Item>();
             item.item = kind; item.weapon = weapon; item.valueEffect = value; item.destroy = parent == null;
             item.clip = AudioClip.Create(name, 22050, 1, 44100, false);
