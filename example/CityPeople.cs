@@ -74,10 +74,6 @@ namespace MyTPS.Example
             };
             foreach (AIManager cop in h.police) { cop.policeAI = true; cop.policeShootDis = 12; }
             SceneBuilder.Add<PeopleSpawner>("People Spawner").people = h.people.Concat(h.police).ToArray();
-
-            // Only the player's camera looks at the city: the idle vehicle camera, parked at the
-            // origin, would keep every body north of it in view, so none would go back to the pool.
-            h.vehicleCamera.GetComponent<Camera>().enabled = false;
         }
 
         static ResourcesManager Kit(string name, Item[] items, params Weapon[] weapons)

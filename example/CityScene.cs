@@ -85,7 +85,9 @@ namespace MyTPS.Example
                 new PerLayerCulling.LayerCullInfo { layerName = "Back", cullDistance = 1000 },
             };
             h.vehicleCamera = SceneBuilder.Add<VehicleCamera>("Vehicle Camera");
-            h.vehicleCamera.gameObject.AddComponent<Camera>();
+            // Its camera is off: parked idle at the origin it would keep every body north of it in
+            // view (Renderer.isVisible), so none would go back to the pool.
+            h.vehicleCamera.gameObject.AddComponent<Camera>().enabled = false;
             h.vehicleCamera.enabled = false;
 
             SceneBuilder.Add<EventSystem>("EventSystem");
