@@ -436,6 +436,7 @@ namespace MyTPS.Example
             }
             GameObject g = SceneBuilder.Prefab("Grenade");
             g.AddComponent<SphereCollider>().radius = 0.1f;
+            g.AddComponent<Rigidbody>().useGravity = false;  // a thrown body; Bullet moves it and adds its gravity
             g.AddComponent<Bullet>().bullet = Grenade();
             pooler.pools.Add(new Pool { prefab = g, tag = Grenade().name, exampleSize = 3 });
             return pooler;

@@ -75,6 +75,15 @@ namespace MyTPS.Tests
             Assert.Contains(chasers, z => Vector3.Distance(z.position, h.player.transform.position) < 1.5f && Punching(z.GetComponent<StatesManager>()));
             Assert.InRange(h.player.curHealth, 1, 95);  // their fists landed
 
+            // One of them, kept in reach 30 m away from the others, punches again on each loop of its clip.
+            Transform fist = chasers[0];
+            Put(h, h.player.transform.position - new Vector3(0, 0, 30));
+            fist.position = h.player.transform.position + Vector3.forward;
+            h.player.curHealth = 100;
+            int hits = 0;
+            for (float t = 0; t < 2.5f; t += F) { int hp = h.player.curHealth; Engine.Frame(F); hits += h.player.curHealth < hp ? 1 : 0; }
+            Assert.InRange(hits, 2, 3);
+
             // Out of every camera's view and more than 10 away, the body goes back to the pool.
             int count = h.gameManager.currentZombie;
             Put(h, dead.transform.position + new Vector3(0, 0, 12));
@@ -210,6 +219,15 @@ namespace MyTPS.Tests
             Engine.Run(2, F);
             Assert.True(money == null);
             Assert.InRange(h.playerManager.money - cash, 15, 24);
+
+            // The gun (dropped again when the roll kept it) adds its magazine.
+            while (!Object.FindObjectsOfType<Item>().Any(i => i.item == Items.weapon)) npc.DropItem();
+            Item gun = Object.FindObjectsOfType<Item>().Single(i => i.item == Items.weapon);
+            UIWeapon pistol = h.playerManager.weapons.Single(w => w.ID == 1);
+            int rounds = pistol.ammo;
+            h.gameManager.TeleportPlayer(gun.transform);
+            Engine.Run(2, F);
+            Assert.Equal((true, true, rounds + 12), (gun == null, pistol.have, pistol.ammo));
 
             // A dead person is no zombie: out of view and far, its body is left where it lies.
             Put(h, npc.transform.position + new Vector3(0, 0, 20));

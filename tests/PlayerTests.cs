@@ -136,6 +136,7 @@ namespace MyTPS.Tests
             Assert.Equal(0, p.curArmor);
             Assert.InRange(p.curHealth, 76, 80);  // from 9.2 m, where it passed 4 m/s
 
+            c.people[0].states.ExplosionHit(500, false, false);  // a pedestrian lies dead in the city
             p.ExplosionHit(500, false);
             Assert.True(p.states.isDead);
             Engine.RunFor(1, F);

@@ -143,12 +143,15 @@ namespace MyTPS.Tests
             StatesManager[] z = Zombies(c, new Vector3(24, 0, 20), new Vector3(28, 0, 20), new Vector3(28, 0, 16));
             Engine.Frame(F);
 
-            GameObject g = ObjectPooler.instance.SpawnFromPool("Grenade", new Vector3(20, 2.5f, 20), Quaternion.identity);
-            g.GetComponent<Bullet>().Fly(g.transform.position, Vector3.zero);  // dropped onto the near car's roof
-            Engine.RunFor(0.6f, F);
+            // Thrown up and over from behind the near car, it bursts where it meets the ground.
+            GameObject g = ObjectPooler.instance.SpawnFromPool("Grenade", new Vector3(20, 1.5f, 10), Quaternion.identity);
+            g.GetComponent<Bullet>().Fly(g.transform.position, new Vector3(0, 5, 5));
+            Engine.RunFor(1.5f, F);
+            Vector3 burst = c.pooler.poolDictionaty["Expl"].Single(e => e.activeSelf).transform.position;
+            Near(new Vector3(20, 0.1f, 16), burst, 0.5f);
             Assert.True(near.dead);
-            Assert.Equal(1000f, far.health);  // 10 away, past the radius of 6
-            Assert.Equal(new[] { true, false, false }, z.Select(s => s.states.isDead));  // 4, 8 away
+            Assert.Equal(1000f, far.health);  // 14 away, past the radius of 6
+            Assert.Equal(new[] { true, false, false }, z.Select(s => s.states.isDead));  // 5.7, 8.9 and 8 away
             Assert.Equal(new[] { false, true, true }, z.Select(s => c.createAI.zombieList.Contains(s.transform)));  // turned to meat
             Assert.Equal(15, c.playerManager.money);
 

@@ -17,6 +17,11 @@ namespace MyTPS
         private RuntimeWeapon curWeapon;
         private float recoil;
         private bool punching;
+        private float punchTime;
+
+        // The punch clip lasts one second and loops while the punch flag stays up, its event landing
+        // a hit on each loop.
+        const float PunchCycle = 1f;
 
         /// <summary>
         /// Without a shoulder bone the pivot stays 1.4 units above the character's feet.
@@ -68,9 +73,11 @@ namespace MyTPS
             }
 
             bool punch = states.anim.GetBool(states.hashAnim.punch);
-            if (punch && !punching && curWeapon != null && curWeapon.w_actual.weaponType == WeaponType.melee)
+            punchTime = punch && punching ? punchTime + states.delta : 0;
+            if (punch && (!punching || punchTime >= PunchCycle) && curWeapon != null && curWeapon.w_actual.weaponType == WeaponType.melee)
             {
                 Punch();
+                punchTime = 0;
             }
             punching = punch;
         }

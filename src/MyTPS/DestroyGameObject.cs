@@ -159,7 +159,7 @@ namespace MyTPS
         /// </summary>
         public void Pooling()
         {
-            if (sm && sm.states.isDead)
+            if (sm && zai && sm.states.isDead)
             {
                 zai.spawnPoint.createrCount -= 1;
                 GameManager.instance.currentZombie -= 1;

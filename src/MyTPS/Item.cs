@@ -23,6 +23,7 @@ namespace MyTPS
             {   //При взаимодействии с игроком применяем эффект предмета
                 switch (item)
                 {
+                    case Items.weapon:
                     case Items.ammo:    //Боеприпас
                         PlayerManager.inst.TakeWeapon(weapon);
                         break;

@@ -275,7 +275,7 @@ namespace UnityEngine
         }
 
         // One physics step, run by the player loop after FixedUpdate: move the bodies, keep moving bodies out of
-        // static and kinematic colliders, then send the trigger and collision messages of the pairs in contact.
+        // colliders, then send the trigger and collision messages of the pairs in contact.
         internal static void Simulate(float dt)
         {
             foreach (Rigidbody rb in Engine.Live<Rigidbody>()) rb.Integrate(dt);
@@ -307,18 +307,23 @@ namespace UnityEngine
                     Separation(mins[i], maxs[i], mins[j], maxs[j], out Vector3 normal, out float depth);
                     if (!trigger && depth > 0f)
                     {
-                        Rigidbody mover = ri.Dynamic && (rj == null || !rj.Dynamic) ? ri : rj != null && rj.Dynamic && !ri.Dynamic ? rj : null;
-                        if (mover != null)
-                        {
-                            Vector3 push = mover == ri ? normal : -normal;
-                            mover.transform.position += push * depth;
-                            float into = Vector3.Dot(mover.velocity, push);
-                            if (into < 0f) mover.velocity -= push * into;
-                            for (int k = 0; k < n; k++) if (ReferenceEquals(rbs[k], mover)) cols[k].WorldBox(out mins[k], out maxs[k]);
-                        }
+                        // Two moving bodies share the way out, and lose their speed into each other, by their
+                        // masses; one alone takes all of it.
+                        bool di = ri.Dynamic, dj = rj != null && rj.Dynamic;
+                        float share = di && dj ? rj.mass / (ri.mass + rj.mass) : di ? 1f : 0f;
+                        if (di) Push(ri, normal, depth, share);
+                        if (dj) Push(rj, -normal, depth, 1f - share);
                     }
                     now[Key(a, b)] = new Contact { a = a, b = b, trigger = trigger };
                 }
+
+            void Push(Rigidbody mover, Vector3 push, float depth, float share)
+            {
+                mover.transform.position += push * depth * share;
+                float into = Vector3.Dot(mover.velocity, push);
+                if (into < 0f) mover.velocity -= push * into * share;
+                for (int k = 0; k < n; k++) if (ReferenceEquals(rbs[k], mover)) cols[k].WorldBox(out mins[k], out maxs[k]);
+            }
 
             var messages = new List<(Contact c, string phase)>();
             foreach (var kv in now)
