@@ -18,7 +18,7 @@ namespace MyTPS.Example
             public TargetAI[] targets;
         }
 
-        // The jobs' pickup and drop, 70 apart.
+        // The jobs' pickup and drop, 70 apart, on a north-south street 30 east of another.
         public static readonly Vector3 JobPick = new Vector3(-110, 0, -30), JobDrop = new Vector3(-110, 0, -100);
 
         static void Missions(Handles h, Transform city, Transform canvas, Transform group)
@@ -39,15 +39,16 @@ namespace MyTPS.Example
             MissionTaxi taxi = SceneBuilder.Inactive(SceneBuilder.Obj("Mission Taxi", mc.transform)).AddComponent<MissionTaxi>();
             mc.missionTaxi = taxi.gameObject;
             taxi.stopPlace = mc.stopPlace;
-            taxi.containerCarGetPoints = Zones("Taxi Zones", taxi.transform, JobPick, JobDrop);
+            // A taxi stops anywhere along four 30 m stretches of the two streets, so every ride has a length.
+            taxi.containerCarGetPoints = Zones("Taxi Zones", taxi.transform, new Vector3(6, 1, 30), JobPick, JobDrop, JobPick + Vector3.left * 30, JobDrop + Vector3.left * 30);
             taxi.passengerGetPoint = Point("Passenger Point", mc.stopPlace.transform, new Vector3(4, 0, 0), 0);
             taxi.passenger = Character<AIManager>("Passenger", h.resources, false).gameObject;
             taxi.passenger.transform.position = JobPick + new Vector3(4, 0, 4);
             MissionCargo cargo = SceneBuilder.Inactive(SceneBuilder.Obj("Mission Cargo", mc.transform)).AddComponent<MissionCargo>();
             mc.missionCargo = cargo.gameObject;
             cargo.stopPlace = mc.stopPlace;
-            cargo.containerCarGetPoints = Zones("Cargo Get Zones", cargo.transform, JobPick + Vector3.up / 2);
-            cargo.containerCarSetPoints = Zones("Cargo Set Zones", cargo.transform, JobDrop + Vector3.up / 2);
+            cargo.containerCarGetPoints = Zones("Cargo Get Zones", cargo.transform, new Vector3(0.01f, 1, 0.01f), JobPick + Vector3.up / 2);
+            cargo.containerCarSetPoints = Zones("Cargo Set Zones", cargo.transform, new Vector3(0.01f, 1, 0.01f), JobDrop + Vector3.up / 2);
             cargo.passengerGetPoint = Point("Crate Point", cargo.transform, JobPick + new Vector3(4, 2, 0), 0);
             GameObject crate = SceneBuilder.Prefab("Crate");
             crate.AddComponent<BoxCollider>();
@@ -99,13 +100,13 @@ namespace MyTPS.Example
             h.targets = new[] { Target(city, new Vector3(-120, 1.6f, -200), 0, Vector3.zero, 600), Target(city, new Vector3(-126, 1.6f, -200), 2, Vector3.right, 9) };
         }
 
-        // A container of the jobs' zones: points the stop place is put at.
-        static Transform Zones(string name, Transform parent, params Vector3[] at)
+        // A container of the jobs' zones: areas of the given size the stop place is put in.
+        static Transform Zones(string name, Transform parent, Vector3 size, params Vector3[] at)
         {
             Transform c = SceneBuilder.Obj(name, parent).transform;
             foreach (Vector3 p in at)
             {
-                Box(SceneBuilder.Obj("Zone", c), Vector3.zero, new Vector3(0.01f, 1, 0.01f), true).transform.position = p;
+                Box(SceneBuilder.Obj("Zone", c), Vector3.zero, size, true).transform.position = p;
             }
             return c;
         }

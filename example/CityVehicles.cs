@@ -7,7 +7,7 @@ namespace MyTPS.Example
 {
     // The city scene's vehicles and their world: the car HUD's pedals; east of the city the road
     // (z 0, from x 100) with its gate and lamp posts, the lake beside it, the tank, the police car
-    // and the helicopter on its pad; the land out to the map's border and the border's triggers.
+    // and the helicopter by the intro road; the land out to the map's border and the border's triggers.
     public static partial class CityScene
     {
         public partial class Handles
@@ -71,7 +71,7 @@ namespace MyTPS.Example
             h.tank = TankAt(new Vector3(150, 0, -40));
 
             h.policeLight = PoliceCar(new Vector3(120, 0, -20));
-            h.helicopter = HelicopterAt(city, new Vector3(130, 30, -100));
+            h.helicopter = HelicopterAt(new Vector3(95, 0, -100));  // on the ground, 15 m east of the intro road
         }
 
         // A pedal of the HUD: pointer down calls press(true), pointer up press(false).
@@ -145,10 +145,9 @@ namespace MyTPS.Example
             return tank;
         }
 
-        // A helicopter (AIVehicle, CarComponents with one seat, HelicopterController) on its pad.
-        static AIVehicle HelicopterAt(Transform city, Vector3 at)
+        // A helicopter (AIVehicle, CarComponents with one seat, HelicopterController).
+        static AIVehicle HelicopterAt(Vector3 at)
         {
-            Block("Helipad", city, new Vector3(at.x, at.y / 2, at.z), new Vector3(12, at.y, 12));
             GameObject go = Vehicle("Helicopter", at, new Vector3(2.5f, 2.5f, 8));
             CarComponents cc = go.AddComponent<CarComponents>();
             cc.sitPoint = new[] { SceneBuilder.Obj("Seat", go.transform).transform };

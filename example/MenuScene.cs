@@ -69,6 +69,7 @@ namespace MyTPS.Example
             h.orbit = cam.AddComponent<MouseOrbitImproved>();
             h.orbit.target = player;
             h.orbit.useTouch = true;
+            h.orbit.pinchSpeed = 0.01f;  // a 100 px spread of the fingers zooms out 0.1
 
             // Canvas: MenuManager with the menu group, the gun shop and the settings.
             GameObject canvas = SceneBuilder.Obj("Canvas", null, true);

@@ -29,18 +29,18 @@ namespace MyTPS.Tests
             h.gameManager.TeleportPlayer(spot);
         }
 
-        // The player keeps 6 behind the target (the camera sits 0.5 to his right), the view tilted
+        // The player keeps `back` behind the target (the camera sits 0.5 to his right), the view tilted
         // down onto its body, and holds Fire with the weapon.
-        static void ShootAt(CityScene.Handles h, Transform target, int weapon, float seconds)
+        static void ShootAt(CityScene.Handles h, Transform target, int weapon, float seconds, float back = 6, float tilt = -20)
         {
             h.playerManager.TakeWeapon(weapon, 3);
             h.player.EquipRuntimeWeapon(weapon);
-            Put(h, target.position - new Vector3(0.5f, 0, 6));
-            Input.axes["Mouse Y"] = -20;
+            Put(h, target.position - new Vector3(0.5f, 0, back));
+            Input.axes["Mouse Y"] = tilt;
             h.fire.OnPointerDown(new PointerEventData(null));
             for (float t = 0; t < seconds; t += F)
             {
-                h.player.transform.position = h.cameraHandler.transform.position = target.position - new Vector3(0.5f, 0, 6);
+                h.player.transform.position = h.cameraHandler.transform.position = target.position - new Vector3(0.5f, 0, back);
                 Engine.Frame(F);
                 Input.axes["Mouse Y"] = 0;
             }
@@ -195,7 +195,20 @@ namespace MyTPS.Tests
             while (h.player.curHealth == 100 && Time.time < 10) Engine.Frame(F);
             Assert.True(h.player.curHealth < 100);
             Assert.True(cop.states.states.isAiming);
-            Assert.InRange(Vector3.Distance(cop.transform.position, h.player.transform.position), 1, 12);
+            Assert.InRange(Vector3.Distance(cop.transform.position, h.player.transform.position), 1, cop.policeShootDis);
+        }
+
+        // Shot at from 26 m, an officer runs in and shoots from within its shooting distance.
+        [Fact]
+        public void PoliceOfficerShotAtFromAfarRunsInToItsShootingDistance()
+        {
+            CityScene.Handles h = City();
+            AIManager cop = h.police[2];
+            ShootAt(h, cop.transform, 10, 0.5f, 26, -12);
+            Assert.InRange(cop.states.curHealth, 1, 99);
+            while (h.player.curHealth == 100 && Time.time < 15) Engine.Frame(F);
+            Assert.True(cop.states.states.isAiming);
+            Assert.InRange(Vector3.Distance(cop.transform.position, h.player.transform.position), 1, cop.policeShootDis);
         }
 
         [Fact]

@@ -66,7 +66,7 @@ namespace MyTPS.Tests
             AIVehicle car = Car(c, 1);
             GetIn(c, car);
             Assert.Same(mc.taxiS, mc.btnStartMission.GetComponent<Image>().sprite);
-            Random.InitState(1);  // the job draws its stops from a known state, whatever the city drew before
+            Random.InitState(2);  // a known draw, whatever the city drew before: both stops in the same zone
             Click(mc.btnStartMission.transform);
             Run(0.1f);
             Assert.Equal("Take the passenger", Message(c));
@@ -81,6 +81,7 @@ namespace MyTPS.Tests
             Click(mc.btnAction.transform);
             Run(3);
             Assert.Equal((int)taxi.distance, c.playerManager.money);
+            Assert.True(c.playerManager.money > 0);  // even within one zone the ride has a length
             Assert.False(mc.missionTaxi.activeSelf || mc.stopPlace.activeSelf);
             Assert.True(p.transform.parent == null && p.aiState == AIStates.walkAway);
 

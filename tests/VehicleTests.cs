@@ -281,22 +281,25 @@ namespace MyTPS.Tests
             Assert.True(c.player.states.isDead && !gm.Tank_UI.activeSelf && !c.vehicleCamera.enabled && c.cameraHandler.enabled);
         }
 
-        // Job 16: in the helicopter on its pad the HUD shows the out-of-helicopter button and, as
-        // the gas pedal climbs, its height above 30 on the slider and the text; the button lets the
-        // player out.
+        // Job 16: the player walks up to the helicopter and gets in with the on-screen button; the
+        // HUD shows the out-of-helicopter button and, as the gas pedal climbs (the handbrake holding
+        // it hovering), its height above 30 on the slider and the text; the button lets the player out.
         [Fact]
         public void TheHudShowsTheHelicoptersHeight()
         {
             CityScene.Handles c = City();
             GameManager gm = c.gameManager;
             AIVehicle heli = c.helicopter;
-            c.player.transform.position = heli.transform.position + Vector3.left * 2.5f;
-            Engine.Run(3);
+            c.player.transform.position = heli.transform.position + Vector3.left * 10;
+            Push(c.moveJoystick, 1, 0);  // walks east, to the right of the camera
+            Until(() => gm.getInVehicle.activeSelf);
+            c.moveJoystick.OnPointerUp(new PointerEventData(null));
             Click(c.getInCar);
             Engine.RunFor(1.1f);
             Assert.True(GameManager.helicFlying && gm.outHeli.activeSelf && !gm.outVeh.activeSelf && !gm.nitro.activeSelf);
+            Pedal(c.handbrake, true);
             Pedal(c.gas, true);  // climbs 6 m/s
-            Engine.RunFor(1f);
+            Engine.RunFor(6f);
             float height = heli.transform.position.y - 30;
             Assert.InRange(height, 5.5f, 6.5f);
             Assert.Equal(height, gm.heightSlider.value, 3);

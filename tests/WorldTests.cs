@@ -125,5 +125,11 @@ public class WorldTests : GameTest
         Engine.Run(5, 0.1f);  // the drag turned 35 and pitched past 80; the spin waits a second
         Assert.Equal(Quaternion.Euler(80, 36, 0), orbit.transform.rotation);
         Near(0.5f, (orbit.transform.position - orbit.target.position).magnitude);  // zoomed in to the minimum
+        Input.axes["Mouse ScrollWheel"] = 0;
+        Input.touches.Add(new Touch { phase = TouchPhase.Moved, position = new Vector2(100, 0), deltaPosition = new Vector2(-50, 0) });
+        Input.touches.Add(new Touch { phase = TouchPhase.Moved, position = new Vector2(300, 0), deltaPosition = new Vector2(50, 0) });
+        Engine.Frame(0.1f);
+        Input.touches.Clear();
+        Near(0.6f, (orbit.transform.position - orbit.target.position).magnitude);  // the fingers spread 100 apart
     }
 }
