@@ -192,7 +192,13 @@ namespace MyTPS.Tests
             cop.InitPolice(null, 0);  // as the police spawner starts a chase
             Engine.Frame(F);
             Assert.False(cop.states.states.isAiming);
-            while (h.player.curHealth == 100 && Time.time < 10) Engine.Frame(F);
+            ShootsFromWithinItsDistance(h, cop, 10);
+        }
+
+        // By `seconds` the officer has hit the player, aiming, from within its shooting distance.
+        static void ShootsFromWithinItsDistance(CityScene.Handles h, AIManager cop, float seconds)
+        {
+            while (h.player.curHealth == 100 && Time.time < seconds) Engine.Frame(F);
             Assert.True(h.player.curHealth < 100);
             Assert.True(cop.states.states.isAiming);
             Assert.InRange(Vector3.Distance(cop.transform.position, h.player.transform.position), 1, cop.policeShootDis);
@@ -206,9 +212,7 @@ namespace MyTPS.Tests
             AIManager cop = h.police[2];
             ShootAt(h, cop.transform, 10, 0.5f, 26, -12);
             Assert.InRange(cop.states.curHealth, 1, 99);
-            while (h.player.curHealth == 100 && Time.time < 15) Engine.Frame(F);
-            Assert.True(cop.states.states.isAiming);
-            Assert.InRange(Vector3.Distance(cop.transform.position, h.player.transform.position), 1, cop.policeShootDis);
+            ShootsFromWithinItsDistance(h, cop, 15);
         }
 
         [Fact]
