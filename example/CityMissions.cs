@@ -49,7 +49,9 @@ namespace MyTPS.Example
             cargo.stopPlace = mc.stopPlace;
             cargo.containerCarGetPoints = Zones("Cargo Get Zones", cargo.transform, new Vector3(0.01f, 1, 0.01f), JobPick + Vector3.up / 2);
             cargo.containerCarSetPoints = Zones("Cargo Set Zones", cargo.transform, new Vector3(0.01f, 1, 0.01f), JobDrop + Vector3.up / 2);
-            cargo.passengerGetPoint = Point("Crate Point", cargo.transform, JobPick + new Vector3(4, 2, 0), 0);
+            // The crate stands off the street, 6 east of the van's stop: a taxi (2 wide) left on the
+            // east edge of its pickup zone reaches x -106, 1.5 short of the crate's side.
+            cargo.passengerGetPoint = Point("Crate Point", cargo.transform, JobPick + new Vector3(6, 2, 0), 0);
             GameObject crate = SceneBuilder.Prefab("Crate");
             crate.AddComponent<BoxCollider>();
             crate.AddComponent<Box>().crash = AudioClip.Create("Crash", 22050, 1, 44100, false);

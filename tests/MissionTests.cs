@@ -97,20 +97,23 @@ namespace MyTPS.Tests
             Assert.Equal(AIStates.taxi, p.aiState);
         }
 
-        // Job 17: a van's job puts a crate down and the stop beside it; the action button loads it,
-        // and at the drop pays.
+        // Job 17: a van's job puts a crate down and the stop beside it, clear of a taxi left on the
+        // east edge of its pickup zone; the action button loads it, and at the drop pays.
         [Fact]
         public void ACargoJobRunsFromOfferToPay()
         {
             var c = City();
             var mc = c.missions;
             AIVehicle car = Car(c, 2);
+            Car(c, 1).transform.position = CityScene.JobPick + Vector3.right * 3;
             GetIn(c, car);
             Assert.Same(mc.cargoS, mc.btnStartMission.GetComponent<Image>().sprite);
             Random.InitState(1);  // the job draws its stops from a known state, whatever the city drew before
             Click(mc.btnStartMission.transform);
             var crate = mc.missionCargo.GetComponent<MissionCargo>().cargo;
-            Near(CityScene.JobPick + new Vector3(4, 0, 0), crate.transform.position);
+            Run(0.5f);
+            Assert.True(crate != null && mc.missionInProgress);
+            Near(CityScene.JobPick + new Vector3(6, 0, 0), crate.transform.position);
             Park(car, mc.stopPlace.transform);
             Click(mc.btnAction.transform);
             Assert.False(crate.activeSelf);
