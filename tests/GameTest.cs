@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using CnControls;
 using UnityEngine;
 using UnityEngine.Analytics;
@@ -37,6 +38,9 @@ namespace MyTPS.Tests
             j.OnPointerDown(new PointerEventData(null) { position = Vector2.zero });
             j.OnDrag(new PointerEventData(null) { position = new Vector2(x, y) * j.MovementRange });
         }
+
+        // The city's car `id`, as PlayerManager spawned it from its prefab.
+        protected static AIVehicle Car(int id) { return UnityEngine.Object.FindObjectsOfType<AIVehicle>().Single(a => a.name == "Car " + id + "(Clone)"); }
 
         protected static void Near(Vector3 expected, Vector3 actual, float d = 0.01f)
         {

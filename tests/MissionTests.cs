@@ -25,8 +25,6 @@ namespace MyTPS.Tests
             return c;
         }
 
-        // The city's taxi (1) or van (2).
-        static AIVehicle Car(CityScene.Handles c, int id) { return Object.FindObjectsOfType<AIVehicle>().Single(a => a.name == c.carPrefabs[id].name + "(Clone)"); }
         static string Message(CityScene.Handles c) { return c.playerManager.message.GetComponentInChildren<Text>(true).text; }
 
         // The player walks up to the car and taps the get-in button.
@@ -63,7 +61,7 @@ namespace MyTPS.Tests
             var c = City();
             var mc = c.missions;
             var taxi = mc.missionTaxi.GetComponent<MissionTaxi>();
-            AIVehicle car = Car(c, 1);
+            AIVehicle car = Car(1);
             GetIn(c, car);
             Assert.Same(mc.taxiS, mc.btnStartMission.GetComponent<Image>().sprite);
             Random.InitState(2);  // a known draw, whatever the city drew before: both stops in the same zone
@@ -104,8 +102,8 @@ namespace MyTPS.Tests
         {
             var c = City();
             var mc = c.missions;
-            AIVehicle car = Car(c, 2);
-            Car(c, 1).transform.position = CityScene.JobPick + Vector3.right * 3;
+            AIVehicle car = Car(2);
+            Car(1).transform.position = CityScene.JobPick + Vector3.right * 3;
             GetIn(c, car);
             Assert.Same(mc.cargoS, mc.btnStartMission.GetComponent<Image>().sprite);
             Random.InitState(1);  // the job draws its stops from a known state, whatever the city drew before
@@ -131,7 +129,7 @@ namespace MyTPS.Tests
         {
             var c = City();
             var mc = c.missions;
-            AIVehicle van = Car(c, 2), taxi = Car(c, 1);
+            AIVehicle van = Car(2), taxi = Car(1);
             GetIn(c, van);
             Click(mc.btnStartMission.transform);
             var crate = mc.missionCargo.GetComponent<MissionCargo>().cargo;
@@ -163,7 +161,7 @@ namespace MyTPS.Tests
         {
             var c = City();
             var mc = c.missions;
-            AIVehicle car = Car(c, 1);
+            AIVehicle car = Car(1);
             GetIn(c, car);
             Click(mc.btnStartMission.transform);
             Park(car, mc.stopPlace.transform, 3);

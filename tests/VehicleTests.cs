@@ -24,8 +24,6 @@ namespace MyTPS.Tests
             return c;
         }
 
-        static AIVehicle Car(int id) { return Object.FindObjectsOfType<AIVehicle>().Single(a => a.name == "Car " + id + "(Clone)"); }
-
         static T Find<T>(string name) where T : Component { return GameObject.Find(name).GetComponent<T>(); }
 
         static void Until(System.Func<bool> done) { for (int i = 0; i < 600 && !done(); i++) Engine.Frame(); }

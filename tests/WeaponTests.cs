@@ -13,9 +13,9 @@ namespace MyTPS.Tests
         // The city's car `id` (on the vehicles' layer 14), moved from its spawn to `at`.
         static AIVehicle Car(int id, Vector3 at)
         {
-            GameObject car = GameObject.Find("Car " + id + "(Clone)");
+            AIVehicle car = Car(id);
             car.transform.position = at;
-            return car.GetComponent<AIVehicle>();
+            return car;
         }
 
         static void Equip(CityScene.Handles c, int id)
