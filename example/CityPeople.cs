@@ -72,8 +72,7 @@ namespace MyTPS.Example
                 Person("Police B", AIAgressive.shooter, 1, kit, new Vector3(0, 0, 140)),
                 Person("Police C", AIAgressive.shooter, 1, kit, new Vector3(60, 0, 140)),
             };
-            // Out of range a provoked officer steps its shooting distance down by 4 from the normal 15
-            // until it meets policeShootDis, so that is 15 less a multiple of 4.
+            // A provoked officer shoots from within 11, and on out to 15 once it has begun.
             foreach (AIManager cop in h.police) { cop.policeAI = true; cop.policeShootDis = 11; }
             SceneBuilder.Add<PeopleSpawner>("People Spawner").people = h.people.Concat(h.police).ToArray();
         }

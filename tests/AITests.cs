@@ -140,12 +140,14 @@ namespace MyTPS.Tests
             h.Car().transform.position = z.position - new Vector3(0, 0, 3.5f);  // the player's car, from its spawn
             h.Car().GetComponent<Rigidbody>().velocity = new Vector3(0, 0, 20);
             Vector3 at = z.position;
+            MeatPosition pooled = h.zombiePool.GetComponentInChildren<MeatPosition>(true);
             Engine.Run(3, F);
             Assert.False(z.gameObject.activeSelf);
             Assert.Same(h.zombiePool.transform, z.parent);
             Assert.Equal(count - 1, h.gameManager.currentZombie);
             Assert.Equal("1", h.playerManager.zombieText.text);
             MeatPosition meat = Object.FindObjectOfType<MeatPosition>();
+            Assert.Same(pooled, meat);  // the pool's own meat, not a new one
             Assert.InRange(Vector3.Distance(at, meat.transform.position), 0, 0.5f);
             Assert.Equal(Vector3.up, meat.transform.GetChild(0).localPosition);
         }
@@ -204,12 +206,16 @@ namespace MyTPS.Tests
             Assert.InRange(Vector3.Distance(cop.transform.position, h.player.transform.position), 1, cop.policeShootDis);
         }
 
-        // Shot at from 26 m, an officer runs in and shoots from within its shooting distance.
+        // Shot at from 26 m, an officer runs in and shoots from within its shooting distance, here 10.
         [Fact]
         public void PoliceOfficerShotAtFromAfarRunsInToItsShootingDistance()
         {
             CityScene.Handles h = City();
             AIManager cop = h.police[2];
+            cop.gameObject.SetActive(false);  // put by and started again, as a pooled officer is
+            cop.policeShootDis = 10;
+            cop.gameObject.SetActive(true);
+            cop.Init(null);
             ShootAt(h, cop.transform, 10, 0.5f, 26, -12);
             Assert.InRange(cop.states.curHealth, 1, 99);
             ShootsFromWithinItsDistance(h, cop, 15);

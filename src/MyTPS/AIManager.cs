@@ -118,7 +118,7 @@ namespace MyTPS
 
 			states.Init();
 
-			shootDis = shootDistanceNormal;
+			shootDis = policeAI ? policeShootDis : shootDistanceNormal;
 			sqrReactDis = reactionDistance * reactionDistance;
 
 			if (randomAI)
@@ -933,8 +933,9 @@ namespace MyTPS
 
 		public void AIDeath(bool fromGG)
 		{
-			// The kill counter is stored only while the social service instance exists.
-			if (SocialInstance.Instance)
+			// The kill counter counts the player's kills and is stored only while the social service
+			// instance exists.
+			if (fromGG && SocialInstance.Instance)
 			{
 				int kills = PlayerPrefs.GetInt("Kills", 0);
 				kills++;

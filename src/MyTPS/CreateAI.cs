@@ -81,7 +81,7 @@ namespace MyTPS
         }
         /// <summary>
         /// Empties the candidate list. Each chosen zone gets 1 to 3 zombies, because the upper
-        /// bound of the integer Random.Range is exclusive.
+        /// bound of the integer Random.Range is exclusive, while the total stays under maxZombie.
         /// </summary>
         void CreateAIHuman(List<int> i)
         {
@@ -89,7 +89,7 @@ namespace MyTPS
             {
                 int r = i[Random.Range(0, i.Count)];
                 int t = Random.Range(1, 4);
-                while (spawnSectors[r].createrCount < Part && t != 0)
+                while (spawnSectors[r].createrCount < Part && t != 0 && gm.currentZombie < gm.maxZombie)
                 {
                     for (int j = 0; j < 10; j++)
                     {
@@ -110,7 +110,7 @@ namespace MyTPS
                             GameObject go = PoolerForAI.instance.TakeFromPool(PoolObjs.zombies, hit.position, Quaternion.identity, -1);
                             go.GetComponent<ZombieAI>().Init(spawnSectors[r]);
                             zombieList.Add(go.transform);
-                            if (spawnSectors[r].createrCount == Part || t == 0)
+                            if (spawnSectors[r].createrCount == Part || t == 0 || gm.currentZombie >= gm.maxZombie)
                             {
                                 break;
                             }

@@ -61,10 +61,10 @@ namespace MyTPS
                 for (int i = 0; i < amountM; i++)
                 {
                     GameObject obj = Instantiate(meats[j]);
-                    obj.GetComponent<DestroyGameObject>().id = i;
+                    obj.GetComponent<DestroyGameObject>().id = j;
                     obj.transform.parent = transform;
                     obj.SetActive(false);
-                    PoolObj pObj = new PoolObj { obj = obj, id = i };
+                    PoolObj pObj = new PoolObj { obj = obj, id = j };
                     poolMeats.Add(pObj);
 
                 }
@@ -111,11 +111,15 @@ namespace MyTPS
                             break;
                         }
                     }
-                    g = Instantiate(meats[id], navmeshPoint.position, Quaternion.identity);
-                    g.GetComponent<DestroyGameObject>().id = id;
-                    g.transform.parent = transform;
-                    g.SetActive(false);
-                    o = g;
+                    // None of that kind left: the pool grows by one.
+                    if (o == null)
+                    {
+                        g = Instantiate(meats[id], navmeshPoint.position, Quaternion.identity);
+                        g.GetComponent<DestroyGameObject>().id = id;
+                        g.transform.parent = transform;
+                        g.SetActive(false);
+                        o = g;
+                    }
                     break;
                 default:
                     break;
