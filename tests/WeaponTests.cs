@@ -163,6 +163,13 @@ namespace MyTPS.Tests
             Assert.Equal(new[] { false, true }, z.Skip(1).Select(s => s.GetComponent<ZombieAI>().head.activeSelf));
             Assert.Equal(15 + 25 + 15, c.playerManager.money);
             Assert.Equal("3", c.playerManager.zombieText.text);
+
+            // Thrown down, it bursts in the air once near where its line meets the ground.
+            g = ObjectPooler.instance.SpawnFromPool("Grenade", new Vector3(-20, 1.5f, 10), Quaternion.identity);
+            g.GetComponent<Bullet>().Fly(g.transform.position, new Vector3(0, -1.5f, 5));
+            Engine.RunFor(1, F);
+            burst = c.pooler.poolDictionaty["Expl"].Single(e => e.activeSelf && e.transform.position.x < 0).transform.position;
+            Assert.InRange(burst.y, 0.5f, 1.5f);
         }
     }
 }

@@ -14,9 +14,9 @@ namespace CoverShooter
         private void Awake()
         {
             _renderer = GetComponent<Renderer>();
-            // Works on a private material copy so _Center and _Radius do not change the shared
-            // material.
-            _material = Instantiate(_renderer.material);
+            // Works on one private copy of the shared material so _Center and _Radius do not
+            // change the shared material.
+            _material = Instantiate(_renderer.sharedMaterial);
             _renderer.material = _material;
         }
 

@@ -83,10 +83,12 @@ namespace MyTPS
             gobj.GetComponent<ParticleSystem>().Play();
 
             Collider[] cols = Physics.OverlapSphere(transform.position, bullet.explosionRadius, 1 << 14);
+            // A vehicle with several colliders is damaged once.
+            var vehicles = new System.Collections.Generic.HashSet<VehicleHit>();
             foreach (var hit in cols)
             {
                 VehicleHit aiv = hit.transform.root.GetComponent<VehicleHit>();
-                if (aiv != null)
+                if (aiv != null && vehicles.Add(aiv))
                 {
                     aiv.HitVehicle(bullet.centerDamage * 10, GameManager.instance.player, true, true);
 
@@ -122,11 +124,12 @@ namespace MyTPS
                 }
             }
 
-            // Flags are cleared after deactivation so a reused pooled grenade can explode again
-            // and redo its raycast.
+            // Flags and the impact point are cleared after deactivation so a reused pooled grenade
+            // can explode again and redo its raycast.
             gameObject.SetActive(false);
             expl = false;
             check = false;
+            pos = Vector3.zero;
         }
 
         private void Update()
@@ -159,12 +162,12 @@ namespace MyTPS
                     Explosion();
                 }
 
-                // The raycast runs once per flight, along the first step direction, using layer
-                // mask 1.
+                // The raycast runs once per flight, along the velocity after the first step, using
+                // layer mask 1.
                 if (check == false)
                 {
                     RaycastHit hit;
-                    if (Physics.Raycast(transform.position, nextPos - transform.position, out hit, 1000, 1, QueryTriggerInteraction.Ignore))
+                    if (Physics.Raycast(transform.position, _velocity, out hit, 1000, 1, QueryTriggerInteraction.Ignore))
                     {
                         pos = hit.point;
                     }

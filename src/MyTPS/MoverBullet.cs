@@ -43,6 +43,7 @@ namespace MyTPS
 
             // Damages only objects on layers 9 and 14.
             Collider[] enemys = Physics.OverlapSphere(transform.position, DamageRadius, 1 << 9 | 1 << 14);
+            var vehicles = new System.Collections.Generic.HashSet<VehicleHit>();
             foreach (var enemy in enemys)
             {
                 StatesManager health = enemy.GetComponent<StatesManager>();
@@ -56,10 +57,10 @@ namespace MyTPS
                 }
 
                 VehicleHit aiv = enemy.transform.root.GetComponent<VehicleHit>();
-                if (aiv != null)
+                if (aiv != null && vehicles.Add(aiv))
                 {
-                    // Vehicles take flat tenfold damage with no distance falloff, and this is
-                    // credited to the player.
+                    // Vehicles take flat tenfold damage with no distance falloff, once however many
+                    // colliders they have, and this is credited to the player.
                     aiv.HitVehicle(bulDamage * 10f, GameManager.instance.player, true);
                 }
             }

@@ -30,9 +30,9 @@ namespace MyTPS
 
         public void Shoot()
         {
-            // After a shot, nextFireTime is time plus FireRate, so a new shot needs more than two
-            // FireRate intervals. At 0.1, that means over 0.2 s apart.
-            if (Time.time > nextFireTime + FireRate)
+            // After a shot, nextFireTime is time plus FireRate, so shots are more than FireRate
+            // apart. At 0.1, that means over 0.1 s apart.
+            if (Time.time > nextFireTime)
             {
                 nextFireTime = Time.time;
                 if (shake)
