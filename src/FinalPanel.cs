@@ -18,6 +18,7 @@ public class FinalPanel : MonoBehaviour, IPointerClickHandler
 
     private void OnEnable()
     {
+        touch2 = false;
         StartCoroutine(Wait(true));
         // Started by name so OnPointerClick can stop it with StopCoroutine(string).
         StartCoroutine("AnimateText");

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using MyTPS.Example;
 using UnityEngine;
@@ -166,9 +167,12 @@ public class MenuTests : GameTest
         DailyGifts.DayGift day1 = city.gifts.dayGifts[0], day5 = city.gifts.dayGifts[4];
         Assert.True(city.gifts.panelGifts.activeSelf && day5.btnTake.activeSelf && day5.btnBig.interactable);
         Assert.True(day1.imageReceived.activeSelf && !day1.btnBig.interactable);
+        CultureInfo device = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("ru-RU");  // claimed in Russian
         Click(day5.btnTake.transform);
         Assert.Equal(new[] { 2000, 1 }, Ints("money", "Day"));  // day 5 pays 1000, then day 1
         Assert.False(city.gifts.panelGifts.activeSelf);
+        CultureInfo.CurrentCulture = device;  // the device's language changed back
         city.playerManager.MinimapIcons();  // the same day
         Assert.False(city.gifts.panelGifts.activeSelf || day1.btnTake.activeSelf);
     }

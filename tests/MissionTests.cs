@@ -234,6 +234,14 @@ namespace MyTPS.Tests
             pm.RefuseMission();
             Run(3);
             Assert.Equal(500, pm.money);
+
+            // A dialogue left without an end event closes all the same.
+            c.carMission.dialoge.endDial = null;
+            ds.StartDialoge(c.carMission.dialoge);
+            Run(2);
+            Click(touch);
+            Run(0.6f);
+            Assert.False(ds.dialogeUI.gameObject.activeSelf);
         }
 
         // Job 18: the final panel types; a touch after 0.3 s shows it all, one 0.3 s later closes.

@@ -89,8 +89,9 @@ namespace MyTPS
                     PlayerManager.inst.TakeMoney(gift.money, true);
                     // Day 5 wraps to 1, so gifts run 1, 2, 3, 4, 5, 1 and so on.
                     PlayerPrefs.SetInt("Day", gift.day + 1 == 6 ? 1 : gift.day + 1);
-                    // This date string is read back by DateTime.Parse in Init.
-                    PlayerPrefs.SetString("LastGiftDate", System.DateTime.Now.ToLongDateString());
+                    // This round-trip date string is read back by DateTime.Parse in Init, in any
+                    // culture.
+                    PlayerPrefs.SetString("LastGiftDate", System.DateTime.Now.ToString("o"));
                     panelGifts.SetActive(false);
                     PlayerManager.inst.Save(true);
                 }

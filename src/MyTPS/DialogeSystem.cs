@@ -157,9 +157,10 @@ namespace MyTPS
         private IEnumerator EndDialoge()
         {
             yield return new WaitForSecondsRealtime(0.5f);
-            // endDial runs before the UI is disabled, so its actions see the dialogue still
-            // active.
-            currentDialoge.endDial.Something();
+            // endDial, when the dialogue has one, runs before the UI is disabled, so its actions
+            // see the dialogue still active.
+            if (currentDialoge.endDial != null)
+                currentDialoge.endDial.Something();
             dialogeUI.gameObject.SetActive(false);
         }
     }

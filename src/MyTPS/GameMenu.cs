@@ -269,8 +269,8 @@ namespace MyTPS
             // and media
             if (AdsManager.Instance && AdsManager.Instance.timeToShowAdsDelay <= 0)
             {
-                //Check Internet connection
-                StartCoroutine(CheckIC());
+                //Check Internet connection, on the ads manager, which outlives this scene
+                AdsManager.Instance.StartCoroutine(CheckIC());
             }
 
             // Time must be restored here because the pause menu set timeScale to 0.

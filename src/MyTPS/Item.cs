@@ -16,10 +16,13 @@ namespace MyTPS
 
         private float t;
         private StatesManager sm;
+        private bool taken;
 
         private void OnTriggerEnter(Collider other)
         {
-            if (other.transform.root.CompareTag("GG"))
+            // taken keeps a second collider of the player, in the same step, from taking it again
+            // before Destroy has run.
+            if (!taken && other.transform.root.CompareTag("GG"))
             {   //При взаимодействии с игроком применяем эффект предмета
                 switch (item)
                 {
@@ -61,6 +64,7 @@ namespace MyTPS
                 }
                 // clip must be set, because InstSource reads clip.length.
                 AudioManager.inst.InstSource(clip, transform.position);
+                taken = true;
                 Destroy(gameObject);
             }
         }

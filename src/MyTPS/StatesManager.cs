@@ -893,11 +893,12 @@ namespace MyTPS
 
     /// <summary>
     /// Armour is applied the same way as in GetHit. realExpl false (as for fall damage) gets past
-    /// godMod and gives no score. rig false lets death happen without a ragdoll.
+    /// godMod and gives no score. rig false lets death happen without a ragdoll. The dead take no
+    /// more hits.
     /// </summary>
     public void ExplosionHit(float damage, bool fromGG, bool realExpl = true, bool rig = true)
     {
-      if (godMod && realExpl)
+      if ((godMod && realExpl) || states.isDead)
       {
         return;
       }
