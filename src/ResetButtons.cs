@@ -17,9 +17,9 @@ public class ResetButtons : MonoBehaviour
     ResetButtons.simBtns = new List<SimpleButton>();
     ResetButtons.jstks = new List<SimpleJoystick>();
     ResetButtons.tchpds = new List<Touchpad>();
-    ResetButtons.simBtns.AddRange((IEnumerable<SimpleButton>) this.GetComponentsInChildren<SimpleButton>());
-    ResetButtons.jstks.AddRange((IEnumerable<SimpleJoystick>) this.GetComponentsInChildren<SimpleJoystick>());
-    ResetButtons.tchpds.AddRange((IEnumerable<Touchpad>) this.GetComponentsInChildren<Touchpad>());
+    ResetButtons.simBtns.AddRange(this.GetComponentsInChildren<SimpleButton>());
+    ResetButtons.jstks.AddRange(this.GetComponentsInChildren<SimpleJoystick>());
+    ResetButtons.tchpds.AddRange(this.GetComponentsInChildren<Touchpad>());
   }
 
   /// <summary>
@@ -28,20 +28,11 @@ public class ResetButtons : MonoBehaviour
   /// </summary>
   public static void ResetBtns()
   {
-    using (List<SimpleButton>.Enumerator enumerator = ResetButtons.simBtns.GetEnumerator())
-    {
-      while (enumerator.MoveNext())
-        enumerator.Current.Reset();
-    }
-    using (List<SimpleJoystick>.Enumerator enumerator = ResetButtons.jstks.GetEnumerator())
-    {
-      while (enumerator.MoveNext())
-        enumerator.Current.PointerUpWithoutEvent();
-    }
-    using (List<Touchpad>.Enumerator enumerator = ResetButtons.tchpds.GetEnumerator())
-    {
-      while (enumerator.MoveNext())
-        enumerator.Current.OnPointerUp();
-    }
+    foreach (SimpleButton button in ResetButtons.simBtns)
+      button.Reset();
+    foreach (SimpleJoystick joystick in ResetButtons.jstks)
+      joystick.PointerUpWithoutEvent();
+    foreach (Touchpad touchpad in ResetButtons.tchpds)
+      touchpad.OnPointerUp();
   }
 }

@@ -25,10 +25,9 @@ public class RotateItemShop : MonoBehaviour
     this.mouseX = CnInputManager.GetAxis("CNShopX");
     this.lookAngle += this.mouseX;
     // Skips the rotation write on frames where the shop axis added nothing.
-    if ((double) this.lastLook == (double) this.lookAngle)
+    if (this.lastLook == this.lookAngle)
       return;
     this.lastLook = this.lookAngle;
-    Quaternion quaternion = Quaternion.Euler(0.0f, this.lookAngle, 0.0f);
-    this.transform.rotation = quaternion;
+    this.transform.rotation = Quaternion.Euler(0.0f, this.lookAngle, 0.0f);
   }
 }

@@ -44,29 +44,29 @@ namespace MyTPS
       // A transform already tracked is ignored, so adding it twice creates no second icon.
       if (this.objs.Contains(pol))
         return;
-      GameObject gameObject = (GameObject) null;
+      GameObject icon = null;
       switch (id)
       {
         case 0:
-          gameObject = UnityEngine.Object.Instantiate<GameObject>(this.enemyIcon, Minimap.tr);
+          icon = UnityEngine.Object.Instantiate<GameObject>(this.enemyIcon, Minimap.tr);
           break;
         case 1:
-          gameObject = UnityEngine.Object.Instantiate<GameObject>(this.baseIcon, Minimap.tr);
+          icon = UnityEngine.Object.Instantiate<GameObject>(this.baseIcon, Minimap.tr);
           break;
         case 2:
           break;
         case 3:
           break;
         case 4:
-          gameObject = UnityEngine.Object.Instantiate<GameObject>(this.carIcon, Minimap.tr);
+          icon = UnityEngine.Object.Instantiate<GameObject>(this.carIcon, Minimap.tr);
           break;
         case 5:
           break;
       }
-      if (!((UnityEngine.Object) gameObject != (UnityEngine.Object) null))
+      if (icon == null)
         return;
       this.objs.Add(pol);
-      this.objsIcons.Add(gameObject.transform);
+      this.objsIcons.Add(icon.transform);
     }
 
     public void AddMisObject(Transform pol, int id)
@@ -75,7 +75,7 @@ namespace MyTPS
 
     public void RemoveObject(Transform pol)
     {
-      if (!((UnityEngine.Object) pol != (UnityEngine.Object) null) || !this.objs.Contains(pol))
+      if (pol == null || !this.objs.Contains(pol))
         return;
       // The index is read before the removal so that the icon at the same position is the one
       // destroyed.
@@ -83,19 +83,16 @@ namespace MyTPS
       this.objs.Remove(pol);
       // The icon object may already be gone; Unity's bool conversion is false for a destroyed
       // object, so Destroy is skipped for it.
-      if ((bool) (UnityEngine.Object) this.objsIcons[index])
-        UnityEngine.Object.Destroy((UnityEngine.Object) this.objsIcons[index].gameObject);
+      if (this.objsIcons[index])
+        UnityEngine.Object.Destroy(this.objsIcons[index].gameObject);
       this.objsIcons.RemoveAt(index);
     }
 
     public void RemoveAll()
     {
       this.objs.Clear();
-      using (List<Transform>.Enumerator enumerator = this.objsIcons.GetEnumerator())
-      {
-        while (enumerator.MoveNext())
-          UnityEngine.Object.Destroy((UnityEngine.Object) enumerator.Current.gameObject);
-      }
+      foreach (Transform icon in this.objsIcons)
+        UnityEngine.Object.Destroy(icon.gameObject);
       this.objsIcons.Clear();
     }
 
@@ -114,7 +111,7 @@ namespace MyTPS
         // 2116 is 46 squared. Objects within 46 units are drawn where they are. Farther ones are
         // pinned 46 units from the player indicator in their direction. An object 100 units east
         // is drawn 46 units east of the indicator.
-        if ((double) (this.objs[index].position - this.player.position).sqrMagnitude < 2116.0)
+        if ((this.objs[index].position - this.player.position).sqrMagnitude < 2116f)
         {
           // Near icons sit at y -90, 10 units below the player indicator at -80.
           this.objsIcons[index].position = new Vector3(this.objs[index].position.x, -90f, this.objs[index].position.z);
@@ -123,10 +120,10 @@ namespace MyTPS
         else
         {
           Vector3 normalized = (this.objs[index].position - this.player.position).normalized;
-          Vector3 vector3 = this.playerIndicatorTransform.position + 46f * normalized;
+          Vector3 position = this.playerIndicatorTransform.position + 46f * normalized;
           // Rim icons take the indicator's height of -80 instead of the object's own height.
-          vector3.y = this.playerIndicatorTransform.position.y;
-          this.objsIcons[index].position = vector3;
+          position.y = this.playerIndicatorTransform.position.y;
+          this.objsIcons[index].position = position;
           this.objsIcons[index].rotation = Quaternion.Euler(90f, this.cam.eulerAngles.y, 0.0f);
         }
       }

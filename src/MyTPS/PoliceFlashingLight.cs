@@ -24,7 +24,7 @@ namespace MyTPS
     private void Update()
     {
       this.time += Time.deltaTime;
-      if ((double) this.time <= 0.5)
+      if (this.time <= 0.5f)
         return;
       this.time = 0.0f;
       this.spr.color = this.inBlue ? this.blue : this.red;

@@ -8,6 +8,6 @@ namespace MyTPS
     /// <summary>
     /// Removes only this component. The GameObject and its other handlers stay.
     /// </summary>
-    public void OnPointerClick(PointerEventData eventData) => Object.Destroy((Object) this);
+    public void OnPointerClick(PointerEventData eventData) => Object.Destroy(this);
   }
 }

@@ -40,7 +40,7 @@ namespace MyTPS.MainMenu
     private bool check;
     private bool onCar;
 
-    private void OnDestroy() => MenuManager.inst = (MenuManager) null;
+    private void OnDestroy() => MenuManager.inst = null;
 
     private void Awake()
     {
@@ -153,14 +153,14 @@ namespace MyTPS.MainMenu
       // The request is only a connectivity probe: any error counts as offline, and the response
       // body is unused.
       WWW www = new WWW("http://google.com");
-      yield return (object) www;
+      yield return www;
       bool er;
       if (www.error != null)
         er = true;
       else
         er = false;
       this.Click();
-      if (!er && (bool) (Object) AdsManager.Instance && AdsManager.Instance.CheckVideo())
+      if (!er && AdsManager.Instance && AdsManager.Instance.CheckVideo())
       {
         this.textAD.text = "Watch AD\nfor money!";
         this.watchBtn.SetActive(true);
@@ -189,13 +189,12 @@ namespace MyTPS.MainMenu
     public void FreeMoney()
     {
       this.click.PlayOneShot(this.coins);
-      int int32 = PlayerPrefs.GetInt("money", 0);
-      int num = int32 + 250;
-      PlayerPrefs.SetInt("money", num);
-      this.money.text = num.ToString();
-      Object.FindObjectOfType<GunShopMenu>().curMoney = num;
-      Object.FindObjectOfType<GunShopMenu>().uiMoney = num;
-      Object.FindObjectOfType<GunShopMenu>().money.text = num.ToString();
+      int curMoney = PlayerPrefs.GetInt("money", 0) + 250;
+      PlayerPrefs.SetInt("money", curMoney);
+      this.money.text = curMoney.ToString();
+      Object.FindObjectOfType<GunShopMenu>().curMoney = curMoney;
+      Object.FindObjectOfType<GunShopMenu>().uiMoney = curMoney;
+      Object.FindObjectOfType<GunShopMenu>().money.text = curMoney.ToString();
       this.panelADFree.SetActive(false);
     }
 
@@ -250,7 +249,7 @@ namespace MyTPS.MainMenu
     public void OpenAchiv()
     {
       this.Click();
-      if (!(bool) (Object) SocialInstance.Instance)
+      if (!SocialInstance.Instance)
         return;
       SocialInstance.Instance.ShowAchievements();
     }
@@ -258,7 +257,7 @@ namespace MyTPS.MainMenu
     public void OpenLeadBoard()
     {
       this.Click();
-      if (!(bool) (Object) SocialInstance.Instance)
+      if (!SocialInstance.Instance)
         return;
       SocialInstance.Instance.ShowLeaderboards();
     }
@@ -289,11 +288,11 @@ namespace MyTPS.MainMenu
       for (int index = 0; index < this.cars.Count; ++index)
         this.cars[index].SetActive(index == id);
       this.carTr.eulerAngles = this.offsetCar;
-      bool flag = PlayerPrefs.GetInt("CarHave" + id.ToString()) == 1;
-      this.lockImage.SetActive(!flag);
-      this.buyBtn.SetActive(!flag);
-      this.carPrice.SetActive(!flag);
-      if (!flag)
+      bool owned = PlayerPrefs.GetInt("CarHave" + id.ToString()) == 1;
+      this.lockImage.SetActive(!owned);
+      this.buyBtn.SetActive(!owned);
+      this.carPrice.SetActive(!owned);
+      if (!owned)
         return;
       PlayerPrefs.SetInt("Car", id);
     }
@@ -375,7 +374,7 @@ namespace MyTPS.MainMenu
     private void Update()
     {
       // Input within 0.1 of center counts as none.
-      if ((double) CnControls.CnInputManager.GetAxis("Horizontal") > 0.10000000149011612 || (double) CnControls.CnInputManager.GetAxis("Horizontal") < -0.10000000149011612)
+      if (CnControls.CnInputManager.GetAxis("Horizontal") > 0.1f || CnControls.CnInputManager.GetAxis("Horizontal") < -0.1f)
       {
         this.rotate = CnControls.CnInputManager.GetAxis("Horizontal");
         this.rotate = Mathf.Clamp(this.rotate, -1f, 1f);
