@@ -187,7 +187,7 @@ namespace MyTPS.Example
             Set("rofColor", SceneBuilder.Add<Image>("Rate Fill", rate.transform));
             Set("low", Color.green); Set("middle", Color.yellow); Set("high", Color.red);
             Set("donateShop", SceneBuilder.Obj("Donate Shop", shop.transform, true));
-            // The store's own buttons: no listener here, there is no store (GAPS §7).
+            // The store's own buttons: no listener here, there is no store.
             foreach (string b in new[] { "btn2K", "btn5K", "btn10K", "btn100K", "btnNoAD", "btnAll" })
                 Set(b, SceneBuilder.Inactive(SceneBuilder.Button("Store " + b.Substring(3), shop.transform).gameObject));
             touchpad = SceneBuilder.Add<Touchpad>("Shop Touchpad", shop.transform);

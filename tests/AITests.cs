@@ -6,7 +6,7 @@ using Xunit;
 
 namespace MyTPS.Tests
 {
-    // Jobs 20 and 21: the city's zombies, pedestrians and police, north of the player's spawn.
+    // The city's zombies, pedestrians and police, north of the player's spawn.
     public class AITests : GameTest
     {
         const float F = 1 / 30f;

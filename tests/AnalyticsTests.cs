@@ -4,7 +4,7 @@ using Xunit;
 
 namespace MyTPS.Tests
 {
-    // Job 30: the analytics parameter builder.
+    // The analytics parameter builder.
     public class AnalyticsTests : GameTest
     {
         [Fact]

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace MyTPS.Tests
 {
-    // Jobs 22 to 26: the city's gun shop (its exit trigger is in VehicleTests), settings, pause and map menu, audio, minimap and arrow.
+    // The city's gun shop (its exit trigger is in VehicleTests), settings, pause and map menu, audio, minimap and arrow.
     public class CityUiTests : GameTest
     {
         static Transform[] Icons(Minimap map) { return map.transform.Cast<Transform>().Where(t => t.name.EndsWith("Icon(Clone)")).ToArray(); }
@@ -159,7 +159,7 @@ namespace MyTPS.Tests
             Assert.Equal(1, PlayerPrefs.GetInt("Cloth"));
             Assert.Equal(15700, c.playerManager.money);
 
-            // The real-money items show only their store buttons (GAPS 7).
+            // The real-money items show only their store buttons.
             shop.OnPanelItemsClick(4);
             shop.OnItemShopClick(18);
             Assert.False(shop.buttonBuy.activeSelf);

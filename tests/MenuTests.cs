@@ -11,7 +11,7 @@ using Xunit;
 
 namespace MyTPS.Tests;
 
-// Jobs 1 to 8: the main menu scene, pressed as a player presses its buttons.
+// The main menu scene, pressed as a player presses its buttons.
 public class MenuTests : GameTest
 {
     static int[] Ints(params string[] keys) => keys.Select(k => PlayerPrefs.GetInt(k)).ToArray();

@@ -7,8 +7,8 @@ using Xunit;
 
 namespace MyTPS.Tests
 {
-    // Jobs 17 to 19 in the city's own missions: taxi and cargo jobs, story missions, mission
-    // enemies and the shooting range.
+    // The city's own missions: taxi and cargo jobs, story missions, mission enemies and the
+    // shooting range.
     public class MissionTests : GameTest
     {
         const float F = 1 / 30f;
@@ -52,7 +52,7 @@ namespace MyTPS.Tests
             Run(0.1f);
         }
 
-        // Job 17: a taxi offers the job; the passenger waits at the stop, where the action button
+        // A taxi offers the job; the passenger waits at the stop, where the action button
         // boards them, at the drop lets them out and pays; the cooldown runs on in a pause; the
         // next job reuses them.
         [Fact]
@@ -95,7 +95,7 @@ namespace MyTPS.Tests
             Assert.Equal(AIStates.taxi, p.aiState);
         }
 
-        // Job 17: a van's job puts a crate down and the stop beside it, clear of a taxi left on the
+        // A van's job puts a crate down and the stop beside it, clear of a taxi left on the
         // east edge of its pickup zone; the action button loads it, and at the drop pays.
         [Fact]
         public void ACargoJobRunsFromOfferToPay()
@@ -123,7 +123,7 @@ namespace MyTPS.Tests
             Assert.Equal("Mission complete 35$", Message(c));
         }
 
-        // Job 17: hitting the crate or the passenger's death fails the job: a 30 s cooldown, no pay.
+        // Hitting the crate or the passenger's death fails the job: a 30 s cooldown, no pay.
         [Fact]
         public void AJobFailsWhenTheCrateIsHitOrThePassengerDies()
         {
@@ -178,7 +178,7 @@ namespace MyTPS.Tests
             Assert.True(mc.btnStartMission.activeSelf);
         }
 
-        // Job 18: walking into a mission types its dialogue: a touch shows the rest of the line, one
+        // Walking into a mission types its dialogue: a touch shows the rest of the line, one
         // too soon is ignored, the next turns to the ringing page, the last closes it 0.5 s on; the
         // mission is paid. A car stopping (not moving) in the other lets the player out, saves and
         // types its line once; the mission is refused: the save is reloaded.
@@ -244,7 +244,7 @@ namespace MyTPS.Tests
             Assert.False(ds.dialogeUI.gameObject.activeSelf);
         }
 
-        // Job 18: the final panel types; a touch after 0.3 s shows it all, one 0.3 s later closes.
+        // The final panel types; a touch after 0.3 s shows it all, one 0.3 s later closes.
         [Fact]
         public void FinalPanelTypesShowsAllOnFirstTouchAndClosesOnSecond()
         {
@@ -265,8 +265,8 @@ namespace MyTPS.Tests
             Assert.False(panel.activeSelf);
         }
 
-        // Jobs 19 and 29 (IKExample): the enemy spawned at its post without its agent, listening for
-        // the player's death; the cover hides the player, out of it the enemy shoots, and dies to
+        // The enemy (with its IKExample) spawned at its post without its agent, listening for the
+        // player's death; the cover hides the player, out of it the enemy shoots, and dies to
         // the player's fire.
         [Fact]
         public void AMissionEnemySeesThePlayerShootsAndDies()
@@ -294,7 +294,7 @@ namespace MyTPS.Tests
             Assert.InRange(c.player.curHealth, 1, 99);
         }
 
-        // Job 19: the range's targets stand raised; a shot folds one with its sound until gone;
+        // The range's targets stand raised; a shot folds one with its sound until gone;
         // the other slides, waits out its time and folds silently.
         [Fact]
         public void ARaisedTargetIsShotDown()

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace MyTPS.Tests
 {
-    // Jobs 9, 10, 12 and 13: the player on foot in the city scene, driven by its InputHandler.
+    // The player on foot in the city scene, driven by its InputHandler.
     public class PlayerTests : GameTest
     {
         internal const float F = 0.05f;

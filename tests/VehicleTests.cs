@@ -9,7 +9,7 @@ using Xunit;
 
 namespace MyTPS.Tests
 {
-    // Jobs 14 to 16: cars, the tank and the helicopter's height, in the city scene (and job 22's exit trigger, reached by car).
+    // Cars, the tank and the helicopter's height, in the city scene (and the base's exit trigger, reached by car).
     // The car is driven with the HUD's pedals.
     public class VehicleTests : GameTest
     {
@@ -36,7 +36,7 @@ namespace MyTPS.Tests
             else pedal.OnPointerUp(new PointerEventData(null));
         }
 
-        // Job 14: beside a car the get-in button seats the player behind the opening door, the
+        // Beside a car the get-in button seats the player behind the opening door, the
         // pedals drive, the HUD shows speed, gear and RPM, the handbrake stops the car and the out
         // button lets the player out at the door.
         [Fact]
@@ -81,7 +81,7 @@ namespace MyTPS.Tests
             Assert.True(!gm.Car_UI.activeSelf && gm.TPS_UI.activeSelf && inCar == false);
         }
 
-        // Jobs 14 and 22: driving a hidden car finds it, and the base's gate (the exit trigger)
+        // Driving a hidden car finds it, and the base's gate (the exit trigger)
         // unlocks the car, saves and, with no ad offline, fades to the menu.
         [Fact]
         public void AHiddenCarIsFoundAndUnlockedAtTheBase()
@@ -113,7 +113,7 @@ namespace MyTPS.Tests
             Assert.Empty(ads.shownAds);  // offline: no ad before the menu
         }
 
-        // Job 14: a car driven into the lake is wrecked and the driver dies in it; one rolling in
+        // A car driven into the lake is wrecked and the driver dies in it; one rolling in
         // while the player is getting in is wrecked with the player pulled out alive.
         [Fact]
         public void WaterWrecksACar()
@@ -180,7 +180,7 @@ namespace MyTPS.Tests
             Assert.False(vc.stopCar);
         }
 
-        // Job 14: on the east road the gate opens for the car and shuts behind it, a lamp post
+        // On the east road the gate opens for the car and shuts behind it, a lamp post
         // breaks, and at the road's end the map's border holds the car.
         [Fact]
         public void TheGateOpensALampPostBreaksAndTheBorderHolds()
@@ -205,7 +205,7 @@ namespace MyTPS.Tests
             Assert.Equal(1500f, car.transform.position.x);
         }
 
-        // Job 14: the police car's light flashes blue against red with its siren while switched on.
+        // The police car's light flashes blue against red with its siren while switched on.
         [Fact]
         public void ThePoliceLightFlashes()
         {
@@ -228,7 +228,7 @@ namespace MyTPS.Tests
             Assert.True(light.blue.brightness == 0 && light.red.brightness == 0);
         }
 
-        // Job 15: the tank is boarded with its own button; the sticks drive it and turn the turret,
+        // The tank is boarded with its own button; the sticks drive it and turn the turret,
         // a press switches the launcher once, its rocket wrecks a car, and hits smoke and then wreck
         // the tank with the driver inside.
         [Fact]
@@ -279,7 +279,7 @@ namespace MyTPS.Tests
             Assert.True(c.player.states.isDead && !gm.Tank_UI.activeSelf && !c.vehicleCamera.enabled && c.cameraHandler.enabled);
         }
 
-        // Job 16: the player walks up to the helicopter and gets in with the on-screen button; the
+        // The player walks up to the helicopter and gets in with the on-screen button; the
         // HUD shows the out-of-helicopter button and, as the gas pedal climbs (the handbrake holding
         // it hovering), its height above 30 on the slider and the text; the button lets the player out.
         [Fact]

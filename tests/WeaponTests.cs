@@ -7,7 +7,7 @@ using static MyTPS.Tests.PlayerTests;
 
 namespace MyTPS.Tests
 {
-    // Job 11: the weapon wheel and the weapons, fired with the HUD's Fire button.
+    // The weapon wheel and the weapons, fired with the HUD's Fire button.
     public class WeaponTests : GameTest
     {
         // The city's car `id` (on the vehicles' layer 14), moved from its spawn to `at`.

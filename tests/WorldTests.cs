@@ -5,7 +5,7 @@ using Xunit;
 
 namespace MyTPS.Tests;
 
-// Jobs 27 to 29: the ambient world, the UI effects and the helpers (IKExample's in MissionTests), in the scenes' own objects.
+// The ambient world, the UI effects and the helpers (IKExample's in MissionTests), in the scenes' own objects.
 public class WorldTests : GameTest
 {
     static void Near(float expected, float actual) => Assert.InRange(actual, expected - 0.01f, expected + 0.01f);
